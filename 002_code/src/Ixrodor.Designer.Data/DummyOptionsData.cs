@@ -1,0 +1,6 @@
+namespace Ixrodor.Designer.Data
+{
+    public class DummyOptionsData : OptionsEntityBase
+    {
+    }
+}

@@ -1,0 +1,10 @@
+using System.Runtime.Serialization;
+
+namespace Ixrodor.Designer.LegacyData
+{
+    [DataContract]
+    public class ScafBoiler : ScafStructure
+    {
+        public ScafBoiler() { }
+    }
+}

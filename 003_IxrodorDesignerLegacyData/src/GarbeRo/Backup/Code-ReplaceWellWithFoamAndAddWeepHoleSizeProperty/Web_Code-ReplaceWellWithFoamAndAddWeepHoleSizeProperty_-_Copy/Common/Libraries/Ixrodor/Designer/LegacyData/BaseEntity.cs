@@ -1,0 +1,9 @@
+namespace Ixrodor.Designer.LegacyData
+{
+    using System.Runtime.Serialization;
+
+    [DataContract]
+    public abstract class BaseEntity
+    {
+    }
+}

@@ -1,0 +1,11 @@
+namespace Ixrodor.Designer.LegacyData.Utils
+{
+    public enum eCornerDeckShape
+    {
+        None,
+        Triangle,
+        Square,
+        Rectangle,
+        Pie
+    }
+}

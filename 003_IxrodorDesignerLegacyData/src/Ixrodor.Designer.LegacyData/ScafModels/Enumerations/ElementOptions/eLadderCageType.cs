@@ -1,0 +1,9 @@
+namespace Ixrodor.Designer.LegacyData.Utils
+{
+    public enum eLadderCageType
+    {
+        None,
+        LadderCage,
+        TubeClamp
+    }
+}

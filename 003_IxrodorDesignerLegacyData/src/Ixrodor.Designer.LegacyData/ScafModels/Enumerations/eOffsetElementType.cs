@@ -1,0 +1,11 @@
+namespace Ixrodor.Designer.LegacyData
+{
+    public enum eOffsetElementType
+    {
+        Level = 0,
+        Legs = 1,
+        DeckLevel = 2,
+        Verticals = 3,
+        Ledgers = 4
+    }
+}

@@ -1,0 +1,7 @@
+namespace Ixrodor.Designer.Library
+{
+    public interface IIxrodorException
+    {
+        string[] Errors { get; set; }
+    }
+}

@@ -1,0 +1,12 @@
+using Ixrodor.Exchange.Core.Models;
+
+namespace Ixrodor.Designer.Library
+{
+    public interface IUndoableBase
+    {
+        void ApplyChanges();
+        void UndoChanges();
+        void RedoChanges();
+        void UndoAll();
+    }
+}

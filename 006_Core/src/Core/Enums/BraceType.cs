@@ -1,0 +1,19 @@
+using System.ComponentModel;
+
+namespace Ixrodor.Exchange.Core
+{
+    public enum BraceType
+    {
+        None,
+        [Description("Fixed Bay Brace")]
+        Fixed,
+        [Description("Double Bay Brace")]
+        DoubleFixed,
+        [Description("Tube & Clamp")]
+        TubeClamp = 4,
+        [Description("Double Tube & Clamp")]
+        DoubleTubeClamp = 8,
+        [Description("Cross Brace")]
+        CrossBrace = 16
+    }
+}

@@ -1,0 +1,14 @@
+using System;
+
+namespace Ixrodor.Exchange.Core
+{
+    [Serializable]
+    public enum CornerDeckShape
+    {
+        None = 0,
+        Triangle,
+        Square,
+        Rectangle,
+        Pie
+    }
+}

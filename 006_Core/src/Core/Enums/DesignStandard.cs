@@ -1,0 +1,15 @@
+using System;
+
+namespace Ixrodor.Exchange.Core
+{
+    [Serializable]
+    public enum DesignStandard
+    {
+        None = 0,
+        OSHA = 1,
+        CalOSHA = 2,
+        OHSC = 4,
+        TG20 = 8
+    }
+
+}

@@ -1,0 +1,13 @@
+using System.ComponentModel;
+
+namespace Ixrodor.Exchange.Core
+{
+    public enum HeadDirection
+    {
+        [Description("Forward")]
+        Forward = 0,
+        [Description("Backward")]
+        Backward = 1,
+        Alternate = 2
+    }
+}

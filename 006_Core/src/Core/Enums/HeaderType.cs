@@ -1,0 +1,17 @@
+using System.ComponentModel;
+
+namespace Ixrodor.Exchange.Core
+{
+    public enum HeaderType
+    {
+        None,
+        [Description("Spigot-less Vertical")]
+        SpigotLess,
+        [Description("Deck Adapter")]
+        DeckAdapter,
+        [Description("Screw Jack")]
+        ScrewJack = 4,
+        [Description("U-head Jack")]
+        UHead = 8
+    }
+}

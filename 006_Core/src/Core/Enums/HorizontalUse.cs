@@ -1,0 +1,11 @@
+namespace Ixrodor.Exchange.Core
+{
+    public enum HorizontalUse
+    {
+        None,
+        Runner,
+        Bearer,
+        Guardrail,
+        PlanBrace
+    }
+}

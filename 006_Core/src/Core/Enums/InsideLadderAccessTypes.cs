@@ -1,0 +1,23 @@
+using System;
+using System.ComponentModel;
+
+namespace Ixrodor.Exchange.Core
+{
+    [Flags]
+    public enum InsideLadderAccessTypes
+    {
+        [Description("Fully Open")]
+        None = 0,
+        [Description("Ledger-Ledger Mid-Transom")]
+        MidTransom = 1,
+        [Description("Deck-Deck Transom")]
+        DeckToDeckTransom = 2,
+        [Description("Ledger-Deck Transom")]
+        LedgerToDeckTransom = 4,
+        [Description("Access Deck W/ Hatch Door")]
+        HatchDeck = 8,
+      
+        [Description("Partially Open")]
+        Opening = 16
+    }
+}

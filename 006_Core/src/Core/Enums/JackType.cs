@@ -1,0 +1,23 @@
+using System.ComponentModel;
+
+namespace Ixrodor.Exchange.Core
+{
+    public enum JackType
+    {
+        None,
+        [Description("Screw Jack")]
+        Standard = 1,
+        [Description("Swivel Screw Jack")]
+        SwivelScrewJack,
+        [Description("Base Plate")]
+        BasePlate = 4,
+        [Description("Caster Fixed")]
+        CasterFixed = 8,
+        [Description("Caster Adjustable")]
+        CasterJack = 16,
+        [Description("Beam Rider/Spigot")]
+        BeamRider = 32,
+        [Description("U-head Jack")]
+        UHead = 64
+    }
+}

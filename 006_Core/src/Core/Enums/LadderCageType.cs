@@ -1,0 +1,9 @@
+namespace Ixrodor.Exchange.Core
+{
+    public enum LadderCageType
+    {
+        None,
+        LadderCage,
+        TubeClamp
+    }
+}

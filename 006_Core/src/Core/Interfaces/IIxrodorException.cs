@@ -1,0 +1,7 @@
+namespace Ixrodor.Exchange.Core
+{
+    public interface IIxrodorException
+    {
+        string[] Errors { get; set; }
+    }
+}

@@ -1,0 +1,1013 @@
+namespace Ixrodor.Exchange.Core
+{
+    using System;
+    using System.ComponentModel;
+
+    namespace Units
+    {
+        public enum DistanceUnits
+        {
+            Meters,
+            Millimeters,
+            Centimeters,
+            Kilometers,
+            Inches,
+            Feet,
+            Yards,
+            Miles
+        }
+        public enum DistanceUnitSymbols
+        {
+            [Description("Meters")]
+            m,
+            [Description("Millimeters")]
+            mm,
+            [Description("Centimeters")]
+            cm,
+            [Description("Kilometers")]
+            km,
+            [Description("Inches")]
+            @in,
+            [Description("Feet")]
+            ft,
+            [Description("Yards")]
+            yd,
+            [Description("Miles")]
+            mi
+        }
+
+        public enum AngleUnits
+        {
+            Radians,
+            Degrees,
+            Gradians,
+            Minutes,
+            Seconds,
+            Revolutions,
+        }
+        public enum AngleUnitSymbols
+        {
+            [Description("Radians")]
+            rad,
+            [Description("Degrees")]
+            deg,
+            [Description("Gradians")]
+            grad,
+            [Description("Minutes")]
+            min,
+            [Description("Seconds")]
+            sec,
+            [Description("Revolutions")]
+            rev,
+        }
+    }
+
+    namespace Materials
+    {
+        using System.ComponentModel;
+
+        public enum MaterialCustomOptions
+        {
+            Angle,
+            Spacing,
+            Depth,
+            StairWidth,
+            Priority,
+            GroupTag,
+            EndOffset,
+            StartOffset,
+            NumSteps,
+            Units,
+            BracketType,
+            NodeType,
+            LadderType,
+            DeckType,
+            BridgingBeamType,
+            TransomType,
+            StairType,
+            StairHandrailType,
+            GuardrailFeature,
+            StairLandingType,
+            StairDefaultGuardrail,
+            StairSupportType,
+            Manufacturer,
+            VerticalType,
+            CornerDeckShape,
+            Position,
+            HandSide,
+            Alignment,
+            Material,
+            RefPartNo,
+            PartMods,
+            AddToLegLength,
+            BuildingObjectType,
+            SectionType,
+            HeaderType,
+            BarPattern
+        }
+
+        [Flags]
+        public enum BracketType
+        {
+            None = 0,
+            NoSpigot = 1, // Material lacks option for spigot-support
+            Ledger = 2,   // Ties into a ledger (and its spigot-pin)
+            NoTipNode = 3, // Material lacks a Tip-limb
+			TieBar = 4
+        }
+
+        [Flags]
+        public enum AccessVerticalType
+        {
+            None = 0,
+            GuardrailPost = 1,
+            TrimStandard = 2,
+            StandardWithBasePlate = 4,
+            ClampedHandrailPost = 8,
+            HandrailPost = 16,
+        }
+
+        public enum Manufacturer
+        {
+            Generic = 0,
+            Layher = 1,
+            SGB = 2,
+            AtPac = 3,
+            Scafom = 4,
+            DSS = 5,
+            PlettacMetrix = 6,
+            PlettacContur = 7,
+            OCTO = 8,
+            HAKI = 9
+        }
+
+        public enum VerticalType
+        {
+            None = 0,
+            Standard = 1,
+            BaseCollar = 2,
+            GuardrailPost = 3,
+            TrimStandard = 4,
+            ClampedHandrailPost = 5,
+            HandrailPost = 6,
+            DeckAdaptor = 7,
+            SupportSpigot = 8,
+        }
+
+        [Flags]
+        public enum StairSupportType
+        {
+            None = 0,
+            Ledger = 1,
+            Transom = 2,
+            GapDeck = 8,
+            GapCover = 16
+        }
+
+        [Flags]
+        public enum StairType
+        {
+            None = 0,
+            Compact = 1,
+            Stringer = 2,
+            StringerPlanks = Stringer + 2,
+            StairUnit = 8,
+            ModularTreads = StairUnit + 8,
+            DoubleUnit = 32,
+        }
+
+        [Flags]
+        public enum StairGuardrailType
+        {
+            None = 0,
+            Internal = 1,
+            External = 2,
+            Extended = 4,
+            TopRail = 8,
+            LandingDeck = 16,
+            ChildSafe = 32,
+            Attached = 64,
+        }
+
+        [Flags]
+        public enum GuardrailFeature
+        {
+            None = 0,
+            SkipLedger = 1,
+            Toeboard = 2,
+            Panel = 4,
+            Mesh = 8,
+            Advanced = 16,
+            Lattice = 32,
+        }
+
+        [Flags]
+        public enum DeckFeature
+        {
+            None = 0,
+            Access = 1,
+            Hatch = 2,
+            Ladder = 4,
+        }
+
+        public enum Units
+        {
+            Metric,
+            US
+        }
+
+        public enum TransomType
+        {
+            None = 0,
+            Otype = 1,
+            Utype = 2
+        }
+
+        [Flags]
+        public enum ClampType
+        {
+            Standard = 0,
+            RightAngle = 1,
+            Swivel = 2,
+            Wedge = 4,
+            Bolt = 8,
+            HalfClamp = 16
+        }
+
+        public enum LadderMatType
+        {
+            None = 0,
+            Vertical,
+            Single,
+            HatchDeck,
+            HookOn
+        }
+
+        [Flags]
+        public enum Position
+        {
+            None = 0,
+            Inside = 1,
+            Outside = 2,
+            Left = 4,
+            Right = 8,
+        }
+        [Flags]
+        public enum Alignment
+        {
+            None = 0,
+            Start = 1,
+            End = 2,
+            Middle = 4,
+            Bottom = 8,
+            Top = 16,
+        }
+
+        public enum BridgingBeamType
+        {
+            None = 0,
+            LatticeGirder = 1,
+            LatticeBeam = 2,
+            Truss = 3,
+            LadderBeam = 4,
+            LoadingBay = 5,
+        }
+
+        public enum ConstructMaterial
+        {
+            Any = 0,
+            Steel = 1,
+            Wood = 2,
+            [Description("Aluminum")]
+            Alum = 3
+        }
+
+        public enum SectionType
+        {
+            None = 0,
+            Box = 1,
+            Tube = 2,
+            I_beam = 3,
+            U_channel = 4,
+            L_angle = 5,
+            Tee = 6,
+            Trapezoid = 7
+        }
+
+        public enum BuildingObjType
+        {
+            None = 0,
+            Wall = 1,
+            Tank = 2,
+            Pipe = 3,
+            Sphere = 4,
+            CurvedWall = 5,
+            CurvedPipe = 6,
+            Slab = 7,
+            QuadMesh = 8,
+            TriMesh = 9,
+            Beam = 10,
+            Dome = 11,
+            Cone = 12
+        }
+    }
+    public enum StairHandrailType
+    {
+        None = 0,
+        [Description("Vertical Diagonals")]
+        DiagonalBrace = 2,
+        [Description("Standard Guardrails")]
+        StandardGuardrail = 4,
+        [Description("Stair Handrail")]
+        StairHandrail = 8,
+        [Description("Child-safe Guardrail")]
+        ChildSafeGuardrail = 32,
+        [Description("Diagonals & Guardrails")]
+        DiagonalPlusGuardrail = DiagonalBrace + StandardGuardrail,
+        [Description("Stair Handrail + Guardrails")]
+        HandrailPlusGuardrail = StairHandrail + StandardGuardrail,
+    }
+
+    [Flags]
+    public enum PlankType
+    {
+        None = 0,
+        [Description("Steel Planks")]
+        Steel = 1,
+        [Description("Wood Planks")]
+        Wood = 2,
+        [Description("Alum. Ply-Deck")]
+        AlumPlyDeck = 4,
+        [Description("All Alum. Deck")]
+        AllAluminum = 8,
+        [Description("Access Deck")]
+        AccessDeck = 16,
+        [Description("Corner Deck")]
+        CornerDeck = 32,
+        [Description("Steel Battens")]
+        SteelBattens = 64,
+        [Description("Plywood Sheet")]
+        Plywood = 128
+    }
+
+    [Flags]
+    public enum MidTransomTypes
+    {
+        None = 0,
+        [Description("Ledger to Ledger")]
+        LedgerToLedger = 1,
+        [Description("Ledger to Deck")]
+        LedgerToDeck = 2,
+        [Description("Deck to Deck")]
+        DeckToDeck = 4,
+        [Description("Tube and Clamp")]
+        TubeAndClamp = 8,
+        [Description("Ladder Access")]
+        LadderAccess = 16,
+        [Description("With Side Extension")]
+        WithSideExtension = 32,
+        [Description("Clamped Ends")]
+        ClampedEnds = 64,
+    }
+
+    [Flags]
+    public enum ProductNames
+    {
+        Other = 0,
+        Quantify = 1,
+        Designer = 2,
+        Viewer = 4,
+        Site = 8,
+        Counter = 16,
+        QuantifyAI = 32,
+        GlobalApp = 64,
+        Desktop = 1024,
+        Mobile = 2048,
+        Web = 4096,
+    }
+
+    public enum VesselCapType
+    {
+        None,
+        Flat,
+        Dome,
+        Cone
+    }
+
+    public enum MaterialGroup
+    {
+        [Description("Others")]
+        Others = 0,
+        [Description("Ledgers")]
+        Ledgers = 1,
+        [Description("Truss Ledgers")]
+        Trusses = 2,
+        [Description("Brackets with Spigot")]
+        SideBrackets = 3,
+        [Description("Transoms")]
+        Transoms = 4,
+        [Description("Mid-Transoms Ledger-Ledger")]
+        MidTransoms = 5,
+        [Description("Mid-Transoms Deck-Deck")]
+        TransomsDeckToDeck = 5001,
+        [Description("Mid-Transoms Ledger-Deck")]
+        TransomsLedgerToDeck = 5002,
+        [Description("Obsolete - Don't Use")]
+        DeckTransoms = 1005,
+        [Description("Brackets No-Spigot")]
+        SideBracketsIn = 6,
+        [Description("Bridging Beams")]
+        BridgingBeams = 7,
+        [Description("Ladder Beams")]
+        LadderBeams = 7001,
+        [Description("Double Ledgers")]
+        DoubleLedgers = 8,
+        [Description("Tie Bars")]
+        TieBars = 9,
+        [Description("Verticals (Standards)")]
+        Verticals = 10,
+        [Description("Base Collars")]
+        BaseCollars = 11,
+        [Description("Verticals No-Spigot")]
+        VerticalsSpigotless = 12,
+        [Description("Verticals For Access")]
+        VerticalsAccess = 13,
+        [Description("Vertical Toppers")]
+        VerticalsTopper = 14,
+        [Description("Wood Planks")]
+        WoodPlanks = 20,
+        [Description("Steel Planks")]
+        SteelPlanks = 21,
+        [Description("Alum-Plywood Decks")]
+        AlumPlywoodDecks = 22,
+        [Description("All-Aluminum Decks")]
+        AllAluminumDecks = 23,
+        [Description("Infill Planks")]
+        InfillPlanks = 24,
+        [Description("Steel Battens")]
+        SteelBattens = 25,
+        [Description("Corner Decks")]
+        CornerDecks = 26,
+        [Description("Access Decks Alum-Plywood")]
+        AlumPlyAccessDecks = 27,
+        [Description("Access Decks All-Alum")]
+        AllAlumAccessDecks = 28,
+        [Description("Access Decks Steel")]
+        SteelAccessDecks = 29,
+        [Description("Ladder Accessories")]
+        LadderParts = 30,
+        [Description("Ladder Brackets")]
+        LadderBrackets = 31,
+        [Description("Ladders Hook-on Type (Inclined)")]
+        LaddersHookOnDeck = 32,
+        [Description("Ladders Steel Vertical")]
+        LaddersSteel = 33,
+        [Description("Ladders Hook-on Type (Vertical)")]
+        LaddersHookOnVertical = 34,
+        [Description("Ladders Alum. Vertical")]
+        LaddersAlum = 35,
+        [Description("Ladders Alum. Single")]
+        LaddersSingleAlum = 36,
+        [Description("Ladders Steel Single")]
+        LaddersSingleSteel = 37,
+        [Description("Ladders Timber Single")]
+        LaddersTimber = 38,
+        [Description("Ladder Cages")]
+        LadderCages = 39,
+        [Description("Access Swing Gates")]
+        LadderSwingGates = 391,
+        [Description("Access Swing Arms")]
+        LadderSwingArmGates = 392,
+        [Description("Diagonal Face Braces")]
+        FixedBraces = 40,
+        [Description("Diagonal Clamped Braces")]
+        ClampBraces = 42,
+        [Description("Plan/Horizontal Braces")]
+        HorizontalBraces = 43,
+        [Description("Aluminum Tubes")]
+        AlumTubes = 50,
+        [Description("Steel Tubes")]
+        SteelTubes = 51,
+        [Description("Clamps")]
+        Clamps = 52,
+        [Description("Right-angle Clamps")]
+        ClampsRightAngle = 53,
+        [Description("Swivel Clamps")]
+        ClampsSwivel = 54,
+        [Description("Ladder Couplers")]
+        ClampsLadder = 55,
+        [Description("Beam Clamps")]
+        ClampsBeam = 56,
+        [Description("Beam Riders W/ Spigot")]
+        SpigotBeamRiders = 57,
+        [Description("Beam Riders W/O Spigot")]
+        BeamRiders = 571,
+        [Description("Screw Jacks")]
+        ScrewJacks = 60,
+        [Description("Screw Jacks Swivel")]
+        SwivelScrewJacks = 61,
+        [Description("Caster Adapters (Fixed)")]
+        FixCasters = 62,
+        [Description("Caster Jacks (Adjustable)")]
+        AdjCasters = 63,
+        [Description("Base Plates")]
+        BasePlates = 64,
+        [Description("Sole Boards")]
+        SillBoards = 65,
+        [Description("Casters (Wheel)")]
+        CasterWheels = 66,
+        [Description("Shoring Headers")]
+        ShoringHeaders = 67,
+        [Description("ToeBoards Wood")]
+        WoodToeboards = 70,
+        [Description("ToeBoards Steel")]
+        SteelToeboards = 71,
+        [Description("Mesh Guards")]
+        MeshGuards = 72,
+        [Description("California Guardrails")]
+        CalGuardrails = 73,
+        [Description("ToeBoards Aluminum")]
+        AlumToeboards = 74,
+        [Description("Lift-off Preventers")]
+        LiftOffPreventers = 75,
+        [Description("Child-safe Guardrails")]
+        ChildSafeGuardrails = 76,
+        [Description("Frame Guardrails")]
+        FrameGuardrails = 761,
+        [Description("Loading Bay Gate")]
+        LoadingBayGates = 79,
+        [Description("Staircase Units")]
+        StairwayUnits = 80,
+        [Description("Stair Treads")]
+        StairTreads = 81,
+        [Description("Stair Stringers")]
+        StairStringers = 82,
+        [Description("Stair Handrails/Guardrails")]
+        StairHandrails = 83,
+        [Description("Compact/Platform Stairs")]
+        CompactStairs = 84,
+        [Description("Stair Landing Decks")]
+        StairLandingDecks = 85,
+        [Description("Stair Brackets")]
+        StairBrackets = 86,
+        [Description("Modular Stair Element")]
+        StairModularElements = 87,
+        [Description("Base Stair")]
+        BaseStairs = 88,
+        [Description("Push/Pull Ties")]
+        PushPullTie = 90,
+        [Description("Alum Beams")]
+        BeamsAlum = 100,
+        [Description("Steel Beams")]
+        BeamsSteel = 101,
+        [Description("Alum Stringers")]
+        StringerBeamsAlum = 102,
+        [Description("Steel Stringers")]
+        StringerBeamsSteel = 103,
+        [Description("Ledgers Infill")]
+        LedgersInfill = 110,
+        [Description("Boiler Throat Header")]
+        BoilerThroatHeader = 120,
+        [Description("Boiler Base Beam")]
+        BoilerBaseBeam = 121,
+        [Description("Boiler Support Chair")]
+        BoilerSupportChair = 122,
+        [Description("Boiler Support Frame")]
+        BoilerSupportFrame = 123,
+        [Description("Boiler Saddle Brace")]
+        BoilerSaddleBrace = 124,
+        [Description("Scaffold Frames")]
+        Frames = 130,
+        [Description("Netting/Mesh")]
+        Netting = 200,
+        [Description("Building Object")]
+        BuildingObjects = 300,
+        [Description("Accessories")]
+        Accessories = 500,
+        [Description("Tools")]
+        Tools = 501,
+        [Description("All")]
+        All = 1000,
+        [Description("Internal")]
+        Internal = 2000,
+    }
+
+    [Flags]
+    public enum SystemTypes
+    {
+        [Description("All Systems")]
+        All = 0,
+        [Description("Cup-type")]
+        CUP = 1,
+        [Description("Ring-type")]
+        RING = 2,
+        [Description("Kwikstage")]
+        KWIK = 4,
+    }
+
+    [Flags]
+    public enum StructureSide
+    {
+        None = 0,
+        [Description("Interior (Working) Side")]
+        In = 1,
+        [Description("Exterior Side")]
+        Out = 2,
+        [Description("Both Sides")]
+        Both = In + Out
+    }
+
+    [Flags]
+    public enum StructureType
+    {
+        Default = 0,
+        Birdcage = 2,
+        [Description("Wall Scaffold")]
+        StraightRun = Birdcage + 1,
+        [Description("Circular Scaffold")]
+        Circular = 4,
+        [Description("Stair Tower")]
+        StairTower = 8,
+        [Description("Boiler Scaffold")]
+        Boiler = 16,
+        Rolling = 32,
+        Hanging = 64,
+        Cantilever = 128,
+        Gable = 1024,
+        Bridge = 2048,
+        Buttress = 4096,
+    }
+
+    public enum StairTowerType
+    {
+        Default = 0,
+        Compact4Leg = 4,
+        Compact4LegStacked = 40,
+        FullBay4LegStacked = 41,
+        FullBay6Leg = 6,
+        Compact8Leg = 8,
+        FullBay8LegStacked = 80,
+        FullBay10Leg = 10,
+        FullBay12Leg = 12,
+        FullBay14Leg = 14,
+        FullBay16Leg = 16,
+    }
+
+    public enum StairLandingType
+    {
+        None = 0,
+        [Description("Standard Bay")]
+        ExternalBay = 1,
+        [Description("Side Brackets")]
+        SideBracket = 2,
+        [Description("Inside Bay Platform")]
+        InBayLandingDeck = 4,
+        [Description("Stair Built-in Deck")]
+        BuiltinDeck = 8
+    }
+
+    public enum StairwayArrangement
+    {
+        Alternating = 0,
+        Stacked = 1,
+        HeavyDuty = 2
+    }
+
+    public enum SideOptionsFeature
+    {
+        None = 0,
+        Ledger = 1,
+        Guardrail = 2,
+        ToeBoard = 3,
+        VerticalBrace = 4,
+        SideBracket = 5,
+        Tie = 6,
+        Netting = 7,
+        StairGuardrail = 8,
+        BuildingSide = 9,
+        LoadingSide = 10,
+        Disabled = 11,
+    }
+
+    [Flags]
+    public enum VerticalNodeTypes
+    {
+        None = 0,
+        Ring = 1,
+        Rosette = Ring + 0,
+        Cup = 2,
+        Pocket = 4,
+        Double = 8,
+        Clamp = 16,
+    }
+
+    [Flags]
+    public enum LadderTypes
+    {
+        [Description("Vertical")]
+        Vertical = 0,
+        [Description("Inclined")]
+        Inclined = 1,
+        [Description("Hook-on")]
+        HookOn = 2,
+        [Description("Access Deck Built-in")]
+        BuiltIn = 4
+    }
+
+    [Flags]
+    public enum LadderRunAddOn
+    {
+        None = 0,
+        [Description("Side Bracket Rest Deck")]
+        SideBracket = 1,
+        [Description("Ladder Cage")]
+        LadderCage = 2,
+        [Description("Tube & Clamp Cage")]
+        TubeClampCage = 4,
+        [Description("Vertical Tube Support")]
+        VerticalTubeSupport = 8,
+        [Description("Horizontal Tube Supports")]
+        HorizontalTubeSupports = 16,
+        [Description("External Access Gate")]
+        ExternalAccessGate = 32,
+        [Description("Internal Access Gate")]
+        InternalAccessGate = 64,
+        [Description("External Ladder Bracket")]
+        ExternalLadderBracket = 128
+    }
+
+    [Flags]
+    public enum OutsideLadderAccessTypes
+    {
+        [Description("Fully Open")]
+        None = 0,
+        [Description("Swing Gate")]
+        SwingGate = 1,
+        [Description("Double Swing Gate")]
+        DoubleSwingGate = 2,
+        [Description("Full Guardrails (Closed)")]
+        Closed = 4,
+        [Description("Partially Open (No Gate)")]
+        SplitSide = 8,
+        [Description("Tube and Clamp Gate")]
+        TubeClampGate = 16,
+        [Description("Handrail Only")]
+        Handrail = 32,
+        [Description("Drop Arm")]
+        DropArmGate = 64
+    }
+    
+    [Flags]
+    public enum LayoutSides
+    {
+        None = 0,
+        [Description("T-side")]
+        T = 1,
+        [Description("L-side")]
+        L = 2,
+        [Description("B-side")]
+        B = 4,
+        [Description("R-side")]
+        R = 8
+    }
+    
+    [Flags]
+    public enum LayoutCorners
+    {
+        None = 0,
+        [Description("T/R Corner")]
+        TR = 16,
+        [Description("T/L Corner")]
+        TL = 32,
+        [Description("B/L Corner")]
+        BL = 64,
+        [Description("B/R Corner")]
+        BR = 128
+    }
+    
+    [Flags]
+    public enum LayoutPlacement
+    {
+        None = 0,
+        [Description("Inside/Left")]
+        In = 1,
+        [Description("Outside/Right")]
+        Out = 2,
+        [Description("Both Sides")]
+        Both = 3,
+        Center = 4
+    }
+
+    [Flags]
+    public enum LayoutPosition
+    {
+        None = 0,
+        Start = 1,
+        End = 2,
+        Both = 3,
+        Middle = 4
+    }
+    
+    public enum RotationOrder
+    {
+        ZYX,
+        ZXY,
+        YZX,
+        YXZ,
+        XZY,
+        XYZ
+    }
+
+    public enum RefLineJustification
+    {
+        Centered,
+        Edge,
+        Custom
+    }
+
+    public enum ToeBoardType
+    {
+        None,
+        Steel,
+        Wood,
+        Alum
+    }
+
+    [Flags]
+    public enum MetricsBayTypes
+    {
+        [Description("All Bays")]
+        AllBays = 0,
+        [Description("Regular Bays")]
+        RegularBays = 1,
+        [Description("Connector Bays")]
+        ConnectorBays = 2,
+        [Description("Cantilever Bays")]
+        CantileverBays = 4,
+        [Description("Bracket Bays")]
+        SideBrackets = 8,
+        [Description("Stair Bays")]
+        StairwayBays = 16,
+        [Description("Stair Landing Bays")]
+        StairLandingBays = 32,
+        [Description("Bays with Ladders")]
+        BaysWithLadder = 64,
+        [Description("Hanging Bays")]
+        HangingBays = 128
+    }
+
+    public enum MetricsQuantityType
+    {
+        [Description("")]
+        None = 0,
+        [Description("Total Pieces")]
+        TotalPieces = 10,
+        [Description("Total Weight")]
+        TotalWeight = 20,
+        [Description("Total Volume")]
+        TotalVolume = 30,
+        [Description("Total Leg Length")]
+        TotalLegLength = 40,
+        [Description("Total Decking Area")]
+        TotalDeckingArea = 50,
+        [Description("Working Surface Area")]
+        WorkingSurfaceArea = 60,
+        [Description("External Surface Area")]
+        ExternalSurfaceArea = 70,
+        [Description("Highest Elevation")]
+        MaxElevation = 80,
+        [Description("Tallest Bay Height")]
+        MaxBayHeight = 81,
+        [Description("Lowest Elevation")]
+        MinElevation = 82,
+        [Description("Scaffold Height")]
+        ScaffoldHeight = 83,
+        [Description("Longest Vertical Length")]
+        MaxLegLength = 90,
+        [Description("Total Vertical Ladder Length")]
+        TotalVerticalLadderLength = 100,
+        [Description("Total Stair-tower Height")]
+        TotalStairTowerHeight = 110,
+        [Description("Total Linear Bay Length")]
+        TotalBayLength = 120,
+        [Description("Total Linear Level Length")]
+        TotalLevelLength = 130,
+        [Description("Total Linear Deck Level Length")]
+        TotalDeckLength = 140,
+        [Description("Total Toe-board Length")]
+        TotalToeBoardLength = 141,
+        [Description("Total Plank Length")]
+        TotalPlankLength = 142,
+        [Description("Total Netting Area")]
+        TotalNettingArea = 150,
+        [Description("Total Number of Bays")]
+        TotalBays = 160,
+        [Description("Total Number of Levels")]
+        TotalLevels = 170,
+        [Description("Total Number of Planked Levels")]
+        TotalPlankedLevels = 180
+    }
+
+    public enum PlanBraceConfig
+    {
+        None = 0,
+        [Description("Only at Tie Points")]
+        OnlyAtTiePoints = 1,
+        [Description("Entire Tie Level")]
+        EntireTieLevel = 2
+    }
+
+    public enum PartGroups
+    {
+        None = 0,
+        CustomObject = 1,
+        Netting = 2,
+        Clamp = 3,
+        SillBoard = 4,
+        BasePlate = 5,
+        Tube = 10,
+        PushPullTie = 20,
+        LoadingGate = 30,
+        Horizontal = 100,
+        Brace = 200,
+        FaceBrace = Brace + 1,
+        PlanBrace = Brace + 2,
+        DeckingPart = 300,
+        Plank = DeckingPart + 1,
+        ToeBoard = DeckingPart + 2,
+        CornerDeck = DeckingPart + 3,
+        LiftOffLock = DeckingPart + 4,
+        StairPart = 400,
+        Staircase = StairPart + 1,
+        StairStringer = StairPart + 2,
+        StairTread = StairPart + 3,
+        StairHandrail = StairPart + 4,
+        StairRestDeck = StairPart + 5,
+        LadderAccessPart = 500,
+        Ladder = LadderAccessPart + 1,
+        LadderBracket = LadderAccessPart + 2,
+        LadderCage = LadderAccessPart + 3,
+        SwingGate = LadderAccessPart + 4,
+        VerticalPart = 600,
+        VerticalPost = VerticalPart + 1,
+        VerticalAccess = VerticalPart + 2,
+        BaseJack = VerticalPart + 3,
+        ShoringHeader = VerticalPart + 4,
+        Caster = VerticalPart + 5,
+        BeamRider = VerticalPart + 6,
+        BoilerPart = 700,
+        BoilerBaseBeam = BoilerPart + 1,
+        BoilerSupportFrame = BoilerPart + 2,
+        BoilerThroatHeader = BoilerPart + 3,
+        BoilerSupportChair = BoilerPart + 4,
+        BuildingPart = 1000,
+        BuildingPartGroup = 1100,
+        PartGroup = 10000,
+        PartMod = 20000
+    }
+
+    public enum VerticalAlignment
+    {
+        None = 0,
+        Top,
+        Bottom,
+        Middle = 4
+    }
+
+    public enum TieType
+    {
+        None = 0,
+        [Description("Push/Pull Tie")]
+        PushPull = 1,
+        [Description("Column Tie")]
+        Column = 2,
+        [Description("Window Tie")]
+        Window = 4,
+        [Description("Reveal Tie")]
+        Reveal = 8,
+        [Description("Butt-wall")]
+        ButtWall = 16,
+    }
+
+    public enum UnitSystem
+    {
+        Metric,
+        US
+    }
+
+    public enum UnitType
+    {
+        Distance,
+        Time,
+        Mass,
+        Force,
+        Temperature,
+        Angle,
+        Pressure,
+        Volume,
+        Area,
+        Power,
+        Money,
+        UnitLess = -1
+    }
+}

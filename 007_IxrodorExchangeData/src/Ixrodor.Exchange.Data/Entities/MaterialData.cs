@@ -1,0 +1,70 @@
+using System;
+using System.Collections.Generic;
+
+using LiteDB;
+
+using Ixrodor.Exchange.Core;
+
+namespace Ixrodor.Exchange.Data.Entities
+{
+    public class MaterialData : DbEntityBase
+    {
+        public String partNo { get; set; }
+
+        public String description { get; set; }
+
+        public Double? weight { get; set; }
+
+        public Double? density { get; set; }
+
+        public Int32? color { get; set; }
+
+        public MaterialGroup? materialGroup { get; set; }
+
+        public SystemTypes? systemType { get; set; }
+
+        public String manufacturer { get; set; }
+    }
+
+    public class MaterialQuantityData : DbEntityBase
+    {
+        public ObjectId materialId { get; set; }
+
+        public Boolean? active { get; set; }
+
+        public String label { get; set; }
+
+        public TransformData transform { get; set; }
+
+        public Int32? count { get; set; }
+
+        public List<CustomPropertyData> customOptions { get; set; }
+    }
+
+    public class MetricsQuantityData : DbEntityBase
+    {
+        public String name { get; set; }
+
+        public String description { get; set; }
+
+        public Double? unitValue { get; set; }
+
+        public Double? baseValue { get; set; }
+
+        public String unitSymbol { get; set; }
+
+        public UnitType? unitType { get; set; }
+
+        public MetricsQuantityType? metricsType { get; set; }
+
+        public MetricsBayTypes? bayType { get; set; }
+
+        public BayBaseTarget? baseLimit { get; set; }
+
+        public BayTopTarget? topLimit { get; set; }
+
+        public Boolean? userAdded { get; set; }
+
+        public String workPhase { get; set; }
+    }
+}

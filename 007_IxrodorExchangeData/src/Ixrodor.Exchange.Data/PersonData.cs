@@ -1,0 +1,19 @@
+using Ixrodor.Exchange.Core;
+
+namespace Ixrodor.Exchange.Data.Entities
+{
+	public class PersonData : EntityBase
+	{
+		#region Public properties
+		public PersonTypes? personType { get; set; }
+		public string name { get; set; }
+		public string description { get; set; }
+		public string title { get; set; }
+		public string firstName { get; set; }
+		public string middleName { get; set; }
+		public string lastName { get; set; }
+		public string employeeNo { get; set; }
+		public AddressData address { get; set; }
+		#endregion
+	}
+}
