@@ -10,7 +10,7 @@ namespace Ixrodor.Designer.Data
 
         public PlankedBays? plankedBays { set; get; }
 
-        public Dictionary<PlankType, FxValue> edgeOffsets;
+        public Dictionary<PlankType, FxValue> edgeOffsets { set; get; }
 
         public string groupTag { set; get; }
 

@@ -9,11 +9,13 @@ namespace Ixrodor.Designer.Data
 {
     public static class LiteDbManager
     {
-        static readonly string rootFolder = System.Environment.GetFolderPath(Environment.SpecialFolder.CommonDocuments);
+        static readonly string commonDocuments = System.Environment.GetFolderPath(Environment.SpecialFolder.CommonDocuments);
+        // CommonDocuments is empty off Windows: the user's documents folder stands in for it there
+        static readonly string rootFolder = commonDocuments.IsNullOrEmpty() ? Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments) : commonDocuments;
         /// <summary>
         /// We want the app folder name to be F:\Users\Public\Documents\Ixrodor Designer. 
         /// </summary>
-        public static readonly string AppFolderName = "Ixrodor Designer\\";
+        public static readonly string AppFolderName = "Ixrodor Designer";
         public static readonly string AppDataFolder = Path.Combine(rootFolder, AppFolderName);
         public const string DbFileExtension = "addb";
         internal static string MasterDbFileName = "DesignerMaster." + DbFileExtension;
@@ -28,7 +30,7 @@ namespace Ixrodor.Designer.Data
         {
             get
             {
-                string folder = CustomMasterDbFolder.IsNullOrEmpty() ? AppDataFolder + "Data\\"
+                string folder = CustomMasterDbFolder.IsNullOrEmpty() ? Path.Combine(AppDataFolder, "Data")
                : CustomMasterDbFolder;
                 Directory.CreateDirectory(folder);
                 return folder;
@@ -42,7 +44,7 @@ namespace Ixrodor.Designer.Data
         {
             get
             {
-                string folder = UserDataBackupFolder.IsNullOrEmpty() ? AppDataFolder + "Database Backups\\"
+                string folder = UserDataBackupFolder.IsNullOrEmpty() ? Path.Combine(AppDataFolder, "Database Backups")
                : UserDataBackupFolder;
                 Directory.CreateDirectory(folder);
                 return folder;

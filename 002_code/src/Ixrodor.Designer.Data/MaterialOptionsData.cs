@@ -144,7 +144,7 @@ namespace Ixrodor.Designer.Data
         
         public VerticalType? VerticalType
         {
-            get => GetValue<VerticalType?>(nameof(VerticalType));
+            get => GetEnumValue<VerticalType>(nameof(VerticalType));
             set => SetOption(nameof(VerticalType), value);
         }
         

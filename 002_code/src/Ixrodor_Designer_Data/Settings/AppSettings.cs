@@ -32,10 +32,10 @@ namespace Ixrodor.Designer
         public static readonly string ProductName = "Ixrodor Designer";
 
         //implemented properties
-        public static string SettingsFolderPath { get; set; } = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + $@"\Avontus\Designer\";
+        public static string SettingsFolderPath { get; set; } = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Avontus", "Designer");
         private AppSettings()
         {
-            IsMetric = new RegionInfo(CultureInfo.CurrentCulture.LCID).IsMetric; 
+            IsMetric = RegionInfo.CurrentRegion.IsMetric; 
         }
 
         public static bool IsMetric { get; set; }

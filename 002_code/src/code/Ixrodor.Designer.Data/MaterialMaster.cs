@@ -207,7 +207,7 @@ namespace Ixrodor.Designer.Data
 
         private static FxValue GetHypotenuse(FxValue width, FxValue height)
         {
-            return MathLib.Hypotenuse(width.Result(), height.Result()).ToFxValue();
+            return MathLib.Hypotenuse(width.Result(0), height.Result(0)).ToFxValue();
         }
     }
 }

@@ -6,6 +6,7 @@ using Ixrodor.Designer.Core;
 using Ixrodor.Exchange.Core;
 using LiteDB;
 using NLog;
+using Materials = Ixrodor.Exchange.Core.Materials;
 
 namespace Ixrodor.Designer.Data {
     public partial class MaterialMaster {

@@ -74,9 +74,9 @@ namespace Ixrodor.Designer.Data
                 return (T)option.value;
 
             if (option.value.GetType().IsValueType || option.value is string)
-                return (T)Convert.ChangeType(option.value, typeof(T));
+                return (T)Convert.ChangeType(option.value, Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T));
 
-            return Json.Deserialize<T>(option.value.ToString());
+            return Json.Deserialize<T>(Json.Serialize(option.value));
         }
 
         public T? GetEnumValue<T>(string key) where T : struct
