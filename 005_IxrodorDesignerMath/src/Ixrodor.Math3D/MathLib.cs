@@ -40,6 +40,8 @@ namespace Ixrodor.Designer.Math3D
         public const double _10mm = _1mm * 10;
         public const double _25mm = _10mm * 2.5;
         public const double _50mm = _25mm * 2;
+        public const double Pi = Math.PI;
+        public const double PIOver2 = Math.PI / 2;
 
         #endregion
 
@@ -503,6 +505,8 @@ namespace Ixrodor.Designer.Math3D
         public static int Clamp(this int v, int min, int max) => v.Min(max).Max(min);
 
         public static int RoundBy(this int x, int divisor) => RoundBy(x, divisor: (double)divisor).ToInt();
+
+        public static double DegreesToRadians(this double degrees) => degrees * Angles.DegToRad;
 
         public static double Hypotenuse(double w, double h) => Math.Sqrt(w.Pow(2) + h.Pow(2));
 

@@ -38,14 +38,19 @@ namespace Ixrodor.Designer.Math3D
             
             Points = new List<Vector2>(points.Take(numSides + 1));
             
-            if(Points.Count <= numSides)
+            if(Points.Count < numSides)
             {
                 throw new ArgumentException($"Unable to construct a {numSides}-sided polygon from provided points");
             }
 
-            if(Points.Count == numSides && Points.First() != Points.Last())
+            if(Points.Count == numSides && Points.First() == Points.Last())
             {
                 throw new ArgumentException($"Unable to construct a {numSides}-sided polygon from provided points");
+            }
+
+            if(Points.Count == numSides)
+            {
+                Points.Add(Points.First());
             }
             
             Segments = new List<Segment2>();
