@@ -761,6 +761,13 @@ namespace Ixrodor.Exchange.Core
     public enum LayoutSides
     {
         None = 0,
+        // the newer names first: ToString of a [Flags] enum gives the name declared last, so the older names stay in stored data
+        Front = T,
+        Left = L,
+        Back = B,
+        Right = R,
+        Top = T,
+        Bottom = B,
         [Description("T-side")]
         T = 1,
         [Description("L-side")]
@@ -775,6 +782,11 @@ namespace Ixrodor.Exchange.Core
     public enum LayoutCorners
     {
         None = 0,
+        // the newer names first: ToString of a [Flags] enum gives the name declared last, so the older names stay in stored data
+        TopRight = TR,
+        TopLeft = TL,
+        BottomLeft = BL,
+        BottomRight = BR,
         [Description("T/R Corner")]
         TR = 16,
         [Description("T/L Corner")]
@@ -789,6 +801,9 @@ namespace Ixrodor.Exchange.Core
     public enum LayoutPlacement
     {
         None = 0,
+        // the newer names first: ToString of a [Flags] enum gives the name declared last, so the older names stay in stored data
+        Start = In,
+        End = Out,
         [Description("Inside/Left")]
         In = 1,
         [Description("Outside/Right")]
@@ -1008,6 +1023,7 @@ namespace Ixrodor.Exchange.Core
         Area,
         Power,
         Money,
-        UnitLess = -1
+        UnitLess = -1,
+        Weight = Mass
     }
 }

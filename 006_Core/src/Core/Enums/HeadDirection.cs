@@ -8,6 +8,9 @@ namespace Ixrodor.Exchange.Core
         Forward = 0,
         [Description("Backward")]
         Backward = 1,
-        Alternate = 2
+        Alternate = 2,
+        Start = Forward,
+        End = Backward,
+        Both = Alternate
     }
 }

@@ -5,6 +5,7 @@ namespace Ixrodor.Exchange.Core
         None = 0,
         Left = 1, //Front
         Right = 2, //Back
-        Middle = 4
+        Middle = 4,
+        Center = Middle
     }
 }

@@ -226,7 +226,7 @@ namespace Ixrodor.Exchange.Core
         }
 
 
-        public static MeasureUnit? GetBaseUnit(string symbolOrName)
+        public static MeasureUnit? GetBaseUnit(this string symbolOrName)
         {
             if (symbolOrName.IsNullOrWhiteSpace())
                 return null;
@@ -239,7 +239,7 @@ namespace Ixrodor.Exchange.Core
             return GetBaseUnit(unit.Value.UnitType);
         }
 
-        public static string GetBaseUnitSymbol(string symbolOrName)
+        public static string GetBaseUnitSymbol(this string symbolOrName)
         {
             if (symbolOrName.IsNullOrWhiteSpace())
                 return null;
@@ -252,7 +252,7 @@ namespace Ixrodor.Exchange.Core
             return BaseUnits[unit.Value.UnitType];
         }
 
-        public static UnitType? GetUnitType(string symbolOrName)
+        public static UnitType? GetUnitType(this string symbolOrName)
         {
             if (symbolOrName.IsNullOrWhiteSpace())
                 return null;

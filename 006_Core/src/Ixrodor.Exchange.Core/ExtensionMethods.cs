@@ -1,0 +1,143 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+
+namespace Ixrodor.Exchange.Core
+{
+    public static class ExtensionMethods
+    {
+        #region String
+
+        public static bool IsNullOrEmpty(this string value)
+        {
+            return string.IsNullOrEmpty(value);
+        }
+
+        public static bool IsNullOrWhiteSpace(this string value)
+        {
+            return string.IsNullOrWhiteSpace(value);
+        }
+
+        public static bool IsEqual(this string value, string other, bool ignoreCase = false, bool trim = false)
+        {
+            if (trim)
+            {
+                value = value?.Trim();
+                other = other?.Trim();
+            }
+
+            return string.Equals(value, other, ignoreCase ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal);
+        }
+
+        public static bool HasString(this string str, string value, bool ignoreCase = false, bool trim = false)
+        {
+            if (str == null || value == null)
+                return false;
+
+            if (trim)
+            {
+                str = str.Trim();
+                value = value.Trim();
+            }
+
+            return str.IndexOf(value, ignoreCase ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal) >= 0;
+        }
+
+        /// <summary>
+        /// Converts the text to T; returns null when it cannot be converted.
+        /// </summary>
+        public static T? Parse<T>(this string value) where T : struct
+        {
+            if (value.IsNullOrWhiteSpace())
+                return null;
+
+            try
+            {
+                return (T)TypeDescriptor.GetConverter(typeof(T)).ConvertFromString(value);
+            }
+            catch
+            {
+                return null;
+            }
+        }
+
+        public static string ToStringOrNull(this object value)
+        {
+            return value?.ToString();
+        }
+
+        public static string Left(this string value, int length)
+        {
+            if (value == null || value.Length <= length)
+                return value;
+
+            return value.Substring(0, length);
+        }
+
+        public static string Right(this string value, int length)
+        {
+            if (value == null || value.Length <= length)
+                return value;
+
+            return value.Substring(value.Length - length);
+        }
+
+        #endregion
+
+        #region Collections
+
+        public static bool IsNullOrEmpty<T>(this IEnumerable<T> source)
+        {
+            return source == null || !source.Any();
+        }
+
+        public static IEnumerable<T> FilterNulls<T>(this IEnumerable<T> source)
+        {
+            return source.Where(x => x != null);
+        }
+
+        public static T GetFirst<T>(this IEnumerable<T> source, Func<T, bool> predicate = null)
+        {
+            if (source == null)
+                return default(T);
+
+            return predicate == null ? source.FirstOrDefault() : source.FirstOrDefault(predicate);
+        }
+
+        public static List<T> ToList<T>(this (T, T) tuple)
+        {
+            return new List<T> { tuple.Item1, tuple.Item2 };
+        }
+
+        public static V? GetValueOrNull<K, V>(this IDictionary<K, V> dictionary, K key) where V : struct
+        {
+            V value;
+            if (dictionary.TryGetValue(key, out value))
+                return value;
+
+            return null;
+        }
+
+        /// <summary>
+        /// Sets the value of the key; a null value removes the key.
+        /// </summary>
+        public static void SetValue<K, V>(this IDictionary<K, V> dictionary, K key, V? value) where V : struct
+        {
+            if (value.HasValue)
+                dictionary[key] = value.Value;
+            else
+                dictionary.Remove(key);
+        }
+
+        public static void SetValue<K, V>(this IDictionary<K, V> dictionary, K key, V value) where V : class
+        {
+            if (value != null)
+                dictionary[key] = value;
+            else
+                dictionary.Remove(key);
+        }
+
+        #endregion
+    }
+}
