@@ -5,7 +5,7 @@ namespace Ixrodor.Exchange.Core
 {
     public static class JsonHelper
     {
-        public static string Serialize(object value, JsonSerializerSettings settings = null, params JsonConverter[] converters)
+        public static string Serialize(this object value, JsonSerializerSettings settings = null, params JsonConverter[] converters)
         {
             var serializer = Create(settings, converters);
             using (var writer = new StringWriter())
@@ -15,7 +15,7 @@ namespace Ixrodor.Exchange.Core
             }
         }
 
-        public static T Deserialize<T>(string json, JsonSerializerSettings settings = null, params JsonConverter[] converters)
+        public static T Deserialize<T>(this string json, JsonSerializerSettings settings = null, params JsonConverter[] converters)
         {
             var serializer = Create(settings, converters);
             using (var reader = new JsonTextReader(new StringReader(json)))
