@@ -62,6 +62,6 @@ namespace Ixrodor.Designer.Core
 		/// <summary>
 		/// Directory for logs
 		/// </summary>
-		public static string LogFilesPath { get; set; } = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Ixrodor\\Designer\\Log Files\\");
+		public static string LogFilesPath { get; set; } = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Ixrodor", "Designer", "Log Files");
 	}
 }

@@ -217,7 +217,7 @@ namespace Ixrodor.Designer.Core
             if (sides == LayoutSides.None)
                 return new List<LayoutSides>();
 
-            return sides.GetFlags().ToList();
+            return sides.GetFlags<LayoutSides>().ToList();
         }
 
         public static List<LayoutCorners> ToList(this LayoutCorners corners)
@@ -225,7 +225,7 @@ namespace Ixrodor.Designer.Core
             if (corners == LayoutCorners.None)
                 return new List<LayoutCorners>();
 
-            return corners.GetFlags().ToList();
+            return corners.GetFlags<LayoutCorners>().ToList();
         }
 
         public static LayoutSides AddSides(this LayoutSides value, LayoutSides sidesToAdd)
@@ -332,14 +332,14 @@ namespace Ixrodor.Designer.Core
 
             LayoutSides sides = LayoutSides.None;
 
-            foreach (var x in direction.GetFlags())
+            foreach (var x in direction.GetFlags<Directions3d>())
             {
                 switch (x)
                 {
                     case Directions3d.Up:
                     case Directions3d.Down: break;
                     default:
-                        sides = sides.AddFlag(x);
+                        sides = sides.AddFlag((LayoutSides)x);
                         break;
                 }
             }
@@ -351,8 +351,8 @@ namespace Ixrodor.Designer.Core
         {
             Directions3d direction = Directions3d.None;
 
-            foreach (var x in side.GetFlags())
-                direction = direction.AddFlag(x);
+            foreach (var x in side.GetFlags<LayoutSides>())
+                direction = direction.AddFlag((Directions3d)x);
 
             return direction;
         }
@@ -373,7 +373,7 @@ namespace Ixrodor.Designer.Core
             if (directions == Directions3d.None)
                 return new List<Directions3d>();
 
-            return directions.GetFlags().ToList();
+            return directions.GetFlags<Directions3d>().ToList();
         }
         #endregion
 
