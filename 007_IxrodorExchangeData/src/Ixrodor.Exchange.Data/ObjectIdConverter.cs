@@ -3,6 +3,9 @@ using System;
 using LiteDB;
 
 using Newtonsoft.Json;
+using JsonReader = Newtonsoft.Json.JsonReader;
+using JsonWriter = Newtonsoft.Json.JsonWriter;
+using JsonSerializer = Newtonsoft.Json.JsonSerializer;
 
 namespace Ixrodor.Exchange.Data
 {

@@ -108,7 +108,7 @@ namespace Ixrodor.Exchange.Library
                     var priority = XmlHelper.GetChildElementValue<int>(xMat, "Priority");
                     if (priority.HasValue)
                     {
-                        mat.customOptions.Add(CustomPropertyData.Create("Priority", priority));
+                        mat.customOptions = new List<CustomPropertyData> { CustomPropertyData.Create("Priority", priority) };
                     }
 
 

@@ -1,0 +1,11 @@
+using LiteDB;
+
+namespace Ixrodor.Exchange.Library.Base
+{
+    public interface IEntityModel
+    {
+        ObjectId Id { get; set; }
+
+        ObjectId ParentId { get; set; }
+    }
+}
