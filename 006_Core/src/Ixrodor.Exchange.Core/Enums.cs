@@ -384,6 +384,9 @@ namespace Ixrodor.Exchange.Core
         Desktop = 1024,
         Mobile = 2048,
         Web = 4096,
+        Autodesk = 128,
+        Tekla = 256,
+        CloudServices = 512,
     }
 
     public enum VesselCapType
@@ -590,6 +593,7 @@ namespace Ixrodor.Exchange.Core
         All = 1000,
         [Description("Internal")]
         Internal = 2000,
+        Other = Others,
     }
 
     [Flags]
@@ -920,7 +924,30 @@ namespace Ixrodor.Exchange.Core
         [Description("Total Number of Levels")]
         TotalLevels = 170,
         [Description("Total Number of Planked Levels")]
-        TotalPlankedLevels = 180
+        TotalPlankedLevels = 180,
+        [Description("Total Weight")]
+        Weight = TotalWeight,
+        Workpack = 1000,
+        Files = 1001,
+        Hours = 1002,
+        Length = 1003,
+        Distance = 1004,
+        Height = 1005,
+        Count = 1006,
+        Effort = 1007,
+        CumulativeEffort = 1008,
+        Value = 1009,
+        EarnedValue = 1010,
+        Production = 1011,
+        CumulativeProduction = 1012,
+        HoursRemaining = 1013,
+        Points = 1014,
+        EarnedPoints = 1015,
+        RemainingPoints = 1016,
+        HoursPerUnit = 1017,
+        BayFabAuthorized = 1018,
+        BayErectionAuthorized = 1019,
+        ChangeOrders = 1020,
     }
 
     public enum PlanBraceConfig
@@ -978,7 +1005,8 @@ namespace Ixrodor.Exchange.Core
         BuildingPart = 1000,
         BuildingPartGroup = 1100,
         PartGroup = 10000,
-        PartMod = 20000
+        PartMod = 20000,
+        Building = BuildingPart,
     }
 
     public enum VerticalAlignment
@@ -1024,6 +1052,11 @@ namespace Ixrodor.Exchange.Core
         Power,
         Money,
         UnitLess = -1,
-        Weight = Mass
+        Weight = Mass,
+        None = UnitLess,
+        Meters = Distance,
+        Feet = 101,
+        Inches = 102,
+        FilesQty = 110,
     }
 }

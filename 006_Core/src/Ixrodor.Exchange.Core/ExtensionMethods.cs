@@ -62,6 +62,24 @@ namespace Ixrodor.Exchange.Core
             }
         }
 
+        /// <summary>
+        /// Converts the text to T (e.g. Version); returns default(T) when it cannot be converted.
+        /// </summary>
+        public static T TryParse<T>(this string value)
+        {
+            if (value.IsNullOrWhiteSpace())
+                return default(T);
+
+            try
+            {
+                return (T)TypeDescriptor.GetConverter(typeof(T)).ConvertFromString(value);
+            }
+            catch
+            {
+                return default(T);
+            }
+        }
+
         public static string ToStringOrNull(this object value)
         {
             return value?.ToString();

@@ -21,5 +21,7 @@ namespace Ixrodor.Exchange.Core
         [JsonIgnore] public T X => x.GetValueOrDefault();
         [JsonIgnore] public T Y => y.GetValueOrDefault();
         [JsonIgnore] public T Z => z.GetValueOrDefault();
+
+        public ValueSet3<T> WithZ(T? z) => new ValueSet3<T>(x, y, z);
     }
 }

@@ -145,7 +145,7 @@ namespace Ixrodor.Exchange.Library
             if (prop.Value.GetType().BaseType == typeof(Enum))
                 return (T)prop.Value;
 
-            return prop.Value.NullEnumParse<T>();
+            return EnumExtentions.NullEnumParse<T>(prop.Value);
         }
 
         /// <summary>

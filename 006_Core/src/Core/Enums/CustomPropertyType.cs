@@ -16,7 +16,10 @@ namespace Ixrodor.Exchange.Core
         CSV = 4,
         Json = 5,
 
-        Binary = 6
+        Binary = 6,
+
+        EnumChoice = Enum,
+        Distance = 7
 
     }
 }

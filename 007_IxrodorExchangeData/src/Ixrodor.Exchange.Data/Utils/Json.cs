@@ -10,7 +10,7 @@ namespace Ixrodor.Exchange.Data.Utils
     {
         public static String Serialize<T>(T value)
         {
-            return JsonHelper.Serialize(value, null, new ObjectIdConverter());
+            return JsonHelper.Serialize(value, new JsonSerializerSettings { NullValueHandling = NullValueHandling.Ignore }, new ObjectIdConverter());
         }
 
         public static T Deserialize<T>(String json)
