@@ -1,5 +1,4 @@
 using System;
-using LiteDB;
 using Newtonsoft.Json;
 
 namespace Ixrodor.Designer.Data
@@ -9,12 +8,12 @@ namespace Ixrodor.Designer.Data
     /// </summary>
     public class ObjectIdConverter : JsonConverter
     {
-        public override bool CanConvert(Type objectType) => objectType == typeof(ObjectId);
+        public override bool CanConvert(Type objectType) => objectType == typeof(LiteDB.ObjectId);
 
         public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
         {
             var value = reader.Value as string;
-            return string.IsNullOrEmpty(value) ? null : new ObjectId(value);
+            return string.IsNullOrEmpty(value) ? null : new LiteDB.ObjectId(value);
         }
 
         public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)

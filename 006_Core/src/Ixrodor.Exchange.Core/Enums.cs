@@ -109,11 +109,14 @@ namespace Ixrodor.Exchange.Core
         [Flags]
         public enum BracketType
         {
+            // the newer names first: ToString of a [Flags] enum gives the name declared last, so the older names stay in stored data
+            Standard = None,
             None = 0,
             NoSpigot = 1, // Material lacks option for spigot-support
             Ledger = 2,   // Ties into a ledger (and its spigot-pin)
             NoTipNode = 3, // Material lacks a Tip-limb
-			TieBar = 4
+			TieBar = 4,
+            CwBptFb = 5,
         }
 
         [Flags]
@@ -152,6 +155,11 @@ namespace Ixrodor.Exchange.Core
             HandrailPost = 6,
             DeckAdaptor = 7,
             SupportSpigot = 8,
+            Access = 9,
+            DeckAdapter = DeckAdaptor,
+            GuardrailPostClamped = ClampedHandrailPost,
+            GuardrailStandard = GuardrailPost,
+            Trim = TrimStandard,
         }
 
         [Flags]
@@ -161,7 +169,8 @@ namespace Ixrodor.Exchange.Core
             Ledger = 1,
             Transom = 2,
             GapDeck = 8,
-            GapCover = 16
+            GapCover = 16,
+            SeeSpec = 32,
         }
 
         [Flags]
@@ -174,6 +183,7 @@ namespace Ixrodor.Exchange.Core
             StairUnit = 8,
             ModularTreads = StairUnit + 8,
             DoubleUnit = 32,
+            Stretcher = 64,
         }
 
         [Flags]
@@ -187,6 +197,15 @@ namespace Ixrodor.Exchange.Core
             LandingDeck = 16,
             ChildSafe = 32,
             Attached = 64,
+            Aluminum3board = 128,
+            AluminumTube1 = 256,
+            AluminumTube2 = 512,
+            DefaultStair = 1024,
+            IntermediateRail = 2048,
+            LadderEndHand = 4096,
+            LandingRailPlatformBased = 8192,
+            LeftNonAdjust = 16384,
+            OneSide = 32768,
         }
 
         [Flags]
@@ -199,6 +218,10 @@ namespace Ixrodor.Exchange.Core
             Mesh = 8,
             Advanced = 16,
             Lattice = 32,
+            HasCouplingPins = 64,
+            IsStair = 128,
+            IsThreeBoard = 256,
+            IsThreeBoardStair = IsThreeBoard | IsStair,
         }
 
         [Flags]
@@ -271,6 +294,7 @@ namespace Ixrodor.Exchange.Core
             Truss = 3,
             LadderBeam = 4,
             LoadingBay = 5,
+            NotInUse = None,
         }
 
         public enum ConstructMaterial
@@ -279,7 +303,10 @@ namespace Ixrodor.Exchange.Core
             Steel = 1,
             Wood = 2,
             [Description("Aluminum")]
-            Alum = 3
+            Alum = 3,
+            Aluminum = Alum,
+            Aluminium = Alum,
+            Composite = 4,
         }
 
         public enum SectionType
@@ -326,6 +353,13 @@ namespace Ixrodor.Exchange.Core
         DiagonalPlusGuardrail = DiagonalBrace + StandardGuardrail,
         [Description("Stair Handrail + Guardrails")]
         HandrailPlusGuardrail = StairHandrail + StandardGuardrail,
+        CwHd48 = 64,
+        DefaultStair = 128,
+        LadderEndHand = 256,
+        OneSide = 512,
+        SpigotOut = 1024,
+        SwingingCE = 2048,
+        TwoSidesDrawLanding = 4096,
     }
 
     [Flags]
@@ -347,7 +381,8 @@ namespace Ixrodor.Exchange.Core
         [Description("Steel Battens")]
         SteelBattens = 64,
         [Description("Plywood Sheet")]
-        Plywood = 128
+        Plywood = 128,
+        TrapDoor = 256,
     }
 
     [Flags]
@@ -594,11 +629,138 @@ namespace Ixrodor.Exchange.Core
         [Description("Internal")]
         Internal = 2000,
         Other = Others,
+        // names of the stock material catalogue (MaterialMaster)
+        AccessoriesBracing = FixedBraces,
+        AccessoriesSideBrackets = SideBrackets,
+        AlumTube = AlumTubes,
+        AluminumDecks = AllAluminumDecks,
+        AluminumPlywoodDecks = AlumPlywoodDecks,
+        AluminumReturnProfile = BeamsAlum,
+        AluminumStringer = StringerBeamsAlum,
+        AluminumWoodDecks = AllAluminumDecks,
+        BasePlate = BasePlates,
+        BoilerBase = BoilerBaseBeam,
+        BoilerFL = BoilerSaddleBrace,
+        BoilerSpringJack = BoilerSupportChair,
+        BoilerTrussHeader = BoilerThroatHeader,
+        Bracket = SideBrackets,
+        BridgingLedger = BridgingBeams,
+        Caster = CasterWheels,
+        CasterJack = AdjCasters,
+        ClampsForBeamRiders = BeamRiders,
+        ClampsForBracing = ClampBraces,
+        CornerInfill = CornerDecks,
+        CouplersAndCastersRamscape = LadderSwingGates,
+        DropPin = FixCasters,
+        FaceBraces = FixedBraces,
+        FlipBracket = SideBrackets,
+        FrameTransom = Transoms,
+        Gate = LadderSwingGates,
+        Girders = BeamsSteel,
+        GuardrailAttachments = FrameGuardrails,
+        GuardrailCalifornia = CalGuardrails,
+        GuardrailsCalifornia = CalGuardrails,
+        HopDownBracket = SideBrackets,
+        HorizontalBracing = HorizontalBraces,
+        Horizontals = Ledgers,
+        IntermediateTransoms = MidTransoms,
+        InventoryMaterial = Netting,
+        Jack = ScrewJacks,
+        Ladder = LaddersSingleAlum,
+        LadderAccessTransom = Transoms,
+        LadderBay_Group = LoadingBayGates,
+        LadderBeamSteel = LadderBeams,
+        LadderBracket = LadderBrackets,
+        LadderCage = LadderCages,
+        LadderCoupler = ClampsLadder,
+        Ladders = LaddersSteel,
+        Ledger = Ledgers,
+        LedgerStandard = Ledgers,
+        LedgersDouble = DoubleLedgers,
+        LoadingBayGate = LoadingBayGates,
+        MeshGuard = MeshGuards,
+        MidTransom = TransomsLedgerToDeck,
+        MidTransomLedgerDecks = TransomsLedgerToDeck,
+        Modular = Transoms,
+        ModularLadderKit = LadderBrackets,
+        ModularStair = CompactStairs,
+        ModularStairHandrail = StairHandrails,
+        ModularStairLanding = StairLandingDecks,
+        ModularStairUnits = StairwayUnits,
+        ModularStringer = StairStringers,
+        MudSill = SillBoards,
+        None = Others,
+        NormalBeamClamp = ClampsBeam,
+        Plank = WoodPlanks,
+        Plank_Group = SteelPlanks,
+        Planks = SteelPlanks,
+        PlywoodDecks = AlumPlywoodDecks,
+        ReturnTransom = Transoms,
+        SL_StandardTube = VerticalsSpigotless,
+        ScrewJack = ScrewJacks,
+        ShearBrace_Group = FixedBraces,
+        SideBracketExtensions = SideBrackets,
+        SoleBoard = SillBoards,
+        StairLandings = StairLandingDecks,
+        StairStetcher = StairwayUnits,
+        StairTread = StairTreads,
+        StairUnits = StairwayUnits,
+        Stairs = StairwayUnits,
+        StairsAluminum = StairwayUnits,
+        StairsGuardrails = StairHandrails,
+        StandardTreadlessTube = VerticalsTopper,
+        StandardTrimBoard = VerticalsAccess,
+        StandardTube = Verticals,
+        SteelBattenMetal = SteelBattens,
+        SteelBoard = SteelPlanks,
+        SteelLadder = LaddersSteel,
+        SteelTube = SteelTubes,
+        SteelTubeNonFabricated = SteelTubes,
+        Stringers = StairStringers,
+        SwingGate = LadderSwingArmGates,
+        SwingGates = LadderSwingGates,
+        SwivelJack = SwivelScrewJacks,
+        SwivelWeatherJack = SwivelScrewJacks,
+        SwivelWedgeClamp = ClampsSwivel,
+        TieBar = TieBars,
+        TimberLadder = LaddersTimber,
+        TimberPlank = WoodPlanks,
+        ToeBoard = SteelToeboards,
+        ToeBoard_Group = SteelToeboards,
+        ToeBoard_Wood_Group = WoodToeboards,
+        Toeboard = WoodToeboards,
+        ToeboardAluminum = AlumToeboards,
+        ToeboardStandard = SteelToeboards,
+        Toeboards = SteelToeboards,
+        Transom_Group = MidTransoms,
+        Treads = StairTreads,
+        TrussBeams = Trusses,
+        Tube_Group = Ledgers,
+        VPWithSpigot = Verticals,
+        VPWithoutSpigot = VerticalsSpigotless,
+        VarFrameBrace = FixedBraces,
+        VerticalLadders = LaddersHookOnVertical,
+        VerticalSpigotless = VerticalsSpigotless,
+        VerticalSupportPosts = BaseCollars,
+        WeatherCap = ScrewJacks,
+        WedgeClamp = ClampsRightAngle,
+        GenericMaterial = 3001,
+        GuardrailPosts = 3002,
+        ToeBoardClip = 3003,
+        TrapDoorTransoms = 3004,
     }
 
     [Flags]
     public enum SystemTypes
     {
+        // the newer names first: ToString of a [Flags] enum gives the name declared last, so the older names stay in stored data
+        None = All,
+        Cup = CUP,
+        CupLock = CUP,
+        Ring = RING,
+        Ringlock = RING,
+        Kwikstage = KWIK,
+        CwHd48 = KWIK,
         [Description("All Systems")]
         All = 0,
         [Description("Cup-type")]
@@ -607,6 +769,9 @@ namespace Ixrodor.Exchange.Core
         RING = 2,
         [Description("Kwikstage")]
         KWIK = 4,
+        Other = 8,
+        SmartStar = 16,
+        SmartStarConnectInterior = 32,
     }
 
     [Flags]
@@ -655,6 +820,8 @@ namespace Ixrodor.Exchange.Core
         FullBay12Leg = 12,
         FullBay14Leg = 14,
         FullBay16Leg = 16,
+        CupLock = 100,
+        Kwikstage = 101,
     }
 
     public enum StairLandingType
@@ -667,7 +834,11 @@ namespace Ixrodor.Exchange.Core
         [Description("Inside Bay Platform")]
         InBayLandingDeck = 4,
         [Description("Stair Built-in Deck")]
-        BuiltinDeck = 8
+        BuiltinDeck = 8,
+        Draw = 16,
+        ModularUnit = 32,
+        Platform = 64,
+        PlatformStair = 128,
     }
 
     public enum StairwayArrangement
@@ -696,6 +867,10 @@ namespace Ixrodor.Exchange.Core
     [Flags]
     public enum VerticalNodeTypes
     {
+        // the newer names first: ToString of a [Flags] enum gives the name declared last, so the older names stay in stored data
+        Default = None,
+        Standard = Ring,
+        CupGroup = Cup,
         None = 0,
         Ring = 1,
         Rosette = Ring + 0,
@@ -708,6 +883,8 @@ namespace Ixrodor.Exchange.Core
     [Flags]
     public enum LadderTypes
     {
+        // the newer names first: ToString of a [Flags] enum gives the name declared last, so the older names stay in stored data
+        Default = Vertical,
         [Description("Vertical")]
         Vertical = 0,
         [Description("Inclined")]
@@ -715,7 +892,8 @@ namespace Ixrodor.Exchange.Core
         [Description("Hook-on")]
         HookOn = 2,
         [Description("Access Deck Built-in")]
-        BuiltIn = 4
+        BuiltIn = 4,
+        BracketOnly = 8,
     }
 
     [Flags]
@@ -743,6 +921,8 @@ namespace Ixrodor.Exchange.Core
     [Flags]
     public enum OutsideLadderAccessTypes
     {
+        // the newer names first: ToString of a [Flags] enum gives the name declared last, so the older names stay in stored data
+        Gate = SwingGate,
         [Description("Fully Open")]
         None = 0,
         [Description("Swing Gate")]
@@ -779,7 +959,8 @@ namespace Ixrodor.Exchange.Core
         [Description("B-side")]
         B = 4,
         [Description("R-side")]
-        R = 8
+        R = 8,
+        Outside = 16,
     }
     
     [Flags]
@@ -956,7 +1137,8 @@ namespace Ixrodor.Exchange.Core
         [Description("Only at Tie Points")]
         OnlyAtTiePoints = 1,
         [Description("Entire Tie Level")]
-        EntireTieLevel = 2
+        EntireTieLevel = 2,
+        Alternate = 4,
     }
 
     public enum PartGroups
@@ -1030,6 +1212,7 @@ namespace Ixrodor.Exchange.Core
         Reveal = 8,
         [Description("Butt-wall")]
         ButtWall = 16,
+        Tube = 32,
     }
 
     public enum UnitSystem
@@ -1058,5 +1241,6 @@ namespace Ixrodor.Exchange.Core
         Feet = 101,
         Inches = 102,
         FilesQty = 110,
+        Count = 120,
     }
 }

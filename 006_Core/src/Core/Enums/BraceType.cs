@@ -14,6 +14,9 @@ namespace Ixrodor.Exchange.Core
         [Description("Double Tube & Clamp")]
         DoubleTubeClamp = 8,
         [Description("Cross Brace")]
-        CrossBrace = 16
+        CrossBrace = 16,
+        Single = Fixed,
+        Diagonal = Fixed,
+        Tube = TubeClamp,
     }
 }

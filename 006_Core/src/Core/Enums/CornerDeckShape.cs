@@ -9,6 +9,9 @@ namespace Ixrodor.Exchange.Core
         Triangle,
         Square,
         Rectangle,
-        Pie
+        Pie,
+        SixtyDegree = 5,
+        Straight = 6,
+        XY = 7,
     }
 }

@@ -9,7 +9,8 @@ namespace Ixrodor.Exchange.Core
         OSHA = 1,
         CalOSHA = 2,
         OHSC = 4,
-        TG20 = 8
+        TG20 = 8,
+        Osha = OSHA,
     }
 
 }

@@ -6,6 +6,8 @@ namespace Ixrodor.Exchange.Core
     [Flags]
     public enum GuardrailType
     {
+        // the newer names first: ToString of a [Flags] enum gives the name declared last, so the older names stay in stored data
+        Rail = Guardrails,
         None = 0,
         [Description("Guardrails")]
         Guardrails = 1 << 1,

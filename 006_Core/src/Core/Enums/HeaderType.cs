@@ -12,6 +12,9 @@ namespace Ixrodor.Exchange.Core
         [Description("Screw Jack")]
         ScrewJack = 4,
         [Description("U-head Jack")]
-        UHead = 8
+        UHead = 8,
+        TypeA = 16,
+        WeatherHead = 32,
+        BasePlateWithWedge = 64,
     }
 }

@@ -6,6 +6,8 @@ namespace Ixrodor.Exchange.Core
     [Flags]
     public enum HorizontalTypes
     {
+        // the newer names first: ToString of a [Flags] enum gives the name declared last, so the older names stay in stored data
+        Bracket = SideBracket,
         [Description("Unknown")]
         Unknown = -1,
         [Description("Ledger")]
@@ -31,6 +33,7 @@ namespace Ixrodor.Exchange.Core
         [Description("Ledger Infill")]
         InfillLedger = 2048,
         [Description("Frame Guardrail")]
-        FrameGuardrail = 4098
+        FrameGuardrail = 4098,
+        Bearer2APost = 8192,
     }
 }

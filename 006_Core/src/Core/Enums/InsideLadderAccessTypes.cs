@@ -6,6 +6,8 @@ namespace Ixrodor.Exchange.Core
     [Flags]
     public enum InsideLadderAccessTypes
     {
+        // the newer names first: ToString of a [Flags] enum gives the name declared last, so the older names stay in stored data
+        Hatch = HatchDeck,
         [Description("Fully Open")]
         None = 0,
         [Description("Ledger-Ledger Mid-Transom")]

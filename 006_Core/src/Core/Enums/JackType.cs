@@ -18,6 +18,7 @@ namespace Ixrodor.Exchange.Core
         [Description("Beam Rider/Spigot")]
         BeamRider = 32,
         [Description("U-head Jack")]
-        UHead = 64
+        UHead = 64,
+        Full = 128,
     }
 }

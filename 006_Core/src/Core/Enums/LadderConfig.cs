@@ -12,6 +12,7 @@ namespace Ixrodor.Exchange.Core
         [Description("First Inside")]
         FirstIn = 1 << 3,
         [Description("First Outside")]
-        FirstOut = 1 << 4
+        FirstOut = 1 << 4,
+        Staggered = 1 << 5,
     }
 }

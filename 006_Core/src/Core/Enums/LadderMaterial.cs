@@ -19,6 +19,7 @@ namespace Ixrodor.Exchange.Core
         [Description("Built-in (Access Deck)")]
         BuiltInDeck = 7,
         [Description("Hook-on Type")]
-        HookOn = 8
+        HookOn = 8,
+        Aluminum = Alum,
     }
 }
