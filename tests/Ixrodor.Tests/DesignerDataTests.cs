@@ -20,6 +20,7 @@ namespace Ixrodor.Tests
 
         public DesignerDataTests()
         {
+            Directory.CreateDirectory(dir);
             LiteDbManager.CustomMasterDbFolder = Path.Combine(dir, "Data");
             LiteDbManager.UserDataBackupFolder = Path.Combine(dir, "Backups");
             AppSettings.SettingsFolderPath = Path.Combine(dir, "Settings");
@@ -40,6 +41,7 @@ namespace Ixrodor.Tests
             Assert.False(MasterDbHelper.EnsureMasterDbExists());
             Assert.True(MasterDbHelper.EnsureMasterDbExists());
             Assert.StartsWith(dir, LiteDbManager.MasterDbFilePath);
+            Assert.True(Path.IsPathRooted(LiteDbManager.AppDataFolder) && !LiteDbManager.AppDataFolder.Contains('\\'));
 
             var mats = MasterMaterials();
             Assert.Contains(mats, x => x.partNo == MaterialMaster.WarningPartNo && x.isInternal == true);
@@ -98,7 +100,6 @@ namespace Ixrodor.Tests
         public void DocumentDbStoresDesignAndAttachments()
         {
             var path = Path.Combine(dir, LiteDbManager.DocumentDbFileName);
-            Directory.CreateDirectory(dir);
             using (var db = new DbRepository(path))
             {
                 var model = new ConceptModelData

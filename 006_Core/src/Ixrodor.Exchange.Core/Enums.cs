@@ -109,14 +109,13 @@ namespace Ixrodor.Exchange.Core
         [Flags]
         public enum BracketType
         {
-            // the newer names first: ToString of a [Flags] enum gives the name declared last, so the older names stay in stored data
-            Standard = None,
             None = 0,
             NoSpigot = 1, // Material lacks option for spigot-support
             Ledger = 2,   // Ties into a ledger (and its spigot-pin)
             NoTipNode = 3, // Material lacks a Tip-limb
 			TieBar = 4,
             CwBptFb = 5,
+            Standard = None,
         }
 
         [Flags]
@@ -754,7 +753,6 @@ namespace Ixrodor.Exchange.Core
     public enum SystemTypes
     {
         // the newer names first: ToString of a [Flags] enum gives the name declared last, so the older names stay in stored data
-        None = All,
         Cup = CUP,
         CupLock = CUP,
         Ring = RING,
@@ -772,6 +770,7 @@ namespace Ixrodor.Exchange.Core
         Other = 8,
         SmartStar = 16,
         SmartStarConnectInterior = 32,
+        None = All,
     }
 
     [Flags]
@@ -868,7 +867,6 @@ namespace Ixrodor.Exchange.Core
     public enum VerticalNodeTypes
     {
         // the newer names first: ToString of a [Flags] enum gives the name declared last, so the older names stay in stored data
-        Default = None,
         Standard = Ring,
         CupGroup = Cup,
         None = 0,
@@ -878,13 +876,12 @@ namespace Ixrodor.Exchange.Core
         Pocket = 4,
         Double = 8,
         Clamp = 16,
+        Default = None,
     }
 
     [Flags]
     public enum LadderTypes
     {
-        // the newer names first: ToString of a [Flags] enum gives the name declared last, so the older names stay in stored data
-        Default = Vertical,
         [Description("Vertical")]
         Vertical = 0,
         [Description("Inclined")]
@@ -894,6 +891,7 @@ namespace Ixrodor.Exchange.Core
         [Description("Access Deck Built-in")]
         BuiltIn = 4,
         BracketOnly = 8,
+        Default = Vertical,
     }
 
     [Flags]
