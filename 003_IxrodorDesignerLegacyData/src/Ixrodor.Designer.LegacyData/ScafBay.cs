@@ -1468,7 +1468,7 @@ namespace Ixrodor.Designer.LegacyData
                 this.TransferLegacyData<BayOptions>(_Options);
                 _Options.GetSideSetting(this);
                 //Legacy Params
-                if (BayType != eBayType.None) BayType = BayType;
+                if (BayType != eBayType.Default) BayType = BayType;
                 BraceType = BraceType;
                 PlankType = PlankType;
                 ToeboardType = ToeboardType;

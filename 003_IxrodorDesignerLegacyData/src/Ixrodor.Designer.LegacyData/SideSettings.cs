@@ -140,10 +140,10 @@ namespace Ixrodor.Designer.LegacyData
                         : this[baySide].GetFeatureValue(feature);
                 }
                 return new FeatureSideValue
-                    ((featureSides[eSide.Left]
+                    ((featureSides[eSide.Front]
                     , featureSides[eSide.Right]
-                    , featureSides[eSide.Front]
                     , featureSides[eSide.Back]
+                    , featureSides[eSide.Left]
                     ));
             }
             else if (common != null)
@@ -155,7 +155,7 @@ namespace Ixrodor.Designer.LegacyData
                 return new FeatureSideValue(default(bool?));
             }
         }
-        public eSide GetFeatureSideValues(eSideFeature feature, eSide? valueIfNull = null, bool realValue = false)
+        public eSide GetFeatureSideValues(eSideFeature feature, eSide? valueIfNull, bool realValue = false)
         {
             var result = GetFeatureSideValues(feature, realValue);
             if (valueIfNull != null)

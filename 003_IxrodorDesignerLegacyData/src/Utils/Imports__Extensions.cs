@@ -1,8 +1,6 @@
 using Ixrodor.Designer.Core;
-using Ixrodor.Designer.ImportData.Avenue;
 using Ixrodor.Designer.Math3D;
 using Ixrodor.Exchange.Core;
-using Ixrodor.Imports.Core;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using System;
@@ -136,7 +134,7 @@ namespace Ixrodor.Designer.LegacyData.Utils
         }
         public static List<eSide> ToEnumList(this eSide side)
         {
-            return side.GetFlags().ToList();
+            return side.GetFlags().Cast<eSide>().ToList();
         }
 
         public static eSide Single(this eSide side)
@@ -281,7 +279,7 @@ namespace Ixrodor.Designer.LegacyData.Utils
             return eSide.None.SetSides(StringToEnumArray(sides));
         }
 
-        public static eSide SideArrayToEnum(params eSide[] sides)
+        public static eSide SideArrayToEnum(this eSide[] sides)
         {
             return eSide.None.SetSides(sides);
         }
@@ -536,7 +534,7 @@ namespace Ixrodor.Designer.LegacyData.Utils
             return ToContentAlignment(s.First(), s.Count > 1 ? s.Last() : eSide.None);
         }
 
-        public static eContentAlignment ConvertToContentAlignment(eSide baySide, eUsedSide sideAlignment)
+        public static eContentAlignment ConvertToContentAlignment(this eSide baySide, eUsedSide sideAlignment)
         {
             if (baySide == eSide.None)
                 return eContentAlignment.None;
@@ -680,7 +678,7 @@ namespace Ixrodor.Designer.LegacyData.Utils
             return res;
         }
 
-        public static T DCDeserialize<T>(string xmlString)
+        public static T DCDeserialize<T>(this string xmlString)
             where T : class
         {
             var ser = new DataContractSerializer(typeof(T));
@@ -691,7 +689,7 @@ namespace Ixrodor.Designer.LegacyData.Utils
             }
         }
 
-        public static object DCDeserialize(Type type, string xmlString)
+        public static object DCDeserialize(this Type type, string xmlString)
         {
             var ser = new DataContractSerializer(type);
             using (var memoryStream = new System.IO.MemoryStream(
@@ -703,7 +701,7 @@ namespace Ixrodor.Designer.LegacyData.Utils
         #endregion
         #region JsonSerialization
 
-        public static string JsonSerialize<T>(T obj, bool enumAsString = true, bool indented = false)
+        public static string JsonSerialize<T>(this T obj, bool enumAsString = true, bool indented = false)
             where T : class
         {
             if (obj == null) return null;
@@ -718,7 +716,7 @@ namespace Ixrodor.Designer.LegacyData.Utils
 
         }
 
-        public static T JsonDeserialize<T>(string json)
+        public static T JsonDeserialize<T>(this string json)
              where T : class
         {
             if (json.IsNullOrEmpty()) return default(T);
@@ -729,7 +727,7 @@ namespace Ixrodor.Designer.LegacyData.Utils
 
         }
 
-        public static object JsonDeserialize(Type type, string json)
+        public static object JsonDeserialize(this Type type, string json)
         {
             if (json.IsNullOrEmpty()) return null;
             var settings = new JsonSerializerSettings();

@@ -541,7 +541,7 @@ namespace Ixrodor.Designer.LegacyData
 
         private BitArray GetDefaultGuardrailsConfig()
         {
-            if (GuardrailType.GetValueOrDefault() == eGuardrailType.NoGuardrails)
+            if (GuardrailType.GetValueOrDefault() == eGuardrailType.None)
                 return new BitArray(0);
 
             if (GuardrailType == eGuardrailType.MeshGuard)

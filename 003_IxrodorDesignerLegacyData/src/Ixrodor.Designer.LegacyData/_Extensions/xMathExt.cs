@@ -93,7 +93,7 @@ namespace Ixrodor.Designer.LegacyData.Utils
             var bDecimal = b.ToDecimal();
             if (aDecimal != null && bDecimal != null)
                 return ToDouble((decimal)aDecimal - (decimal)bDecimal).Fix(dec);
-            return (a + b).Fix(dec);
+            return (a - b).Fix(dec);
         }
         public static double Minus(this double? a, double? b)
         {
@@ -114,7 +114,7 @@ namespace Ixrodor.Designer.LegacyData.Utils
             var bDecimal = b.ToDecimal();
             if (aDecimal != null && bDecimal != null)
                 return ToDouble((decimal)aDecimal * (decimal)bDecimal).Fix(dec);
-            return (a + b).Fix(dec);
+            return (a * b).Fix(dec);
         }
         public static double Times(this double? a, double? b)
         {
@@ -147,7 +147,7 @@ namespace Ixrodor.Designer.LegacyData.Utils
             var bDecimal = b.ToDecimal();
             if (aDecimal != null && bDecimal != null)
                 return ToDouble((decimal)aDecimal / (decimal)bDecimal).Fix(dec);
-            return (a + b).Fix(dec);
+            return (a / b).Fix(dec);
         }
         public static double DevBy(this double? a, double? b)
         {

@@ -774,7 +774,7 @@ namespace Ixrodor.Designer.LegacyData
             var guardrailType = GetGuardrailType(side);
             switch(guardrailType)
             {
-                case eGuardrailType.NONE:
+                case eGuardrailType.None:
                     return new BitArray(0);
                 case eGuardrailType.MeshGuard:
                     return new BitArray(new[] { false, true });

@@ -187,7 +187,7 @@ namespace Ixrodor.Designer.LegacyData
                     return new BitArray(bits.ToArray());
                 }
 
-                if (GuardrailType == eGuardrailType.NoGuardrail) return new BitArray(0);
+                if (GuardrailType == eGuardrailType.None) return new BitArray(0);
                 else if (GuardrailType == eGuardrailType.MeshGuard) return new BitArray(new bool[] { false, true });
                     
                 return new BitArray(NumGuardrailNodes, true);

@@ -6,6 +6,8 @@ namespace Ixrodor.Designer.LegacyData
         Legs = 1,
         DeckLevel = 2,
         Verticals = 3,
-        Ledgers = 4
+        Ledgers = 4,
+        Frame = 5,
+        Top = Frame
     }
 }

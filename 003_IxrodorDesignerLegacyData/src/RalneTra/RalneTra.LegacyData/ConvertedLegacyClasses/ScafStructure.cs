@@ -796,15 +796,15 @@ namespace Ixrodor.Designer.LegacyData
 				}
 				if (dbStrHeaderType.HasValue)
 				{
-					_Options.VerticalOptions.HeaderType = (eHeaderType)dbStrHeaderType.Value;
+					GetVerticalOptions().HeaderType = (eHeaderType)dbStrHeaderType.Value;
 				}
 				if (dbStrJackType.HasValue)
 				{
-					_Options.VerticalOptions.BaseJackType = (eJackType)dbStrJackType.Value;
+					GetVerticalOptions().BaseJackType = (eJackType)dbStrJackType.Value;
 				}
 				if (dbStrNumSillBoards.HasValue)
 				{
-					_Options.VerticalOptions.NumSillBoards = dbStrNumSillBoards;
+					GetVerticalOptions().NumSillBoards = dbStrNumSillBoards;
 				}
 				if (VisShapeUId.HasValue)
 				{
@@ -871,7 +871,7 @@ namespace Ixrodor.Designer.LegacyData
 					_Options.BoilerOptions = dbBoilerOptions.Deserialize<BoilerOptions>();
 				}
 				_Options.RemoveEmptyOptions();
-				_Options.ClassType = nameof(ScafBay);
+				_Options.ClassType = nameof(ScafStructure);
 				SaveOptions();
 			}
 			catch { }

@@ -199,11 +199,11 @@ namespace Ixrodor.Designer.LegacyData
                 XmlData = rgx.Replace(XmlData, replacement);
                 XmlData = XmlData.Replace("Ixrodor.ScaffoldDesigner.Data.ScafEntities", "Ixrodor.Designer.LegacyData");
                 XmlData = XmlData.Replace("Ixrodor.ScaffoldDesigner.Data", "Ixrodor.Designer.LegacyData");
-                return (BaseEntityWithGuidId)Type.GetType(TypeFullName).DCDeserialize(XmlData);
+                return (BaseEntityWithGuidId)Type.GetType($"Ixrodor.Designer.LegacyData.{TypeName}").DCDeserialize(XmlData);
             }
             else if (!JsonData.IsNullOrEmpty())
             {
-                return (BaseEntityWithGuidId)Type.GetType(TypeFullName).JsonDeserialize(JsonData);
+                return (BaseEntityWithGuidId)Type.GetType($"Ixrodor.Designer.LegacyData.{TypeName}").JsonDeserialize(JsonData);
             }
 
             return null;

@@ -18,6 +18,8 @@ namespace Ixrodor.Designer.LegacyData.Utils
         Truss = 0x4,
         [Description("Side Bracket")]
         SideBracket = 0x10,
+        [Description("Board Clip")]
+        BoardClip = 0x20,
         [Description("Tube and Clamp")]
         TubeClamp = 0x40,
         [Description("Guardrail")]

@@ -1,0 +1,8 @@
+namespace Ixrodor.Designer.LegacyData.Utils
+{
+    public enum eMaterialGroup
+    {
+        Others = 0,
+        Internal = 2000
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace Ixrodor.Designer.LegacyData.Utils
+{
+    [Flags]
+    public enum ePlankedBays
+    {
+        None = 0,
+        InternalBays = 1
+    }
+}

@@ -1,0 +1,7 @@
+namespace Ixrodor.Designer.LegacyData.Utils
+{
+    public enum ePlankedLevels
+    {
+        EveryLevel = 0
+    }
+}
