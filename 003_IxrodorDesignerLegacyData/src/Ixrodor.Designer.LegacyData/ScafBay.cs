@@ -774,7 +774,7 @@ namespace Ixrodor.Designer.LegacyData
         {
             get
             {
-                return Options?.AddLadders ?? dbHasLadders.HasValue;
+                return Options?.AddLadders ?? dbHasLadders.GetValueOrDefault();
             }
             set
             {

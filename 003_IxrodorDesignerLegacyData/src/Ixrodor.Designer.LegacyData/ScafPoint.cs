@@ -29,6 +29,13 @@ namespace Ixrodor.Designer.LegacyData
         [DataMember]
         public double Z { get; set; }
 
+        public ScafPoint Clone() => new ScafPoint(X, Y, Z);
+
+        public ScafPoint GetOffset(double dx, double dy, double dz) => new ScafPoint(X + dx, Y + dy, Z + dz);
+
+        /// <summary>The node <paramref name="numNodes"/> node spacings above this one.</summary>
+        public ScafPoint GetNextNode(int numNodes, double nodeSpacing) => GetOffset(0, 0, numNodes * nodeSpacing);
+
         public ValueSet3<double> AsValueSet3D() => new ValueSet3<double>(X, Y, Z);
 
         public Vector3 AsVector3() => new Vector3(X, Y, Z);

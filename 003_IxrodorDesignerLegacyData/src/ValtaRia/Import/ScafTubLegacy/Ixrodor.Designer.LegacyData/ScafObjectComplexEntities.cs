@@ -12,7 +12,6 @@ using System.ComponentModel.DataAnnotations.Schema;
 using System.Linq;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Json;
-using xDesigner = Ixrodor.Designer.Core.xExtensions;
 using System.ComponentModel;
 using static Ixrodor.Designer.LegacyData.Utils.xExtensions;
 
