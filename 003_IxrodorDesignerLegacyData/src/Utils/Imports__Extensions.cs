@@ -777,6 +777,29 @@ namespace Ixrodor.Designer.LegacyData.Utils
         {
             return option == null || option.IsEmpty();
         } 
+
+        public static bool IsNullOrEmpty(this Guid? id)
+        {
+            return id == null || id == Guid.Empty;
+        }
+
+        public static string ToStringList(this IEnumerable<string> list, char separator)
+        {
+            return string.Join(separator, list);
+        }
+
+        public static bool IsValidJson(this string json)
+        {
+            try
+            {
+                Newtonsoft.Json.Linq.JToken.Parse(json);
+                return true;
+            }
+            catch (JsonReaderException)
+            {
+                return false;
+            }
+        }
         #endregion
     }
 }

@@ -1,4 +1,5 @@
 using Ixrodor.Exchange.Core;
+using Ixrodor.Designer.LegacyData.Utils;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

@@ -6,6 +6,7 @@ using Newtonsoft.Json.Converters;
 
 using Ixrodor.Designer.Core;
 using Ixrodor.Exchange.Core;
+using Ixrodor.Designer.LegacyData.Utils;
 using System.Runtime.Serialization;
 
 namespace Ixrodor.Designer.LegacyData

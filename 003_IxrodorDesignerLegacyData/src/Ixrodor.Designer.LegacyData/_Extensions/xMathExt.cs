@@ -570,6 +570,11 @@ namespace Ixrodor.Designer.LegacyData.Utils
             return !num.HasValue || (num == 0);
         }
 
+        public static bool IsNullOrZero(this double? num)
+        {
+            return !num.HasValue || (num == 0);
+        }
+
         /// <summary>
         /// Checks lists of Nullable double values and returns the lowest of them
         /// Is different from Functional MathMax/Min functions in that this function ignores any values that may be NULL in the lists

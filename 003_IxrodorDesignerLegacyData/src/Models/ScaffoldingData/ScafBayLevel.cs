@@ -6,14 +6,9 @@ using System.Runtime.Serialization;
 using System.Xml.Serialization;
 
 using Ixrodor.Exchange.Core;
-using Ixrodor.Designer.Math3D.Core;
-using Ixrodor.Designer.Math3D.Geometry;
 using Ixrodor.Designer.Core;
 using Ixrodor.Designer.LegacyData.Utils;
 
-using static Ixrodor.Exchange.Core.Logger;
-using Logger = Ixrodor.Exchange.Core.Logger;
-using Ixrodor.Exchange.Core.UnitConversion;
 
 
 namespace Ixrodor.Designer.LegacyData

@@ -14,6 +14,8 @@ namespace Ixrodor.Exchange.Core
         [Description("Base Level")]
         BaseLevel,
         [Description("First Deck Level")]
-        FirstDeckLevel
+        FirstDeckLevel,
+        VerticalNode = VerticalBottom,
+        FirstDeck = FirstDeckLevel
     }
 }

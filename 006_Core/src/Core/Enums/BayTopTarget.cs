@@ -16,6 +16,8 @@ namespace Ixrodor.Exchange.Core
         [Description("Top Deck Level")]
         TopDeckLevel,
         [Description("Top Horizontal")]
-        TopHorizontal 
+        TopHorizontal,
+        TopOfVertical = VerticalTop,
+        TopDeck = TopDeckLevel
     }
 }

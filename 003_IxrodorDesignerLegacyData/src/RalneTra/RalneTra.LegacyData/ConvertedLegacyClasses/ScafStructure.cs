@@ -288,7 +288,7 @@ namespace Ixrodor.Designer.LegacyData
 							_Options.GetSideSetting(this);
 							if (!dbBoilerOptions.IsNullOrEmpty())
 							{
-								_Options.BoilerOptions = dbBoilerOptions.Deserialize<BoilerOptions>();
+								_Options.BoilerOptions = dbBoilerOptions.JsonDeserialize<BoilerOptions>();
 							}
 						}
 						if (dbScafOptions.IsNullOrEmpty())
@@ -700,7 +700,7 @@ namespace Ixrodor.Designer.LegacyData
 		}
 		public double UnitLiveLoad
 		{
-			get { return Options?.LoadingOptions?.UnitLiveLoad ?? dbUnitLiveLoad ?? ParentStructure?.UnitLiveLoad ?? Model?.LiveUnitLoad ?? Settings.Default.UnitLiveLoad_Metric.Evaluate("Pa", "Pa") ?? 0; }
+			get { return Options?.LoadingOptions?.UnitLiveLoad ?? dbUnitLiveLoad ?? ParentStructure?.UnitLiveLoad ?? Model?.LiveUnitLoad ?? FormulaHelper.Evaluate(Settings.Default.UnitLiveLoad_Metric, "Pa", "Pa") ?? 0; }
 			set { Options.GetLoadingOptions().UnitLiveLoad = value; }
 		}
 		#endregion
@@ -868,7 +868,7 @@ namespace Ixrodor.Designer.LegacyData
 
 				if (!dbBoilerOptions.IsNullOrEmpty())
 				{
-					_Options.BoilerOptions = dbBoilerOptions.Deserialize<BoilerOptions>();
+					_Options.BoilerOptions = dbBoilerOptions.JsonDeserialize<BoilerOptions>();
 				}
 				_Options.RemoveEmptyOptions();
 				_Options.ClassType = nameof(ScafStructure);
