@@ -101,13 +101,14 @@ namespace Ixrodor.Tests
             }
         }
         [Theory]
-        [InlineData(eSide.None, eCorner.None)]
-        [InlineData(eSide.Front, eCorner.Front_Right)]
-        [InlineData(eSide.Front | eSide.Left, eCorner.Front_Right | eCorner.Left_Front)]
-        [InlineData(eSide.Back | eSide.Right, eCorner.Back_Left | eCorner.Right_Back)]
-        public void SidesAndCornersConvert(eSide sides, eCorner corners)
+        [InlineData(eSide.None, eCorner.None, "")]
+        [InlineData(eSide.Front, eCorner.Front_Right, "T/R")]
+        [InlineData(eSide.Front | eSide.Left, eCorner.Front_Right | eCorner.Left_Front, "T/R,T/L")]
+        [InlineData(eSide.Back | eSide.Right, eCorner.Back_Left | eCorner.Right_Back, "B/L,B/R")]
+        public void SidesAndCornersConvert(eSide sides, eCorner corners, string cornerLabels)
         {
             Assert.Equal(corners, sides.ToCorners());
+            Assert.Equal(cornerLabels, sides.ToCornerLabelsString());
             Assert.Equal(sides, sides.ToEnumList().Select(x => xExtensions.SidesToCorner(x, x.PrevSide())).Select(xExtensions.CornerToSideStart).ToEnum());
             Assert.Equal(sides, xExtensions.StringToEnum(sides.ToAppListString()));
         }
@@ -120,6 +121,17 @@ namespace Ixrodor.Tests
         public void TwoSidesMeetInACorner(eSide side1, eSide side2, eCorner corner)
         {
             Assert.Equal(corner, xExtensions.SidesToCorner(side1, side2));
+        }
+
+        [Theory]
+        [InlineData(eSide.Front, eUsedSide.Start, eContentAlignment.Front_Right)]
+        [InlineData(eSide.Front, eUsedSide.End, eContentAlignment.Left_Front)]
+        [InlineData(eSide.Left, eUsedSide.Start, eContentAlignment.Left_Front)]
+        [InlineData(eSide.Back, eUsedSide.Middle, eContentAlignment.Back)]
+        public void SideEndsAlignToCorners(eSide side, eUsedSide end, eContentAlignment alignment)
+        {
+            Assert.Equal(alignment, side.ConvertToContentAlignment(end));
+            Assert.Equal(alignment, alignment.ToBaySides().ToContentAlignment());
         }
 
         [Theory]

@@ -134,7 +134,7 @@ namespace Ixrodor.Designer.LegacyData.Utils
         }
         public static List<eSide> ToEnumList(this eSide side)
         {
-            return side.GetFlags().Cast<eSide>().ToList();
+            return side.GetFlags().Cast<eSide>().Where(x => (x & (x - 1)) == 0).Distinct().ToList();
         }
 
         public static eSide Single(this eSide side)

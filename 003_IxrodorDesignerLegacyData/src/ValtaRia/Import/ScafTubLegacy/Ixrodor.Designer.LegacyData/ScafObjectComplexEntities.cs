@@ -1,5 +1,4 @@
 using Ixrodor.Designer.Core;
-using Ixrodor.Designer.Core.Structures;
 using Ixrodor.Designer.Math3D;
 using Ixrodor.Designer.LegacyData.Utils;
 using Ixrodor.Exchange.Core;
