@@ -93,7 +93,7 @@ namespace Ixrodor.Designer.LegacyData.Utils
             var bDecimal = b.ToDecimal();
             if (aDecimal != null && bDecimal != null)
                 return ToDouble((decimal)aDecimal - (decimal)bDecimal).Fix(dec);
-            return (a + b).Fix(dec);
+            return (a - b).Fix(dec);
         }
         public static double Minus(this double? a, double? b)
         {
@@ -114,7 +114,7 @@ namespace Ixrodor.Designer.LegacyData.Utils
             var bDecimal = b.ToDecimal();
             if (aDecimal != null && bDecimal != null)
                 return ToDouble((decimal)aDecimal * (decimal)bDecimal).Fix(dec);
-            return (a + b).Fix(dec);
+            return (a * b).Fix(dec);
         }
         public static double Times(this double? a, double? b)
         {
@@ -147,7 +147,7 @@ namespace Ixrodor.Designer.LegacyData.Utils
             var bDecimal = b.ToDecimal();
             if (aDecimal != null && bDecimal != null)
                 return ToDouble((decimal)aDecimal / (decimal)bDecimal).Fix(dec);
-            return (a + b).Fix(dec);
+            return (a / b).Fix(dec);
         }
         public static double DevBy(this double? a, double? b)
         {
@@ -566,6 +566,11 @@ namespace Ixrodor.Designer.LegacyData.Utils
         /// <param name="num">Integer being counted to check</param>
         /// <returns>Returns true if null or zero</returns>
         public static bool IsNullOrZero(this int? num)
+        {
+            return !num.HasValue || (num == 0);
+        }
+
+        public static bool IsNullOrZero(this double? num)
         {
             return !num.HasValue || (num == 0);
         }

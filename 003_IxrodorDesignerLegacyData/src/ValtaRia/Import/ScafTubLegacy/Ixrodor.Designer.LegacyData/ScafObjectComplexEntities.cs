@@ -1,5 +1,4 @@
 using Ixrodor.Designer.Core;
-using Ixrodor.Designer.Core.Structures;
 using Ixrodor.Designer.Math3D;
 using Ixrodor.Designer.LegacyData.Utils;
 using Ixrodor.Exchange.Core;
@@ -12,7 +11,6 @@ using System.ComponentModel.DataAnnotations.Schema;
 using System.Linq;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Json;
-using xDesigner = Ixrodor.Designer.Core.xExtensions;
 using System.ComponentModel;
 using static Ixrodor.Designer.LegacyData.Utils.xExtensions;
 
