@@ -10,8 +10,8 @@ namespace Ixrodor.Designer.Data
     public static class LiteDbManager
     {
         static readonly string commonDocuments = System.Environment.GetFolderPath(Environment.SpecialFolder.CommonDocuments);
-        // CommonDocuments is empty off Windows: the user's documents folder stands in for it there
-        static readonly string rootFolder = commonDocuments.IsNullOrEmpty() ? Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments) : commonDocuments;
+        // CommonDocuments is empty off Windows: the user's local application data folder stands in for it there
+        static readonly string rootFolder = commonDocuments.IsNullOrEmpty() ? Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) : commonDocuments;
         /// <summary>
         /// We want the app folder name to be F:\Users\Public\Documents\Ixrodor Designer. 
         /// </summary>
