@@ -12,11 +12,12 @@ using Xunit;
 
 namespace Ixrodor.Tests
 {
-    // The master-db folder and the settings path are static: tests that set them share this collection
-    [Collection("MasterDb")]
+    // LiteDB's global mapper is shared with the Exchange library, which names collections its own way
+    [Collection("ExchangeDataFile")]
     public class DesignerDataTests : IDisposable
     {
         readonly string dir = Path.Combine(Path.GetTempPath(), "ixr-data-" + Guid.NewGuid().ToString("N"));
+        readonly Func<Type, string> exchangeNames = BsonMapper.Global.ResolveCollectionName;
 
         public DesignerDataTests()
         {
@@ -25,9 +26,14 @@ namespace Ixrodor.Tests
             LiteDbManager.UserDataBackupFolder = Path.Combine(dir, "Backups");
             AppSettings.SettingsFolderPath = Path.Combine(dir, "Settings");
             LiteDbManager.ConfigDatabase();
+            BsonMapper.Global.ResolveCollectionName = LiteDbManager.GetCollectionName;
         }
 
-        public void Dispose() => Directory.Delete(dir, true);
+        public void Dispose()
+        {
+            BsonMapper.Global.ResolveCollectionName = exchangeNames;
+            Directory.Delete(dir, true);
+        }
 
         static List<MaterialData> MasterMaterials()
         {
