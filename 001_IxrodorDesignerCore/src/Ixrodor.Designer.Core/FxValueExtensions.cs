@@ -203,6 +203,8 @@ namespace Ixrodor.Designer.Core
         /// <returns>Distance FxValue</returns>
         public static FxValue ToFxDistance(this double num) => FxValue.CreateDistance(num);
 
+        public static FxValue? ToFxDistance(this double? num) => num.HasValue ? FxValue.CreateDistance(num.Value) : (FxValue?)null;
+
         /// <summary>
         /// Evaluates the input double and returns a angle FxValue object
         /// </summary>

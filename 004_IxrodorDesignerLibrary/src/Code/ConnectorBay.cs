@@ -208,7 +208,7 @@ namespace Ixrodor.Designer.Library
 
 			// Move the vertical in the correct direction.
 			var verts = Verticals.GetSideVerticals(side);
-			(isReverseSide ? verts.v2 : verts.v1).Translate(xOffset, yOffset);
+			(isReverseSide ? verts.Item2 : verts.Item1).Translate(xOffset, yOffset);
 
 			// Reset the side point and calculate new ledger size.
 			UpdateCornerPoints(GetBasePoints());

@@ -1,5 +1,6 @@
 using System;
 using Ixrodor.Exchange.Core;
+using Ixrodor.Exchange.Core.Materials;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;

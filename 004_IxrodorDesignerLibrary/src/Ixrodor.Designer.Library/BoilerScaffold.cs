@@ -213,7 +213,7 @@ namespace Ixrodor.Designer.Library
 					var mat = LayoutOptions.RunnerOptions.GetMaterial(MaterialLookup.ValidRunners, HorizontalTypes.Beam | HorizontalTypes.Ledger, null);
 					if (mat == null)
 					{
-						mat = MaterialHelper.GetMaterialByLength(MaterialLookup.ValidRunners, RunnerSize);
+						mat = MaterialHelper.GetMaterialByLength(MaterialLookup.ValidRunners, RunnerSize, IntervalD.ExactFit);
 					}
 					if (mat == null)
 					{
@@ -233,7 +233,7 @@ namespace Ixrodor.Designer.Library
 					var mat = LayoutOptions.BearerOptions.Material ?? LayoutOptions.BearerOptions.GetMaterial(MaterialLookup.ValidRunners, HorizontalTypes.Beam | HorizontalTypes.Ledger, null);
 					if (mat == null)
 					{
-						mat = MaterialHelper.GetMaterialByLength(MaterialLookup.ValidRunners, BearerSize);
+						mat = MaterialHelper.GetMaterialByLength(MaterialLookup.ValidRunners, BearerSize, IntervalD.ExactFit);
 					}
 					if (mat == null)
 					{
@@ -253,7 +253,7 @@ namespace Ixrodor.Designer.Library
 					var mat = LayoutOptions.BracketOptions.GetMaterial(MaterialLookup.SideBrackets);
 					if (mat == null)
 					{
-						mat = MaterialHelper.GetMaterialByLength(MaterialLookup.SideBrackets, BracketSize);
+						mat = MaterialHelper.GetMaterialByLength(MaterialLookup.SideBrackets, BracketSize, IntervalD.ExactFit);
 					}
 					if (mat != null)
 					{
@@ -291,7 +291,7 @@ namespace Ixrodor.Designer.Library
 					alongs.Add(LayoutOptions.BearerOptions.Clone());
 				}
 
-				var n = Floor(remain / RunnerSize.Result(), 0.1);
+				var n = Floor(remain / RunnerSize.Result(0), 0.1);
 				for (var i = 0; i < n; i++)
 				{
 					alongs.Insert(i + 1, LayoutOptions.RunnerOptions.Clone());
@@ -311,7 +311,7 @@ namespace Ixrodor.Designer.Library
 					{
 						options.SetMaterial(mat);
 						alongs.Insert(n / 2 + 1, options);
-						remain -= options.BaySize.Result();
+						remain -= options.BaySize.Result(0);
 					}
 				}
 
@@ -339,7 +339,7 @@ namespace Ixrodor.Designer.Library
 					acrosses.Add(LayoutOptions.BearerOptions.Clone());
 				}
 
-				n = Floor(remain / RunnerSize.Result(), 0.1);
+				n = Floor(remain / RunnerSize.Result(0), 0.1);
 				for (var i = 0; i < n; i++)
 				{
 					acrosses.Insert(i + 1, LayoutOptions.RunnerOptions.Clone());
@@ -359,7 +359,7 @@ namespace Ixrodor.Designer.Library
 					{
 						options.SetMaterial(mat);
 						acrosses.Insert(n / 2 + 1, options);
-						remain -= options.BaySize.Result();
+						remain -= options.BaySize.Result(0);
 					}
 				}
 
@@ -390,10 +390,10 @@ namespace Ixrodor.Designer.Library
 				}
 				if (!BoilerObject.FlatBottom)
 				{
-					BaseBeam = MaterialHelper.GetMaterialByLength(MaterialLookup[MaterialGroup.BaseBeam], BoilerObject.BaseBeamSize);
+					BaseBeam = MaterialHelper.GetMaterialByLength(MaterialLookup[MaterialGroup.BaseBeam], BoilerObject.BaseBeamSize, IntervalD.ExactFit);
 					if (BaseBeam == null)
 					{
-						Notifications.AddMaterialWarning("boiler base beam", BoilerObject.BaseBeamSize);
+						Notifications.AddMaterialWarning("boiler base beam", BoilerObject.BaseBeamSize, null);
 					}
 
 					if (!BoilerObject.SkipFoundingSystem)
@@ -408,10 +408,10 @@ namespace Ixrodor.Designer.Library
 					if (BoilerObject.AddThroatHeaders)
 					{
 						var headers = MaterialLookup[MaterialGroup.ThroatHeaders].ToList();
-						ThroatHeader = MaterialHelper.GetMaterialByLength(headers, BoilerObject.ThroatHeaderSize, IntervalD.ExactFit * 2) ?? MaterialHelper.GetMaterialByLength(headers, BoilerObject.ThroatHeaderSize);
+						ThroatHeader = MaterialHelper.GetMaterialByLength(headers, BoilerObject.ThroatHeaderSize, IntervalD.ExactFit * 2) ?? MaterialHelper.GetMaterialByLength(headers, BoilerObject.ThroatHeaderSize, IntervalD.BestFit);
 						if (ThroatHeader == null)
 						{
-							Notifications.AddMaterialWarning("boiler throat header", BoilerObject.ThroatHeaderSize);
+							Notifications.AddMaterialWarning("boiler throat header", BoilerObject.ThroatHeaderSize, null);
 						}
 					}
 				}
@@ -477,7 +477,7 @@ namespace Ixrodor.Designer.Library
 				var scaffoldAlongMaterials = LayoutOptions.HorizontalsAlong.Where(x => !MaterialHelper.IsSideBracket(x?.Material)).Select(x => x.GetMaterialLengthPair()).ToList();
 				var scaffoldAcrossMaterials = LayoutOptions.HorizontalsAcross.Where(x => !MaterialHelper.IsSideBracket(x?.Material)).Select(x => x.GetMaterialLengthPair()).ToList();
 				var sideBracketSides = GetActualBracketSides();
-				var startX = ActualLeftOffset.Result();
+				var startX = ActualLeftOffset.Result(0);
 				var baseEntry = LayoutOptions.BoundingPathAlong.GetBasePointAtProjectedDistance(startX, false) ?? BasePoint;
 
 				if (sideBracketSides.HasFlag(LayoutSides.Left))
@@ -926,7 +926,7 @@ namespace Ixrodor.Designer.Library
 								}
 								newBay.OrderX = bay.OrderX;
 								newBay.OrderY = bay.OrderY;
-								if (newBay.SideBracketSides.Contains(cornerSides[0].OppositeSide()))
+								if (newBay.SideBracketSides.ToList().Contains(cornerSides[0].OppositeSide()))
 								{
 									newBay.WorkingSides = cornerSides[0].OppositeSide();
 								}
@@ -951,9 +951,9 @@ namespace Ixrodor.Designer.Library
 				{
 					var throatHeaderPoints = BoilerObject.GetThroatHeaderPoints();
 					var throatHeaderSize = BoilerObject.ThroatHeaderSize;
-					var tubeThroatHeader = MaterialLookup.FindLedgerOrTube(throatHeaderSize, IntervalD.ExactFit);
+					var tubeThroatHeader = MaterialLookup.FindLedgerOrTube(throatHeaderSize, IntervalD.ExactFit, IntervalD.TubeTol);
 					var throatHeaderSpacing = BoilerObject.ThroatHeaderSpacing;
-					var tubeHeaderSpacing = MaterialLookup.FindLedgerOrTube(throatHeaderSpacing, IntervalD.ExactFit);
+					var tubeHeaderSpacing = MaterialLookup.FindLedgerOrTube(throatHeaderSpacing, IntervalD.ExactFit, IntervalD.TubeTol);
 
 					var basethroat = ModelFactory.CreateBay(throatHeaderPoints.First().Item1, tubeThroatHeader, tubeHeaderSpacing);
 					basethroat.Levels.RemoveLevel(null);
@@ -1134,9 +1134,9 @@ namespace Ixrodor.Designer.Library
 				{
 					return GetOffset(side);
 				}
-				var left = GetOffset(Directions3d.Left).Result();
-				var right = GetOffset(Directions3d.Right).Result();
-				var extra = BoilerObject.Length.Result() - LayoutOptions.GetActualLength().Result();
+				var left = GetOffset(Directions3d.Left).Result(0);
+				var right = GetOffset(Directions3d.Right).Result(0);
+				var extra = BoilerObject.Length.Result(0) - LayoutOptions.GetActualLength().Result(0);
 				extra -= left + right;
 				if (locked.HasFlag(Directions3d.Left))
 				{
@@ -1161,9 +1161,9 @@ namespace Ixrodor.Designer.Library
 					return GetOffset(side);
 				}
 
-				var front = GetOffset(Directions3d.Front).Result();
-				var back = GetOffset(Directions3d.Back).Result();
-				var extra = BoilerObject.Width.Result() - LayoutOptions.GetActualWidth().Result();
+				var front = GetOffset(Directions3d.Front).Result(0);
+				var back = GetOffset(Directions3d.Back).Result(0);
+				var extra = BoilerObject.Width.Result(0) - LayoutOptions.GetActualWidth().Result(0);
 				extra -= front + back;
 				if (locked.HasFlag(Directions3d.Front))
 				{
@@ -1231,7 +1231,7 @@ namespace Ixrodor.Designer.Library
 				{
 					points.Add((baseLine.A.PolarOffset(added, BoilerObject.WidthAngle), baseLine.B.PolarOffset(added, BoilerObject.WidthAngle)));
 				}
-				added += option.Length.Result();
+				added += option.Length.Result(0);
 			}
 
 			return points;
@@ -1263,6 +1263,22 @@ namespace Ixrodor.Designer.Library
 
 			return points;
 		}
+		/// <summary>
+		/// Sets the bounding path along the boiler length from its outline: the base follows the hopper slopes
+		/// (over the base beams when set), the top runs the top offset below the roof and the nose.
+		/// </summary>
+		private void CalculateBoundingPath()
+		{
+			if (BoilerObject == null)
+			{
+				return;
+			}
+			var outline = BoilerObject.GetOutlinePoints(!BoilerObject.SkipFoundingSystem);
+			var path = LayoutOptions.BoundingPathAlong ?? (LayoutOptions.BoundingPathAlong = new BoundingPathOptions());
+			path.BasePathPoints = outline.Where(x => x.Key <= 1.0).Select(x => x.Value).ToList();
+			path.TopPathPoints = outline.Where(x => x.Key > 1.0).Reverse().Select(x => x.Value.OffsetZ(-TopOffset.Result(0))).ToList();
+		}
+
 		private bool HasSupportChair() => !BoilerObject.SkipFoundingSystem && SupportChair != null;
 		private double SupportChairHeight(double centerOffsetRatio = 0.5)
 		{
@@ -1270,7 +1286,7 @@ namespace Ixrodor.Designer.Library
 			{
 				return 0.0;
 			}
-			return (SupportChair.Height ?? (FxValue)"1ft").Result() * centerOffsetRatio;
+			return (SupportChair.Height ?? (FxValue)"1ft").Result(0) * centerOffsetRatio;
 		}
 
 		private class BoilerScaffoldValidator : AbstractValidator<BoilerScaffold>

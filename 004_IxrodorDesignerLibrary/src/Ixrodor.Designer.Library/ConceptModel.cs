@@ -3,7 +3,6 @@ using Ixrodor.Designer.Data;
 using Ixrodor.Designer.Math3D;
 using Ixrodor.Exchange.Core;
 using Ixrodor.Exchange.Data;
-using Ixrodor.Exchange.Data.State;
 using LiteDB;
 using NLog;
 using System;

@@ -298,7 +298,7 @@ namespace Ixrodor.Designer.Library
 		{
 			PartModList featureMods = new PartModList();
 			var profile = new PartModsProfile { UseDocumentDb = true };
-			profile.Load();
+			profile.Load(null);
 			if (profile.FeaturePartModList == null || !profile.FeaturePartModList.Any())
 				return featureMods;
 
@@ -466,7 +466,7 @@ namespace Ixrodor.Designer.Library
 		{
 			return DbEntityModelCollection<MaterialQuantity, MaterialQuantityData>
 				.FetchAll()
-				.Sum(x => x.TotalWeight ?? 0);
+				.Sum(x => x.TotalWeight.Result(0));
 		}
 
 		public double GetTotalPieces()
@@ -479,7 +479,7 @@ namespace Ixrodor.Designer.Library
 		public double GetTotalPartLength(PartGroups group)
 		{
 			return Assembly.Parts.GetPartsOfType(group)
-				.Sum(x => x.Length.Value);
+				.Sum(x => x.Length.Result(0));
 		}
 
 		public double GetTotalToeBoardLength()
@@ -506,7 +506,7 @@ namespace Ixrodor.Designer.Library
 				}
 			}
 
-			return parts.Sum(x => x.Length ?? 0);
+			return parts.Sum(x => x.Length.Result(0));
 		}
 
 		public double GetTotalPlankLength()
@@ -533,7 +533,7 @@ namespace Ixrodor.Designer.Library
 				}
 			}
 
-			return parts.Sum(x => x.Length ?? 0);
+			return parts.Sum(x => x.Length.Result(0));
 		}
 
 		public double GetTotalFootPrint(MetricsQuantity quantity)

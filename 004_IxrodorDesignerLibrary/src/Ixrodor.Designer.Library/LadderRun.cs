@@ -705,13 +705,13 @@ namespace Ixrodor.Designer.Library
 
                     if (!IsInclined)
                     {
-                        result += GroundStartOffset.Result();
+                        result += GroundStartOffset.Result(0);
                     }
                 }
             }
             else if (!IsInclined)
             {
-                result += DeckStartOffset.Result();
+                result += DeckStartOffset.Result(0);
             }
 
             return result;
@@ -741,7 +741,7 @@ namespace Ixrodor.Designer.Library
             }
             else
             {
-                result += AboveDeckHeight.Result();
+                result += AboveDeckHeight.Result(0);
             }
 
             return result;
@@ -765,7 +765,7 @@ namespace Ixrodor.Designer.Library
         /// <returns></returns>
         public double GetTotalLength()
         {
-            return GetTotalHeight() / (IsInclined ? Math.Sin(InclinedAngle.Result()) : 1);
+            return GetTotalHeight() / (IsInclined ? Math.Sin(InclinedAngle.Result(0)) : 1);
         }
 
         /// <summary>
@@ -790,7 +790,7 @@ namespace Ixrodor.Designer.Library
             var desired = LadderOrientation == AlignDirection.Left || IsInside;
             var legSize = 75d;
 
-            var ladderWidth = LadderWidth.Result();
+            var ladderWidth = LadderWidth.Result(0);
 
             var halfWidth = Math.Max(ladderWidth / 2, 150);
 
@@ -799,8 +799,8 @@ namespace Ixrodor.Designer.Library
 
             if (IsInclined)
             {
-                var height = ((TopBayLevel?.BaseElevation ?? SettingsManager.LevelHeight.Result()) + Math.Min(NodeSpacing_v, 500) - GetStartElevation()) / Math.Tan(InclinedAngle.Result());
-                var hypotenuse = GetTotalLength() * Math.Cos(InclinedAngle.Result());
+                var height = ((TopBayLevel?.BaseElevation ?? SettingsManager.LevelHeight.Result(0)) + Math.Min(NodeSpacing_v, 500) - GetStartElevation()) / Math.Tan(InclinedAngle.Result(0));
+                var hypotenuse = GetTotalLength() * Math.Cos(InclinedAngle.Result(0));
 
                 if (IsHookOnLadder)
                 {
@@ -865,8 +865,8 @@ namespace Ixrodor.Designer.Library
 
             if (IsInclined)
             {
-                var height = ((TopBayLevel?.BaseElevation ?? SettingsManager.LevelHeight.Result()) + Math.Min(NodeSpacing_v, 500) - GetStartElevation()) / Math.Tan(InclinedAngle.Result());
-                var hypotenuse = GetTotalLength() * Math.Cos(InclinedAngle.Result());
+                var height = ((TopBayLevel?.BaseElevation ?? SettingsManager.LevelHeight.Result(0)) + Math.Min(NodeSpacing_v, 500) - GetStartElevation()) / Math.Tan(InclinedAngle.Result(0));
+                var hypotenuse = GetTotalLength() * Math.Cos(InclinedAngle.Result(0));
                 if (IsHookOnLadder)
                 {
                     height = hypotenuse;

@@ -2,11 +2,9 @@ using System;
 using System.Linq.Expressions;
 using Asm = Ixrodor.Designer.Core.Assemblies;
 using Ixrodor.Designer.Core;
-using Ixrodor.Designer.Library.DataModels;
 using Ixrodor.Designer.Math3D;
 using LiteDB;
 using FluentValidation;
-using Ixrodor.Designer.Library.Validation;
 using Ixrodor.Exchange.Core;
 using DbEntity = Ixrodor.Designer.Data.CustomObjectData;
 
@@ -72,7 +70,7 @@ namespace Ixrodor.Designer.Library
 
         public static new PipeObject Fetch(Expression<Func<DbEntity, bool>> criteria)
         {
-            return CreateFrom(Repository.FetchEntity(criteria)).Do(x => x.MarkClean());
+            return CreateFrom(FetchEntity(criteria)).Do(x => x.MarkClean());
         }
 
         public static PipeObject Fetch(ObjectId id)
@@ -142,7 +140,7 @@ namespace Ixrodor.Designer.Library
             get
             {
                 return IsCurvedPipe && !ElbowAngle.IsNullOrEmptyOrZero() ?
-                    (PipeLength / 2.0) / Math.Sin(ElbowAngle.Result() / 2) : 0;
+                    (PipeLength / 2.0) / Math.Sin(ElbowAngle.Result(0) / 2) : 0;
             }
         }
 
@@ -151,7 +149,7 @@ namespace Ixrodor.Designer.Library
             get
             {
                 return IsCurvedPipe && !ElbowAngle.IsNullOrEmptyOrZero() ?
-                    ElbowRadius - ((PipeLength / 2.0) / Math.Tan(ElbowAngle.Result() / 2)) : 0;
+                    ElbowRadius - ((PipeLength / 2.0) / Math.Tan(ElbowAngle.Result(0) / 2)) : 0;
             }
         }
     }

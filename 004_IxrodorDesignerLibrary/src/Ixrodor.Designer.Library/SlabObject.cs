@@ -4,14 +4,10 @@ using System.Linq.Expressions;
 using Asm = Ixrodor.Designer.Core.Assemblies;
 using Ixrodor.Designer.Core;
 using Ixrodor.Exchange.Core;
-using Ixrodor.Designer.Library.DataModels;
 using Ixrodor.Designer.Math3D;
 using FluentValidation;
 using LiteDB;
-using Ixrodor.Designer.Library.Validation;
 using DbEntity = Ixrodor.Designer.Data.CustomObjectData;
-using DbEntityModel = Ixrodor.Designer.Data.DbEntityModel<Ixrodor.Designer.Library.CustomObject, Ixrodor.Designer.Data.CustomObjectData>;
-using Ixrodor.Designer.Library.Serialization;
 namespace Ixrodor.Designer.Library
 {
     public class SlabObject : BuildingObject
@@ -71,7 +67,7 @@ namespace Ixrodor.Designer.Library
 
         public static new SlabObject Fetch(Expression<Func<DbEntity, bool>> criteria)
         {
-            return CreateFrom(Repository.FetchEntity(criteria)).Do(x => x.MarkClean());
+            return CreateFrom(FetchEntity(criteria)).Do(x => x.MarkClean());
         }
 
         public static SlabObject Fetch(ObjectId id)

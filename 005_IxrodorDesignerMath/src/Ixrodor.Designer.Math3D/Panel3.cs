@@ -31,6 +31,7 @@ namespace Ixrodor.Designer.Math3D
         public Vector3 Normal => new Vector3(0, 0, 0).PolarOffset(1, XYAngle() + Math.PI / 2);
 
         public double XYAngle() => BaseLine.XYAngle();
+        public double BaseSlopeAngle() => BaseLine.AngleFromXY();
         public bool IsBaseFlat() => BaseLine.A.Z.Eq(BaseLine.B.Z);
         public bool IsTopFlat() => TopLine.A.Z.Eq(TopLine.B.Z);
 

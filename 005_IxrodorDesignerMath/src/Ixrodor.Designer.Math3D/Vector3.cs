@@ -38,6 +38,7 @@ namespace Ixrodor.Designer.Math3D
             return length == 0 ? this : this * (1 / length);
         }
         public Vector3 VectorTo(Vector3 point) => point - this;
+        public Vector3 Along(double distance) => Normalize() * distance;
         public double DistanceTo(Vector3 point) => VectorTo(point).Magnitude();
         public double DistanceTo(Segment3 segment) => DistanceTo(segment.ClosestPointTo(this));
         public bool IsXYEqual(Vector3 other, double tol = MathLib.E_04) => To2D().IsEqual(other.To2D(), tol);

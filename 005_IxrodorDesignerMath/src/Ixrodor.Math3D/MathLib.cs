@@ -19,6 +19,8 @@ namespace Ixrodor.Designer.Math3D
 
         public static bool IsNullOrZero(this int? x) => x == null || x == 0;
 
+        public static bool IsNullOrZero(this double? x) => x == null || x == 0;
+
         #region Constants
 
         public const double Log10E = 0.4342945;
@@ -66,7 +68,7 @@ namespace Ixrodor.Designer.Math3D
         /// and accounting for rounding errors within the specified tolerance
         /// (by default -- 0.000001)
         /// </summary>
-        public static int Floor(this double x, double tol = E_06) => Math.Floor(x + tol).ToInt();
+        public static int Floor(double x, double tol = E_06) => Math.Floor(x + tol).ToInt();
 
         /// <summary>
         /// Rounds a number to nearest integral value to specified number of decimal points.
@@ -91,7 +93,7 @@ namespace Ixrodor.Designer.Math3D
         /// Rounds a number to the nearest integer after adding the specified tolerance
         /// (by default -- 0.000001)
         /// </summary>
-        public static int RoundToInt(this double x, double tol = 0.000001) => (x + tol).Round().ToInt();
+        public static int RoundToInt(double x, double tol = 0.000001) => (x + tol).Round().ToInt();
 
         /// <summary>
         /// Linearly interpolates between a and b by the amount percentage.
@@ -192,7 +194,7 @@ namespace Ixrodor.Designer.Math3D
         /// and accounting for rounding errors within the specified tolerance
         /// (by default -- 0.000001)
         /// </summary>
-        public static int? Floor(this double? x, double tol = E_06)
+        public static int? Floor(double? x, double tol = E_06)
         {
             if (x == null) return null;
             return ((double)x).Floor(tol);
@@ -229,7 +231,7 @@ namespace Ixrodor.Designer.Math3D
         /// Rounds a number to the nearest integer after adding the specified tolerance
         /// (by default -- 0.000001)
         /// </summary>
-        public static int? RoundToInt(this double? x, double tol = E_06)
+        public static int? RoundToInt(double? x, double tol = E_06)
         {
             if (x == null) return null;
             return ((double)x).RoundToInt(tol);
@@ -246,36 +248,36 @@ namespace Ixrodor.Designer.Math3D
         /// <summary>
         /// Turns a 5.6000000009 number into 5.6
         /// </summary>
-        public static double Fix(this double x, int dec = 8) => x.Round(dec);
+        public static double Fix(double x, int dec = 8) => x.Round(dec);
 
-        public static double? Fix(this double? x, int dec = 8)
+        public static double? Fix(double? x, int dec = 8)
         {
             if ((double?)null == x) return null;
 
             return ((double)x).Fix(dec);
         }
 
-        public static double Add(this double a, double b) => (a + b).Fix();
+        public static double Add(double a, double b) => (a + b).Fix();
 
-        public static double Minus(this double a, double b) => (a - b).Fix();
+        public static double Minus(double a, double b) => (a - b).Fix();
 
-        public static double Multiply(this double a, double b) => (a * b).Fix();
+        public static double Multiply(double a, double b) => (a * b).Fix();
 
-        public static double Divide(this double a, double b) => (a / b).Fix();
+        public static double Divide(double a, double b) => (a / b).Fix();
 
-        public static double Add(this double? a, double b) => a.GetValueOrDefault().Add(b);
+        public static double Add(double? a, double b) => a.GetValueOrDefault().Add(b);
 
-        public static double Add(this double a, double? b) => a.Add(b.GetValueOrDefault());
+        public static double Add(double a, double? b) => a.Add(b.GetValueOrDefault());
 
-        public static double Add(this double? a, double? b) => a.GetValueOrDefault().Add(b.GetValueOrDefault());
+        public static double Add(double? a, double? b) => a.GetValueOrDefault().Add(b.GetValueOrDefault());
 
         public static double? PlusOrDefault(this double? a, double? b) => a.HasValue && b.HasValue ? (double?)a.Value.Add(b.Value) : null;
 
-        public static double Minus(this double? a, double b) => a.GetValueOrDefault().Minus(b);
+        public static double Minus(double? a, double b) => a.GetValueOrDefault().Minus(b);
 
-        public static double Minus(this double a, double? b) => a.Minus(b.GetValueOrDefault());
+        public static double Minus(double a, double? b) => a.Minus(b.GetValueOrDefault());
 
-        public static double Minus(this double? a, double? b) => a.GetValueOrDefault().Minus(b.GetValueOrDefault());
+        public static double Minus(double? a, double? b) => a.GetValueOrDefault().Minus(b.GetValueOrDefault());
 
         public static double? MinusOrDefault(this double? a, double? b) => a.HasValue && b.HasValue ? (double?)a.Value.Minus(b.Value) : null;
 
@@ -285,20 +287,20 @@ namespace Ixrodor.Designer.Math3D
         /// </summary>
         public static double AbsMinus(this double a, double b) => a.Minus(b).Abs();
 
-        public static double Multiply(this double? a, double b) => a.GetValueOrDefault().Multiply(b);
+        public static double Multiply(double? a, double b) => a.GetValueOrDefault().Multiply(b);
 
-        public static double Multiply(this double a, double? b) => a.Multiply(b.GetValueOrDefault());
+        public static double Multiply(double a, double? b) => a.Multiply(b.GetValueOrDefault());
 
-        public static double Multiply(this double? a, double? b) => a.GetValueOrDefault().Multiply(b.GetValueOrDefault());
+        public static double Multiply(double? a, double? b) => a.GetValueOrDefault().Multiply(b.GetValueOrDefault());
 
         public static double? MultiplyOrDefault(this double? a, double? b) => a.HasValue && b.HasValue 
             ? (double?)a.Value.Multiply(b.Value) : null;
         
-        public static double Divide(this double? a, double b) => a.GetValueOrDefault().Divide(b);
+        public static double Divide(double? a, double b) => a.GetValueOrDefault().Divide(b);
 
-        public static double Divide(this double a, double? b) => a.Divide(b.GetValueOrDefault());
+        public static double Divide(double a, double? b) => a.Divide(b.GetValueOrDefault());
 
-        public static double Divide(this double? a, double? b) => a.GetValueOrDefault().Divide(b.GetValueOrDefault());
+        public static double Divide(double? a, double? b) => a.GetValueOrDefault().Divide(b.GetValueOrDefault());
 
         public static double? DivideOrDefault(this double? a, double? b) => a.HasValue && b.HasValue 
             ? (double?)a.Value.Divide(b.Value) : null;
@@ -308,7 +310,7 @@ namespace Ixrodor.Designer.Math3D
         /// <summary>
         /// Gets the absolute value of the number e.g. -7 stays 7, 3.01 stays 3.01
         /// </summary>
-        public static double Abs(this double x) => Math.Abs(x);
+        public static double Abs(double x) => Math.Abs(x);
 
         /// <summary>
         /// Returns the square of the number
@@ -355,9 +357,9 @@ namespace Ixrodor.Designer.Math3D
         /// <param name="tol">tolerance</param>
         public static int Sign(this double x, double tol = 0.0001) => x.Is0(tol) ? 0 : Math.Sign(x);
 
-        public static double Min(this double a, double b) => Math.Min(a, b);
+        public static double Min(double a, double b) => Math.Min(a, b);
 
-        public static double Max(this double a, double b) => Math.Max(a, b);
+        public static double Max(double a, double b) => Math.Max(a, b);
 
         /// <summary>
         /// Ex.: x.Clamp(null, 45) = "If inputValue > 45, then return 45 else returns x"
@@ -366,9 +368,9 @@ namespace Ixrodor.Designer.Math3D
         /// </summary>
         public static double Clamp(this double x, double? min, double? max) => x.Min(max ?? x).Max(min ?? x);
 
-        public static bool Eq(this double a, double b, double tol = 0.0001) => a == b || (a - b).Abs() < tol;
+        public static bool Eq(double a, double b, double tol = 0.0001) => a == b || (a - b).Abs() < tol;
 
-        public static bool Is0(this double x, double tol = 0.0001) => x.Abs() < tol;
+        public static bool Is0(double x, double tol = 0.0001) => x.Abs() < tol;
 
         /// <summary>
         /// LessThan (a is LESS than b)
@@ -378,7 +380,7 @@ namespace Ixrodor.Designer.Math3D
         /// <summary>
         /// GreaterThan (a is GREATER than b)
         /// </summary>
-        public static bool GT(this double a, double b) => a.Fix() > b.Fix();
+        public static bool GT(double a, double b) => a.Fix() > b.Fix();
 
         /// <summary>
         /// LessThanOrEqual (a is LESS than or EQUAL to b)
@@ -388,7 +390,7 @@ namespace Ixrodor.Designer.Math3D
         /// <summary>
         /// GreaterThanOrEqual (a is GREATER than or EQUAL to b)
         /// </summary>
-        public static bool GTE(this double a, double b, double tol = 0.0001) => a.Eq(b, tol) || a.GT(b);
+        public static bool GTE(double a, double b, double tol = 0.0001) => a.Eq(b, tol) || a.GT(b);
 
         #region Nullable overloads
 
@@ -405,17 +407,17 @@ namespace Ixrodor.Designer.Math3D
         /// true if the absolute value of the number is within the tolerance,
         /// false otherwise.
         /// </returns>
-        public static bool Is0(this double? x, double tol = 0.0001) => x != null && ((double)x).Is0(tol);
+        public static bool Is0(double? x, double tol = 0.0001) => x != null && ((double)x).Is0(tol);
 
         public static double? Clamp(this double? x, double? min, double? max) => x == null
             ? (double?)null
             : x.Value.Clamp(min, max);
 
-        public static bool Eq(this double? a, double b, double tol = 0.0001) => a != null && a.Value.Eq(b, tol);
+        public static bool Eq(double? a, double b, double tol = 0.0001) => a != null && a.Value.Eq(b, tol);
 
-        public static bool Eq(this double a, double? b, double tol = 0.0001) => b != null && a.Eq(b.Value, tol);
+        public static bool Eq(double a, double? b, double tol = 0.0001) => b != null && a.Eq(b.Value, tol);
 
-        public static bool Eq(this double? a, double? b, double tol = 0.0001) => a != null && b != null && a.Value.Eq(b.Value, tol);
+        public static bool Eq(double? a, double? b, double tol = 0.0001) => a != null && b != null && a.Value.Eq(b.Value, tol);
 
         public static bool LTE(this double? a, double b, double tol = 0.0001) => a != null && a.Value.LTE(b, tol);
 
@@ -423,11 +425,11 @@ namespace Ixrodor.Designer.Math3D
 
         public static bool LTE(this double? a, double? b, double tol = 0.0001) => a != null && b != null && a.Value.LTE(b.Value, tol);
 
-        public static bool GTE(this double? a, double b, double tol = 0.0001) => a != null && a.Value.GTE(b, tol);
+        public static bool GTE(double? a, double b, double tol = 0.0001) => a != null && a.Value.GTE(b, tol);
 
-        public static bool GTE(this double a, double? b, double tol = 0.0001) => b != null && a.GTE(b.Value, tol);
+        public static bool GTE(double a, double? b, double tol = 0.0001) => b != null && a.GTE(b.Value, tol);
 
-        public static bool GTE(this double? a, double? b, double tol = 0.0001) => a != null && b != null && a.Value.GTE(b.Value, tol);
+        public static bool GTE(double? a, double? b, double tol = 0.0001) => a != null && b != null && a.Value.GTE(b.Value, tol);
 
         public static bool LT(this double? a, double b) => a != null && a.Value.LT(b);
 
@@ -435,15 +437,15 @@ namespace Ixrodor.Designer.Math3D
 
         public static bool LT(this double? a, double? b, double tol = 0.000001) => a != null && b != null && a.Value.LT(b.Value);
 
-        public static bool GT(this double? a, double b) => a != null && a.Value.GT(b);
+        public static bool GT(double? a, double b) => a != null && a.Value.GT(b);
 
-        public static bool GT(this double a, double? b) => b != null && a.GT(b.Value);
+        public static bool GT(double a, double? b) => b != null && a.GT(b.Value);
         
         /// <summary>
         /// GreaterThan (a is GREATER than b).
         /// Will return false if either a or b are null.
         /// </summary>
-        public static bool GT(this double? a, double? b) => a != null && b != null && a.Value.GT(b.Value);
+        public static bool GT(double? a, double? b) => a != null && b != null && a.Value.GT(b.Value);
 
         #endregion nullable specific code
 
@@ -451,7 +453,7 @@ namespace Ixrodor.Designer.Math3D
         /// Determines whether the difference a - b lies within the specified interval.
         /// </summary>
         /// <param name="tol">The interval to test against</param>
-        public static bool Eq(this double a, double b, IntervalD tol) => a == b || (a - b).IsWithin(tol);
+        public static bool Eq(double a, double b, IntervalD tol) => a == b || (a - b).IsWithin(tol);
 
         /// <summary>
         /// Determines whether a number (double) falls within the range established by the input minimum and
@@ -495,9 +497,9 @@ namespace Ixrodor.Designer.Math3D
 
         public static bool IsEven(this int? num) => num.GetValueOrDefault().IsEven();
 
-        public static int Min(this int v1, int v2) => Math.Min(v1, v2);
+        public static int Min(int v1, int v2) => Math.Min(v1, v2);
 
-        public static int Max(this int v1, int v2) => Math.Max(v1, v2);
+        public static int Max(int v1, int v2) => Math.Max(v1, v2);
 
         /// <summary>
         /// Ex.: x.Clamp(0, 360)
@@ -505,6 +507,10 @@ namespace Ixrodor.Designer.Math3D
         public static int Clamp(this int v, int min, int max) => v.Min(max).Max(min);
 
         public static int RoundBy(this int x, int divisor) => RoundBy(x, divisor: (double)divisor).ToInt();
+
+        public static double inches(this int x) => x * _1in;
+
+        public static double inch(this int x) => x * _1in;
 
         public static double DegreesToRadians(this double degrees) => degrees * Angles.DegToRad;
 
@@ -659,5 +665,56 @@ namespace Ixrodor.Designer.Math3D
         }
 
         #endregion
+    }
+
+    /// <summary>
+    /// The extension forms of the MathLib methods that callers also use as plain functions (using static MathLib).
+    /// </summary>
+    public static class MathLibExtensions
+    {
+        public static bool GTE(this double a, double b, double tol = 0.0001) => MathLib.GTE(a, b, tol);
+        public static bool GTE(this double? a, double b, double tol = 0.0001) => MathLib.GTE(a, b, tol);
+        public static bool GTE(this double a, double? b, double tol = 0.0001) => MathLib.GTE(a, b, tol);
+        public static bool GTE(this double? a, double? b, double tol = 0.0001) => MathLib.GTE(a, b, tol);
+        public static bool IsStraight(this double rad, double tol = 0.0001) => MathLib.Angles.IsStraight(rad, tol);
+        public static bool IsRightAngle(this double rad, double tol = 0.0001) => MathLib.Angles.IsRightAngle(rad, tol);
+        public static int Floor(this double x, double tol = MathLib.E_06) => MathLib.Floor(x, tol);
+        public static int RoundToInt(this double x, double tol = 0.000001) => MathLib.RoundToInt(x, tol);
+        public static int? Floor(this double? x, double tol = MathLib.E_06) => MathLib.Floor(x, tol);
+        public static int? RoundToInt(this double? x, double tol = MathLib.E_06) => MathLib.RoundToInt(x, tol);
+        public static double Fix(this double x, int dec = 8) => MathLib.Fix(x, dec);
+        public static double? Fix(this double? x, int dec = 8) => MathLib.Fix(x, dec);
+        public static double Add(this double a, double b) => MathLib.Add(a, b);
+        public static double Minus(this double a, double b) => MathLib.Minus(a, b);
+        public static double Multiply(this double a, double b) => MathLib.Multiply(a, b);
+        public static double Divide(this double a, double b) => MathLib.Divide(a, b);
+        public static double Add(this double? a, double b) => MathLib.Add(a, b);
+        public static double Add(this double a, double? b) => MathLib.Add(a, b);
+        public static double Add(this double? a, double? b) => MathLib.Add(a, b);
+        public static double Minus(this double? a, double b) => MathLib.Minus(a, b);
+        public static double Minus(this double a, double? b) => MathLib.Minus(a, b);
+        public static double Minus(this double? a, double? b) => MathLib.Minus(a, b);
+        public static double Multiply(this double? a, double b) => MathLib.Multiply(a, b);
+        public static double Multiply(this double a, double? b) => MathLib.Multiply(a, b);
+        public static double Multiply(this double? a, double? b) => MathLib.Multiply(a, b);
+        public static double Divide(this double? a, double b) => MathLib.Divide(a, b);
+        public static double Divide(this double a, double? b) => MathLib.Divide(a, b);
+        public static double Divide(this double? a, double? b) => MathLib.Divide(a, b);
+        public static double Abs(this double x) => MathLib.Abs(x);
+        public static double Min(this double a, double b) => MathLib.Min(a, b);
+        public static double Max(this double a, double b) => MathLib.Max(a, b);
+        public static bool Eq(this double a, double b, double tol = 0.0001) => MathLib.Eq(a, b, tol);
+        public static bool Is0(this double x, double tol = 0.0001) => MathLib.Is0(x, tol);
+        public static bool GT(this double a, double b) => MathLib.GT(a, b);
+        public static bool Is0(this double? x, double tol = 0.0001) => MathLib.Is0(x, tol);
+        public static bool Eq(this double? a, double b, double tol = 0.0001) => MathLib.Eq(a, b, tol);
+        public static bool Eq(this double a, double? b, double tol = 0.0001) => MathLib.Eq(a, b, tol);
+        public static bool Eq(this double? a, double? b, double tol = 0.0001) => MathLib.Eq(a, b, tol);
+        public static bool GT(this double? a, double b) => MathLib.GT(a, b);
+        public static bool GT(this double a, double? b) => MathLib.GT(a, b);
+        public static bool GT(this double? a, double? b) => MathLib.GT(a, b);
+        public static bool Eq(this double a, double b, IntervalD tol) => MathLib.Eq(a, b, tol);
+        public static int Min(this int v1, int v2) => MathLib.Min(v1, v2);
+        public static int Max(this int v1, int v2) => MathLib.Max(v1, v2);
     }
 }

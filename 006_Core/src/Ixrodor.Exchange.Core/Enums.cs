@@ -145,6 +145,8 @@ namespace Ixrodor.Exchange.Core
 
         public enum VerticalType
         {
+            HandRail = HandrailPost,
+            Handrail = HandrailPost,
             None = 0,
             Standard = 1,
             BaseCollar = 2,
@@ -159,6 +161,18 @@ namespace Ixrodor.Exchange.Core
             GuardrailPostClamped = ClampedHandrailPost,
             GuardrailStandard = GuardrailPost,
             Trim = TrimStandard,
+            CompactStairPost = 10,
+            GapDeck = 11,
+            InHandrailPost = 12,
+            Ledger = 13,
+            OneFoot = 14,
+            OutHandrailPost = 15,
+            Pin = 16,
+            PowerTrim = 17,
+            Rail2 = 18,
+            Rail3 = 19,
+            Rail4 = 20,
+            TowerAccess = 21,
         }
 
         [Flags]
@@ -170,6 +184,9 @@ namespace Ixrodor.Exchange.Core
             GapDeck = 8,
             GapCover = 16,
             SeeSpec = 32,
+            Nothing = 64,
+            Standard = 128,
+            Support = 256,
         }
 
         [Flags]
@@ -183,6 +200,7 @@ namespace Ixrodor.Exchange.Core
             ModularTreads = StairUnit + 8,
             DoubleUnit = 32,
             Stretcher = 64,
+            Understair = 128,
         }
 
         [Flags]
@@ -205,6 +223,7 @@ namespace Ixrodor.Exchange.Core
             LandingRailPlatformBased = 8192,
             LeftNonAdjust = 16384,
             OneSide = 32768,
+            ExtendedTopHandrail = 1 << 16,
         }
 
         [Flags]
@@ -221,6 +240,8 @@ namespace Ixrodor.Exchange.Core
             IsStair = 128,
             IsThreeBoard = 256,
             IsThreeBoardStair = IsThreeBoard | IsStair,
+            NoToeBoards = 512,
+            Offset = 1024,
         }
 
         [Flags]
@@ -359,11 +380,22 @@ namespace Ixrodor.Exchange.Core
         SpigotOut = 1024,
         SwingingCE = 2048,
         TwoSidesDrawLanding = 4096,
+        ChildSafe = 4097,
+        Diagonal = 4098,
+        Fencing = 4099,
+        Guardrail = 4100,
+        Handrail = 4101,
+        Single = 4102,
     }
 
     [Flags]
     public enum PlankType
     {
+        Aluminum = AllAluminum,
+        AluminumPlank = AllAluminum,
+        CornerBoard = CornerDeck,
+        Unknown = None,
+        WoodPlank = Wood,
         None = 0,
         [Description("Steel Planks")]
         Steel = 1,
@@ -382,6 +414,24 @@ namespace Ixrodor.Exchange.Core
         [Description("Plywood Sheet")]
         Plywood = 128,
         TrapDoor = 256,
+        AluminumFD = 512,
+        AluminumFDH = 1024,
+        Catwalk = 2048,
+        EFXWood = 1 << 12,
+        FiberglassGrate = 1 << 13,
+        FormedSheetPlank = 1 << 14,
+        LUDM3 = 1 << 15,
+        LadderLanding = 1 << 16,
+        LadderLandingSquare = 1 << 17,
+        LaminatedWood = 1 << 18,
+        LandingTube = 1 << 19,
+        RCBS = 1 << 20,
+        RH = 1 << 21,
+        SawBar = 1 << 22,
+        SteelOffset = 1 << 23,
+        TwoInch = 1 << 24,
+        WebValve = 1 << 25,
+        WireMesh = 1 << 26,
     }
 
     [Flags]
@@ -747,12 +797,108 @@ namespace Ixrodor.Exchange.Core
         GuardrailPosts = 3002,
         ToeBoardClip = 3003,
         TrapDoorTransoms = 3004,
+        Access = 7002,
+        AccessDeck = 7003,
+        AccessDeck_1in = 7004,
+        AccessDeck_AdaptableLoad = 7005,
+        AluminumLadderBracket = 7006,
+        AluminumLadderTubes = 7007,
+        AluminumPlank = 7008,
+        AluminumPosts = 7009,
+        BaseBeam = 7010,
+        BoilerCornerDecks = 7011,
+        Bridging = 7012,
+        BridgingBeamsLM = 7013,
+        Bridging_18in = 7014,
+        Bullnose = 7015,
+        CanTieRod = 7016,
+        ChildSafeGuardrail = 7017,
+        Clamp = 7018,
+        Connection = 7019,
+        CornerPlanks = 7020,
+        CoverPlate = 7021,
+        DaogRoof = 7022,
+        DeckToDeckTransom = 7023,
+        DoubleLedger = 7024,
+        DoubleSideBracket = 7025,
+        FaceBrace = 7026,
+        FaceBrace_3_12_16 = 7027,
+        FaceBrace_MonoLayers = 7028,
+        FiberglassLadderBracket = 7029,
+        FiberglassPlank = 7030,
+        FormedSheetPlank = 7031,
+        FrameGuardLM = 7032,
+        FrameGuardrail = 7033,
+        FrameGuardrailFrameLM = 7034,
+        FrameLadderBracket = 7035,
+        FrameMidrail = 7036,
+        GapDecksAndSteps = 7037,
+        GatorGuardrailBracket = 7038,
+        Guardrail = 7039,
+        GuardrailFrame = 7040,
+        HangGuardrailTG = 7041,
+        HangMidrail = 7042,
+        HangSingleHandRail = 7043,
+        HybridVertical = 7044,
+        InFillLedger = 7045,
+        K66California = 7046,
+        Kickplate = 7047,
+        KickplateLM = 7048,
+        LUDM3Plank = 7049,
+        LadderCouplers = 7050,
+        LadderLanding = 7051,
+        LadderLandingMesh = 7052,
+        LadderSwingGate = 7053,
+        LadderWireStubSupportBracket = 7054,
+        LandingTube = 7055,
+        Ledgers2x12 = 7056,
+        LoadingGate = 7057,
+        MaterialGroup5 = 7058,
+        MaterialGroup5001 = 7059,
+        Mesh = 7060,
+        MidTransom_12in = 7061,
+        MidTransom_18in = 7062,
+        Midrail = 7063,
+        NettingMaterials = 7064,
+        PART_MATERIALS = 7065,
+        PlanBrace = 7066,
+        PushPullTies = 7067,
+        RightAngleClamp = 7068,
+        RockwellTrapDoor = 7069,
+        SawBarPlank = 7070,
+        SawBarSteel = 7071,
+        SideBracket = 7072,
+        StandardLedger = 7073,
+        SteelDeck = 7074,
+        SteelLadderBracket = 7075,
+        SteelPlank = 7076,
+        SteelRod = 7077,
+        StubBracket = 7078,
+        SupportChairs = 7079,
+        SwivelClamp = 7080,
+        ThroatHeaders = 7081,
+        ToeBoard_1in = 7082,
+        ToeboardLM = 7083,
+        Transom = 7084,
+        Truss88 = 7085,
+        TubeHandrail = 7086,
+        TubeMaterial = 7087,
+        TubeSideBracket = 7088,
+        Upright = 7089,
+        VariableTubeMaterial = 7090,
+        VerticalLadderBracket = 7091,
+        VerticalPost = 7092,
+        WireMeshPlank = 7093,
+        WoodPlank = 7094,
+        Warning = 7095,
     }
 
     [Flags]
     public enum SystemTypes
     {
         // the newer names first: ToString of a [Flags] enum gives the name declared last, so the older names stay in stored data
+        Cuplock = CupLock,
+        Cuplok = CUP,
         Cup = CUP,
         CupLock = CUP,
         Ring = RING,
@@ -771,23 +917,40 @@ namespace Ixrodor.Exchange.Core
         SmartStar = 16,
         SmartStarConnectInterior = 32,
         None = All,
+        BigBlue = 64,
+        Command = 128,
+        Frame = 256,
+        LockingKwik = 512,
+        MOD_SAFE = 1024,
+        SquareRm = 2048,
+        TS4 = 1 << 12,
+        Tube = 1 << 13,
+        Unknown = 1 << 14,
     }
 
     [Flags]
     public enum StructureSide
     {
+        Inside = In,
+        Outside = Out,
         None = 0,
         [Description("Interior (Working) Side")]
         In = 1,
         [Description("Exterior Side")]
         Out = 2,
         [Description("Both Sides")]
-        Both = In + Out
+        Both = In + Out,
+        Left = 4,
+        Right = 8,
     }
 
     [Flags]
     public enum StructureType
     {
+        BoilerScaffold = Boiler,
+        Wall = StraightRun,
+        Round = Circular,
+        TOWERS = StairTower,
         Default = 0,
         Birdcage = 2,
         [Description("Wall Scaffold")]
@@ -804,6 +967,8 @@ namespace Ixrodor.Exchange.Core
         Gable = 1024,
         Bridge = 2048,
         Buttress = 4096,
+        Other = 1 << 13,
+        Rectangular = 1 << 14,
     }
 
     public enum StairTowerType
@@ -821,6 +986,22 @@ namespace Ixrodor.Exchange.Core
         FullBay16Leg = 16,
         CupLock = 100,
         Kwikstage = 101,
+        Compact10 = 102,
+        Compact12 = 103,
+        Compact14 = 104,
+        Compact16 = 105,
+        Compact8 = 106,
+        Compact8Stacked = 107,
+        CompactHalf = 108,
+        CompactHalfStacked = 109,
+        CompactPlain = 110,
+        FourDouble = 111,
+        FourDoubleWide = 112,
+        FullBay = 113,
+        SingleRun = 114,
+        TwoByFour = 115,
+        TwoRun = 116,
+        Walkway = 117,
     }
 
     public enum StairLandingType
@@ -838,6 +1019,9 @@ namespace Ixrodor.Exchange.Core
         ModularUnit = 32,
         Platform = 64,
         PlatformStair = 128,
+        BuiltIn = 129,
+        Compact = 130,
+        InBay = 131,
     }
 
     public enum StairwayArrangement
@@ -877,6 +1061,11 @@ namespace Ixrodor.Exchange.Core
         Double = 8,
         Clamp = 16,
         Default = None,
+        Cuplock = 32,
+        Disc = 64,
+        Other = 128,
+        Plank = 256,
+        Ringlock = 512,
     }
 
     [Flags]
@@ -892,6 +1081,9 @@ namespace Ixrodor.Exchange.Core
         BuiltIn = 4,
         BracketOnly = 8,
         Default = Vertical,
+        Either = 16,
+        Hook = 32,
+        None = 64,
     }
 
     [Flags]
@@ -936,7 +1128,12 @@ namespace Ixrodor.Exchange.Core
         [Description("Handrail Only")]
         Handrail = 32,
         [Description("Drop Arm")]
-        DropArmGate = 64
+        DropArmGate = 64,
+        Ladder = 128,
+        Mobile = 256,
+        Steps = 512,
+        Swing = 1024,
+        Walkthrough = 2048,
     }
     
     [Flags]
@@ -944,6 +1141,20 @@ namespace Ixrodor.Exchange.Core
     {
         None = 0,
         // the newer names first: ToString of a [Flags] enum gives the name declared last, so the older names stay in stored data
+        All = T | L | B | R,
+        BACK = Back,
+        East = Right,
+        FRONT = Front,
+        Four = Right,
+        LEFT = Left,
+        Ledger = Front,
+        NONE = None,
+        North = Back,
+        RIGHT = Right,
+        South = Front,
+        Tie = Back,
+        Two = Left,
+        West = Left,
         Front = T,
         Left = L,
         Back = B,
@@ -959,6 +1170,7 @@ namespace Ixrodor.Exchange.Core
         [Description("R-side")]
         R = 8,
         Outside = 16,
+        XYZNeg = 32,
     }
     
     [Flags]
@@ -966,6 +1178,18 @@ namespace Ixrodor.Exchange.Core
     {
         None = 0,
         // the newer names first: ToString of a [Flags] enum gives the name declared last, so the older names stay in stored data
+        BackLeft = TopLeft,
+        BackRight = TopRight,
+        FrontLeft = BottomLeft,
+        FrontRight = BottomRight,
+        NE = TopRight,
+        NONE = None,
+        NW = TopLeft,
+        One = TopLeft,
+        RearLeft = TopLeft,
+        RearRight = TopRight,
+        SupportLeft = BottomLeft,
+        SupportRight = BottomRight,
         TopRight = TR,
         TopLeft = TL,
         BottomLeft = BL,
@@ -985,6 +1209,10 @@ namespace Ixrodor.Exchange.Core
     {
         None = 0,
         // the newer names first: ToString of a [Flags] enum gives the name declared last, so the older names stay in stored data
+        External = Out,
+        Inside = In,
+        Internal = In,
+        Outside = Out,
         Start = In,
         End = Out,
         [Description("Inside/Left")]
@@ -993,17 +1221,38 @@ namespace Ixrodor.Exchange.Core
         Out = 2,
         [Description("Both Sides")]
         Both = 3,
-        Center = 4
+        Center = 4,
+        Back = 8,
+        InGrid = 16,
+        InGridMirror = 32,
+        OutGrid = 64,
+        OutGridMirror = 128,
+        Related = 256,
+        Right = 512,
     }
 
     [Flags]
     public enum LayoutPosition
     {
+        Center = Middle,
+        Default = None,
+        END = End,
+        East = End,
+        Left = Start,
+        MIDDLE = Middle,
+        NONE = None,
+        Right = End,
+        START = Start,
+        Side1 = Start,
+        Side2 = End,
         None = 0,
         Start = 1,
         End = 2,
         Both = 3,
-        Middle = 4
+        Middle = 4,
+        NextBay = 8,
+        PrevBay = 16,
+        UpstreamSide = 32,
     }
     
     public enum RotationOrder
@@ -1020,7 +1269,9 @@ namespace Ixrodor.Exchange.Core
     {
         Centered,
         Edge,
-        Custom
+        Custom,
+        DeliveryLine = 3,
+        WallCenter = 4,
     }
 
     public enum ToeBoardType
@@ -1028,12 +1279,25 @@ namespace Ixrodor.Exchange.Core
         None,
         Steel,
         Wood,
-        Alum
+        Alum,
+        CoverPlate = 4,
+        KickMesh = 5,
+        Kickplate = 6,
+        Toeboard = 7,
     }
 
     [Flags]
     public enum MetricsBayTypes
     {
+        Bracket = SideBrackets,
+        Cantilever = CantileverBays,
+        Connector = ConnectorBays,
+        Hanging = HangingBays,
+        Ladders = BaysWithLadder,
+        Landings = StairLandingBays,
+        None = AllBays,
+        Regular = RegularBays,
+        Stair = StairwayBays,
         [Description("All Bays")]
         AllBays = 0,
         [Description("Regular Bays")]
@@ -1051,11 +1315,28 @@ namespace Ixrodor.Exchange.Core
         [Description("Bays with Ladders")]
         BaysWithLadder = 64,
         [Description("Hanging Bays")]
-        HangingBays = 128
+        HangingBays = 128,
+        ModifiedBay = 256,
+        StandardBay = 512,
     }
 
     public enum MetricsQuantityType
     {
+        EXTERNAL_SURFACE_AREA = ExternalSurfaceArea,
+        MAX_BAY_HEIGHT = MaxBayHeight,
+        MAX_LEG_LENGTH = MaxLegLength,
+        SCAFFOLD_HEIGHT = ScaffoldHeight,
+        TOTAL_BAYS = TotalBays,
+        TOTAL_LEG_LENGTH = TotalLegLength,
+        TOTAL_LEVEL_LENGTH = TotalLevelLength,
+        TOTAL_NETTING_AREA = TotalNettingArea,
+        TOTAL_PIECES = TotalPieces,
+        TOTAL_PLANK_LENGTH = TotalPlankLength,
+        TOTAL_STAIR_TOWER_HEIGHT = TotalStairTowerHeight,
+        TOTAL_TOEBOARD_LENGTH = TotalToeBoardLength,
+        TOTAL_VOLUME = TotalVolume,
+        TOTAL_WEIGHT = TotalWeight,
+        WORKING_SURFACE_AREA = WorkingSurfaceArea,
         [Description("")]
         None = 0,
         [Description("Total Pieces")]
@@ -1127,6 +1408,68 @@ namespace Ixrodor.Exchange.Core
         BayFabAuthorized = 1018,
         BayErectionAuthorized = 1019,
         ChangeOrders = 1020,
+        BaseArea = 1021,
+        BayCount = 1022,
+        BayDeckArea = 1023,
+        BayDeckLength = 1024,
+        BayDecks = 1025,
+        BayExternalArea = 1026,
+        BayLength = 1027,
+        BayLevellength = 1028,
+        BayLevels = 1029,
+        BayNettingArea = 1030,
+        BayTotalVerticalLadderLength = 1031,
+        BayWorkingArea = 1032,
+        BillOfMaterials = 1033,
+        BoxArea = 1034,
+        BracketBayTopSurfaceArea = 1035,
+        CantileverBayTopSurfaceArea = 1036,
+        ClearMeterage = 1037,
+        ClearNetMeterage = 1038,
+        ConnectorBayTopSurfaceArea = 1039,
+        DeckingArea = 1040,
+        ExposedFloorArea = 1041,
+        ExposedTopSurfaceArea = 1042,
+        FloorArea = 1043,
+        LinearBayLength = 1044,
+        LinearLevelLength = 1045,
+        LinearPlankedLevelLength = 1046,
+        MAX_TOP_ELEVATION = 1047,
+        MIN_BASE_ELEVATION = 1048,
+        MaxScaffoldHeight = 1049,
+        MaximumBayHeight = 1050,
+        MinLegLength = 1051,
+        MinScaffoldHeight = 1052,
+        NetMeterage = 1053,
+        NettingArea = 1054,
+        NonConveyedPositions = 1055,
+        NumberOfLevels = 1056,
+        OverallDepth = 1057,
+        OverallHeight = 1058,
+        OverallWidth = 1059,
+        PieceCount = 1060,
+        PlankLength = 1061,
+        PlatformArea = 1062,
+        PriceList = 1063,
+        RegularBayTopSurfaceArea = 1064,
+        ScaffoldElevationMax = 1065,
+        ScaffoldElevationMin = 1066,
+        ShelvingArea = 1067,
+        TOTAL_BAY_LEVELS = 1068,
+        TOTAL_BAY_LEVEL_LENGTH = 1069,
+        TOTAL_DECK_AREA = 1070,
+        TOTAL_DECK_LEVELS = 1071,
+        TOTAL_DECK_LEVEL_LENGTH = 1072,
+        TOTAL_LADDER_LENGTH = 1073,
+        ToeBoardLength = 1074,
+        TopSurfaceArea = 1075,
+        TotalFloorArea = 1076,
+        TotalHeight = 1077,
+        TotalMeterage = 1078,
+        TubeArea = 1079,
+        UNKNOWN = 1080,
+        VerticalLeg = 1081,
+        Volume = 1082,
     }
 
     public enum PlanBraceConfig
@@ -1137,10 +1480,19 @@ namespace Ixrodor.Exchange.Core
         [Description("Entire Tie Level")]
         EntireTieLevel = 2,
         Alternate = 4,
+        Perimeter = 5,
     }
 
     public enum PartGroups
     {
+        Braces = Brace,
+        BuildingGroup = BuildingPartGroup,
+        CustomObjects = CustomObject,
+        DECK = DeckingPart,
+        Horizontals = Horizontal,
+        TOEBOARD = ToeBoard,
+        Toeboards = ToeBoard,
+        Unknown = None,
         None = 0,
         CustomObject = 1,
         Netting = 2,
@@ -1187,6 +1539,32 @@ namespace Ixrodor.Exchange.Core
         PartGroup = 10000,
         PartMod = 20000,
         Building = BuildingPart,
+        Access = 20001,
+        AllGuardrails = 20002,
+        ClampSwivel = 20003,
+        Diagonal = 20004,
+        HandRail = 20005,
+        HoistableLadder = 20006,
+        HorizontalTubes = 20007,
+        Horizontal_Tube = 20008,
+        LadderHooks = 20009,
+        LadderSwingGate = 20010,
+        LoadingDeckPlank = 20011,
+        Pins = 20012,
+        ScaffoldBrace = 20013,
+        ScaffoldHorizontal = 20014,
+        ScaffoldLiftOffPreventer = 20015,
+        ScaffoldMisc = 20016,
+        ScaffoldNetting = 20017,
+        ScaffoldSwivel = 20018,
+        ScaffoldTie = 20019,
+        Stairway = 20020,
+        Stringer = 20021,
+        SupportTube = 20022,
+        Tread = 20023,
+        TubeHorizontal = 20024,
+        Verticals = 20025,
+        XBrace = 20026,
     }
 
     public enum VerticalAlignment
@@ -1194,7 +1572,8 @@ namespace Ixrodor.Exchange.Core
         None = 0,
         Top,
         Bottom,
-        Middle = 4
+        Middle = 4,
+        Center = 5,
     }
 
     public enum TieType
@@ -1216,7 +1595,8 @@ namespace Ixrodor.Exchange.Core
     public enum UnitSystem
     {
         Metric,
-        US
+        US,
+        SI = Metric,
     }
 
     public enum UnitType
@@ -1240,5 +1620,18 @@ namespace Ixrodor.Exchange.Core
         Inches = 102,
         FilesQty = 110,
         Count = 120,
+        Length = Distance,
+        Linear = Distance,
+        UNKNOWN = UnitLess,
+        BaseMetricsQty = 121,
+        Btu = 122,
+        MM = 123,
+        Millimeters = 124,
+        ModelSpace = 125,
+        Cubicmeter = Volume,
+        Kilogram = Mass,
+        Meter = Distance,
+        Squaremeter = Area,
+        Undefined = UnitLess,
     }
 }

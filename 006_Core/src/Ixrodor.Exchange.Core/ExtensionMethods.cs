@@ -123,6 +123,76 @@ namespace Ixrodor.Exchange.Core
             return predicate == null ? source.FirstOrDefault() : source.FirstOrDefault(predicate);
         }
 
+        public static T GetFirstOrDefault<T>(this IEnumerable<T> source, Func<T, bool> predicate = null)
+        {
+            return source.GetFirst(predicate);
+        }
+
+        public static T GetLast<T>(this IEnumerable<T> source, Func<T, bool> predicate = null)
+        {
+            if (source == null)
+                return default(T);
+
+            return predicate == null ? source.LastOrDefault() : source.LastOrDefault(predicate);
+        }
+
+        public static IEnumerable<T> GetEveryNthMember<T>(this IEnumerable<T> source, int n)
+        {
+            return source.Where((x, i) => i % n == 0);
+        }
+
+        public static T GetElementAt<T>(this IEnumerable<T> source, int index)
+        {
+            return source == null ? default(T) : source.ElementAtOrDefault(index);
+        }
+
+        public static void RemoveLast<T>(this List<T> list)
+        {
+            if (list.Count > 0)
+                list.RemoveAt(list.Count - 1);
+        }
+
+        public static string StringJoin<T>(this IEnumerable<T> source, string separator = ",")
+        {
+            return string.Join(separator, source);
+        }
+
+        public static string ToStringList<T>(this IEnumerable<T> source, string separator = ",")
+        {
+            return string.Join(separator, source);
+        }
+
+        public static T Do<T>(this T item, Action<T> action)
+        {
+            action(item);
+            return item;
+        }
+
+        public static bool IsNullOrDefault(this bool? value)
+        {
+            return value == null || value == false;
+        }
+
+        public static double? MaxOrDefault(this IEnumerable<double> source)
+        {
+            return source == null || !source.Any() ? (double?)null : source.Max();
+        }
+
+        public static (K, V) ToTuple<K, V>(this KeyValuePair<K, V> pair)
+        {
+            return (pair.Key, pair.Value);
+        }
+
+        public static void AddItem<T>(this List<T> list, T item)
+        {
+            list.Add(item);
+        }
+
+        public static bool Invert(this bool value)
+        {
+            return !value;
+        }
+
         public static List<T> ToList<T>(this (T, T) tuple)
         {
             return new List<T> { tuple.Item1, tuple.Item2 };

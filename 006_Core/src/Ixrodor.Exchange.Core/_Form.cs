@@ -103,7 +103,7 @@ namespace Ixrodor.Exchange.Core
             return !num.HasValue ? null : num.Value.ToFormula(unitSymbol, dec);
         }
 
-        public static string FindUnitSymbol(string expression, bool internalUnit = false)
+        public static string FindUnitSymbol(this string expression, bool internalUnit = false)
         {
             if (expression.IsNullOrEmpty()) return null;
 
@@ -155,7 +155,7 @@ namespace Ixrodor.Exchange.Core
             return Math.Round(num * from.Value.ScaleFactor / to.Value.ScaleFactor, dec);
         }
 
-        public static double ConvertFrom(double num, string symbol)
+        public static double ConvertFrom(this double num, string symbol)
         {
             var unit = UnitsHelper.FindUnit(symbol);
             if (unit == null)
@@ -164,7 +164,7 @@ namespace Ixrodor.Exchange.Core
             return Convert(num, symbol, UnitsHelper.BaseUnits[unit.Value.UnitType]);
         }
 
-        public static double ConvertTo(double num, string symbol, int? roundDec = null)
+        public static double ConvertTo(this double num, string symbol, int? roundDec = null)
         {
             if (symbol == "ft-in") symbol = "ft";
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Linq;
 using System.Linq.Expressions;
 using System.Runtime.CompilerServices;
 
@@ -21,7 +22,19 @@ namespace Ixrodor.Exchange.Library.Base
 
         public event PropertyChangedEventHandler PropertyChanged;
 
-        public bool IsDirty { get; private set; }
+        /// <summary>
+        /// Dirty by its own changes; IsDirty also looks at the child models.
+        /// </summary>
+        public bool IsSelfDirty { get; set; }
+
+        public virtual bool IsDirty => IsSelfDirty || GetChildObjects().Any(x => x.IsDirty);
+
+        /// <summary>
+        /// Names of the properties changed since the model was last marked clean.
+        /// </summary>
+        protected HashSet<string> ChangedProperties { get; } = new HashSet<string>();
+
+        private static readonly HashSet<string> MetaProperties = new HashSet<string> { nameof(IsDirty), nameof(IsSelfDirty), "IsValid", "IsDeleted" };
 
         protected bool IgnoreEvents => _suppressEvents > 0;
 
@@ -42,7 +55,7 @@ namespace Ixrodor.Exchange.Library.Base
 
         protected bool SetValue<T>(T value, [CallerMemberName] string propertyName = null)
         {
-            return SetValue(value, null, propertyName);
+            return SetValue(value, (Action)null, propertyName);
         }
 
         protected bool SetValue<T>(T value, Action changedCallback, [CallerMemberName] string propertyName = null)
@@ -55,6 +68,41 @@ namespace Ixrodor.Exchange.Library.Base
             changedCallback?.Invoke();
             RaisePropertiesChanged(propertyName);
             return true;
+        }
+
+        protected bool SetValue<T>(T value, Action<T> changedCallback, [CallerMemberName] string propertyName = null)
+        {
+            return SetValue(value, () => changedCallback?.Invoke(value), propertyName);
+        }
+
+        protected bool SetValue<T>(ref T storage, T value, [CallerMemberName] string propertyName = null)
+        {
+            return SetValue(ref storage, value, null, propertyName);
+        }
+
+        protected bool SetValue<T>(ref T storage, T value, Action changedCallback, [CallerMemberName] string propertyName = null)
+        {
+            if (EqualityComparer<T>.Default.Equals(storage, value))
+                return false;
+
+            storage = value;
+            MarkDirty();
+            changedCallback?.Invoke();
+            RaisePropertiesChanged(propertyName);
+            return true;
+        }
+
+        /// <summary>
+        /// Child models held in the property bag; their changes make this model dirty.
+        /// </summary>
+        protected virtual IEnumerable<EntityModelBase> GetChildObjects()
+        {
+            return _values.Values.OfType<EntityModelBase>();
+        }
+
+        protected static bool IsMetaProperty(string propertyName)
+        {
+            return propertyName != null && MetaProperties.Contains(propertyName.Split('.').Last());
         }
 
         protected T GetProperty<T>(Expression<Func<T>> property)
@@ -76,19 +124,36 @@ namespace Ixrodor.Exchange.Library.Base
                 return;
 
             foreach (var propertyName in propertyNames)
-                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+            {
+                if (!IsMetaProperty(propertyName))
+                    ChangedProperties.Add(propertyName);
+                OnPropertyChanged(this, new PropertyChangedEventArgs(propertyName));
+            }
         }
 
-        public void MarkClean(bool raiseEvents = true)
+        protected virtual void OnPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            IsDirty = false;
-            if (raiseEvents)
-                RaisePropertiesChanged(nameof(IsDirty));
+            PropertyChanged?.Invoke(sender, e);
+        }
+
+        /// <summary>
+        /// Marks the model clean; a full clean also marks the child models clean.
+        /// </summary>
+        public void MarkClean(bool fullClean = true)
+        {
+            IsSelfDirty = false;
+            ChangedProperties.Clear();
+            if (fullClean)
+            {
+                foreach (var child in GetChildObjects())
+                    child.MarkClean(true);
+            }
+            RaisePropertiesChanged(nameof(IsDirty));
         }
 
         public void MarkDirty()
         {
-            IsDirty = true;
+            IsSelfDirty = true;
         }
 
         private static string GetPropertyName<T>(Expression<Func<T>> property)

@@ -408,7 +408,7 @@ namespace Ixrodor.Designer.Library {
 			if (bay == null) {
 				bay = Bays.Items.SelectMany(x => x.ChildBays.Items).GetFirst(x => x.Id == id);
 				if (bay == null) {
-					bay = DbEntityModel<Bay, BayData>.Fetch(id); // Just fetch one bay only.
+					bay = Bay.Fetch(id); // Just fetch one bay only.
 					if (bay != null) {
 						bay.LoadChildBays();
 						bay.LoadParents();

@@ -6,7 +6,7 @@ using System.Linq.Expressions;
 using Ixrodor.Designer.Core;
 using Ixrodor.Designer.Data;
 using Ixrodor.Designer.Math3D;
-using Ixrodor.Designer.Math3D.MathLib;
+using static Ixrodor.Designer.Math3D.MathLib;
 using Ixrodor.Exchange.Core;
 using FluentValidation;
 using LiteDB;

@@ -1,7 +1,6 @@
 using Ixrodor.Designer.Data;
 using Ixrodor.Designer.Math3D;
 using Ixrodor.Exchange.Core;
-using Ixrodor.Exchange.Data.Json;
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -139,7 +138,7 @@ namespace Ixrodor.Designer.Library
 			return result;
 		}
 
-		public double GetBaseHeight(int levelIndex)
+		public double GetBaseHeight(int levelIndex = 0)
 		{
 			if (RelHeights.IsNullOrEmpty())
 			{

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using Ixrodor.Designer.Core;
+using Ixrodor.Designer.Data;
 using Ixrodor.Exchange.Core;
 using Newtonsoft.Json;
 

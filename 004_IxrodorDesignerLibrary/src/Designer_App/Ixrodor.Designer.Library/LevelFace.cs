@@ -2,15 +2,12 @@ namespace Ixrodor.Designer.Library
 {
     using Ixrodor.Designer.Core;
     using Ixrodor.Designer.Data;
-    using Ixrodor.Designer.Data.Models;
     using Ixrodor.Designer.Math3D;
     using Ixrodor.Exchange.Core;
     using Ixrodor.Exchange.Data;
     using Ixrodor.Exchange.Library;
-    using Ixrodor.Exchange.Library.ShapeParameters;
     using FluentValidation.Results;
     using System.Linq.Expressions;
-    using System.Numerics;
     using static SideFeatureSettings;
 
     public class LevelFace : BayFace

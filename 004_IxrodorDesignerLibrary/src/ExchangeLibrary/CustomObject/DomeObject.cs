@@ -14,7 +14,7 @@ namespace Ixrodor.Designer.Library
 
         public DomeObject()
         {
-            ObjectType = CustomObjectTypes.Tank | CustomObjectTypes.Building;
+            ObjectType = CustomObjectTypes.Dome | CustomObjectTypes.Building;
         }
 
         protected DomeObject(Data.CustomObjectData entity) : base(entity)

@@ -101,6 +101,7 @@ namespace Ixrodor.Designer.Library
         #region Custom Properties
 
         public FxValue? ActualOrLength => ActualLength ?? Length;
+        public double ActualLengthDiff() => System.Math.Abs(Length.Result(0) - ActualOrLength.Result(0));
         public System.Drawing.Color CustomColor
         {
             get => Color ?? MaterialGroup.GetValueOrDefault().GetMaterialColor(System.Drawing.Color.DimGray);
@@ -371,7 +372,7 @@ namespace Ixrodor.Designer.Library
             return PartNumber.IsEqual(partNo, true, true);
         }
 
-        public double GetLengthDiffRatio(double length, Math3D.IntervalD interval)
+        public double GetLengthDiffRatio(double length, Math3D.IntervalD interval = null)
         {
             var diff = length - this.Length.Result();
             if (interval != null && interval.Length != 0)

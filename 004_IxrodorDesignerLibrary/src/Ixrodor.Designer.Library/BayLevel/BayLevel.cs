@@ -904,13 +904,13 @@ public partial class BayLevel : BayElement<BayLevelData>, IHasSideOptions
             (feature != SideFeature.SideBracket && feature != SideFeature.LoadingSide && feature != SideFeature.StairGuardrail) &&
             (sides == LayoutSides.None || sides == TransformLayout.AllLayoutSides)))
         {
-            SideSettings.SetFeatureSides(feature, sides);
+            SideSettings.SetFeatureSides(feature, (FeatureSides)sides);
             return;
         }
 
         SideFeatureSettings ??= new SideFeatureSettings();
 
-        SideFeatureSettings?.SetFeatureSides(feature, sides);
+        SideFeatureSettings?.SetFeatureSides(feature, (FeatureSides)sides);
 
         // remove local overrides
         foreach (LayoutSides layoutSide in TransformLayout.AllLayoutSides.GetFlags())
@@ -1080,7 +1080,7 @@ public partial class BayLevel : BayElement<BayLevelData>, IHasSideOptions
         Result result = null;
         if (group != MaterialGroup.Mesh)
         {
-            material = MaterialHelper.GetMaterialByLength(DbContextManager.Default.MaterialLookup.GetMaterials(group), sideLength);
+            material = MaterialHelper.GetMaterialByLength(DbContextManager.Default.MaterialLookup.GetMaterials(group), sideLength, IntervalD.ExactFit);
             if (material == null)
             {
                 result = Result.Warning($"Unable to find a {options.BaySize.DisplayFormula()} " + $"'{group}' in {GetElementAddress()}");
@@ -1969,10 +1969,10 @@ public partial class BayLevel : BayElement<BayLevelData>, IHasSideOptions
     /// <returns></returns>
     public double GetHeight()
     {
-        return (GetProperty(() => Height) ?? (double)GetMaxNumNodes() * NodeSpacing).Result();
+        return (GetProperty(() => Height) ?? (double)GetMaxNumNodes() * NodeSpacing).Result(0);
     }
 
-    private double GetHeightQuick() => (GetProperty(() => Height) ?? (double)NodesPerLevel * NodeSpacing).Result();
+    private double GetHeightQuick() => (GetProperty(() => Height) ?? (double)NodesPerLevel * NodeSpacing).Result(0);
 
     /// <summary>
     /// Sets the vertical height of the <see cref="BayLevel"/> instance by setting adding or removing the number of

@@ -3,7 +3,7 @@ using System.Linq;
 using Ixrodor.Designer.Core;
 using Ixrodor.Exchange.Core;
 using Ixrodor.Designer.Math3D;
-using Ixrodor.Designer.Library.MaterialSubstitution;
+using Ixrodor.Designer.Data;
 using System;
 using static Ixrodor.Designer.Math3D.MathLib;
 
@@ -1065,7 +1065,7 @@ namespace Ixrodor.Designer.Library
                     if (availPlanks.IsNullOrEmpty())
                     {
                         Notifications.AddMaterialWarning("wood planks", plankArea.PlankLength, level, "Unable to find wood plank replacement.");
-                        availPlanks = MaterialLookup.GetWoodPlanks(plankArea.PlankLength, maxSize: (FxValue)"2 ft").ToList();
+                        availPlanks = MaterialLookup.GetWoodPlanks(plankArea.PlankLength, maxOverhang: (FxValue)"2 ft").ToList();
                     }
                 }
             }
@@ -1291,7 +1291,7 @@ namespace Ixrodor.Designer.Library
                 if (lowerLengthMatch.IsNullOrEmpty())
                     lowerLengthMatch = availPlanks.Where(x => !x.CustomOptions.StartOffset.IsNullOrEmpty()).ToList();
 
-                var offSet = lowerLengthMatch.Select(x => FormulaEvaluator.Eval(x.CustomOptions.StartOffset, "mm")).FilterNulls().MaxOrDefault();
+                var offSet = lowerLengthMatch.Select(x => FormulaEvaluator.Eval(x.CustomOptions.StartOffset, "mm")).Max();
                 if (offSet != null) return (double)offSet.Value.ToFxValue(UnitType.Millimeters);
             }
             return SettingsManager.GetPlankEdgeOffset(plankType);
@@ -1303,7 +1303,7 @@ namespace Ixrodor.Designer.Library
             var hikeMaterials = plankMaterials.FilterNulls().Where(x => !x.CustomOptions.StartOffset.IsNullOrEmpty());
             if (!hikeMaterials.IsNullOrEmpty())
             {
-                var value = hikeMaterials.Select(x => FormulaEvaluator.Eval(x.CustomOptions.StartOffset, "mm")).MaxOrDefault();
+                var value = hikeMaterials.Select(x => FormulaEvaluator.Eval(x.CustomOptions.StartOffset, "mm")).Max();
                 if (value != null) return value.Value;
             }
             var plankType = plankMaterials.GroupBy(x => MaterialHelper.GetPlankType(x)).OrderBy(x => x.Count()).LastOrDefault().Key;

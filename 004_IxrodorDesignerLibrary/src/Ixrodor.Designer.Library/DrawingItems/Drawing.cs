@@ -1,5 +1,4 @@
 using System;
-using Ixrodor.Common;
 using Ixrodor.Designer.Data;
 
 namespace Ixrodor.Designer.Library

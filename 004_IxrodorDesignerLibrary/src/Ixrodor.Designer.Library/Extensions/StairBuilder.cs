@@ -5,10 +5,8 @@ using Ixrodor.Designer.Data;
 using Ixrodor.Designer.Math3D;
 using Ixrodor.Exchange.Core;
 using Ixrodor.Designer.LegacyData;
-using Ixrodor.Designer.Library.Helpers;
 using Ixrodor.Exchange.Core.Materials;
 using System.Collections.Generic;
-using Ixrodor.Designer.Library.DbContextExtensions;
 
 namespace Ixrodor.Designer.Library
 {
@@ -46,9 +44,9 @@ namespace Ixrodor.Designer.Library
                     var stairHt = bayLevel.GetHeight().ToFxDistance();
 
                     // get the appropriate stairway material
-                    var stairway = bayLevel.StairOptions.GetStairway(StairMaterials, vRiser: stairHt) ?? 
-                                   bay.StairOptions.GetStairway(StairMaterials, vRiser: stairHt) ??
-                                   (bay.ParentStructure as StairTower)?.StairOptions.GetStairway(StairMaterials, vRiser: stairHt);
+                    var stairway = bayLevel.StairOptions.GetStairway(StairMaterials, stairHeight: stairHt) ?? 
+                                   bay.StairOptions.GetStairway(StairMaterials, stairHeight: stairHt) ??
+                                   (bay.ParentStructure as StairTower)?.StairOptions.GetStairway(StairMaterials, stairHeight: stairHt);
                     if (stairway == null)
                     {
                         Notifications.AddMaterialWarning("stairway", bayLevel);
@@ -153,7 +151,7 @@ namespace Ixrodor.Designer.Library
                         }
                         else
                         {
-                            Notifications.AddMaterialWarning("stair tread", stairway.StairWidth.Result(), bayLevel);
+                            Notifications.AddMaterialWarning("stair tread", stairway.StairWidth.Result(0), bayLevel);
                         }
                     }
 
@@ -192,7 +190,7 @@ namespace Ixrodor.Designer.Library
                             if (handrailLedger == null)
                                 handrailLedger = MaterialHelper.GetMaterialByLength(MaterialLookup.Tubes, startRestDeck, IntervalD._25mm);
                             else
-                                startRestDeck = handrailLedger.Length.Result();
+                                startRestDeck = handrailLedger.Length.Result(0);
 
                             var handrailLen = bay.GetSideLength(bayLevel.StairRightHandSide.RightSide());
 
@@ -518,7 +516,7 @@ namespace Ixrodor.Designer.Library
                 StairMaterialSet tStairway = tower.StairOptions.GetStairway(StairMaterials);
 
                 // find each bay type
-                tower.LoadChildBays();
+                tower.LoadChildBays(null);
                 if (tStairway == null || tower.ChildBays.Items.IsNullOrEmpty())
                     return;
                 Bay tBay = tower.StairBay_B;
@@ -533,7 +531,7 @@ namespace Ixrodor.Designer.Library
                 if (tower.StackedStairs)
                 {
                     // for the stacked stairs, plank the area above the lower stairs to give a landing
-                    var area = new PlankArea(tStairway.StairLength.Result(), tBay.GetSideLength(bayLevel.GetBearerSide()) - tStairway.StairWidth.Result(), bayLevel.PlankType);
+                    var area = new PlankArea(tStairway.StairLength.Result(0), tBay.GetSideLength(bayLevel.GetBearerSide()) - tStairway.StairWidth.Result(0), bayLevel.PlankType);
                     var dict = DeckBuilder.CalculatePlanks(area, tBay, true);
                     if (!dict.IsNullOrEmpty())
                     {
@@ -554,8 +552,8 @@ namespace Ixrodor.Designer.Library
                                 if (level.PlankType != tBay.PlankType)
                                 {
                                     // change the plank dimensions
-                                    area.PlankLength = tStairway.StairLength.Result() ;
-                                    area.Span = tStairway.StairWidth.Result();
+                                    area.PlankLength = tStairway.StairLength.Result(0);
+                                    area.Span = tStairway.StairWidth.Result(0);
 
                                     // calculated a new layout with the different material lengths
                                     dict = DeckBuilder.CalculatePlanks(area, level, true);
@@ -690,6 +688,39 @@ namespace Ixrodor.Designer.Library
             catch (Exception ex)
             {
                 Notifications.AddError("Error adding stair components to " + tower.GetElementAddress(), ex);
+            }
+        }
+
+        /// <summary>
+        /// Add a step-down bracket at the foot of the stairs on the base level of the stair tower
+        /// </summary>
+        public void AddStairStepDownBracket(StairTower tower)
+        {
+            try
+            {
+                var bracket = MaterialLookup[MaterialGroup.StairBrackets].FirstOrDefault();
+                if (bracket == null)
+                {
+                    Notifications.AddMaterialWarning("stair step-down bracket");
+                    return;
+                }
+
+                tower.LoadChildBays(null);
+                var baseLevel = tower.ChildBays.Items.Where(x => x.IsStairBay).Select(x => x.Levels.BaseLevel).FirstOrDefault(x => x != null && x.AddStairs);
+                if (baseLevel == null)
+                    return;
+
+                var seg = baseLevel.SideSettings.GetBaseSegment(baseLevel.StairBottomSide);
+                var part = Part.CreatePart(PartGroups.StairPart, bracket);
+                part.StartPoint = seg.A;
+                part.EndPoint = seg.B;
+                part.RotationZ = seg.XYAngle();
+                part.AddRelatedElement(baseLevel);
+                AddItem(part);
+            }
+            catch (Exception ex)
+            {
+                Notifications.AddError("Error adding step-down bracket to " + tower.GetElementAddress(), ex);
             }
         }
     }

@@ -63,7 +63,7 @@ namespace Ixrodor.Designer.Library
 
         // ...by expression
         public static BoilerObject Fetch(Expression<Func<CustomObjectData, bool>> criteria)
-            => DbEntityModel<CustomObject, CustomObjectData>.FetchEntity(criteria).CreateFrom<BoilerObject>().Do(x => x.MarkClean());
+            => CreateFrom(DbEntityModel<CustomObject, CustomObjectData>.FetchEntity(criteria)).Do(x => x.MarkClean());
 
         // i/e: var BoilerObject = BoilerObject.Fetch(id=>id.Name == "abc");
         public static BoilerObject Fetch(ObjectId id) => Fetch(x => x.id == id);
@@ -184,7 +184,7 @@ namespace Ixrodor.Designer.Library
             set => GetBoilerOptions().CornerChamfer = value;
         }
 
-        public FxValue TopLength { set => GetBoilerOptions().TopLength = value; }
+        public FxValue TopLength { get => BoilerOptions?.TopLength ?? Length; set => GetBoilerOptions().TopLength = value; }
 
         public bool AddBullNose
         {

@@ -288,7 +288,7 @@ namespace Ixrodor.Designer.Library
 
         public double GetMinPlankWidth(PlankType plankType, double plankLength)
         {
-            return GetPlankMaterials(plankType, plankLength).Where(x => x.Width.HasValue).Min(x => x.Width.Result());
+            return GetPlankMaterials(plankType, plankLength).Where(x => x.Width.HasValue).Min(x => x.Width.Result(0));
         }
 
         public IEnumerable<Material> GetPlankMaterials(PlankType plankType, double plankLength)
@@ -343,8 +343,8 @@ namespace Ixrodor.Designer.Library
                 return Enumerable.Empty<Material>();
             }
 
-            double min = Math.Max((minOverhang ?? SettingsManager.WoodPlankMinOverhang).Result(), bayLength * .05);
-            double max = (maxOverhang ?? SettingsManager.WoodPlankMaxOverhang).Result();
+            double min = Math.Max((minOverhang ?? SettingsManager.WoodPlankMinOverhang).Result(0), bayLength * .05);
+            double max = (maxOverhang ?? SettingsManager.WoodPlankMaxOverhang).Result(0);
 
             return Planks[PlankType.Wood].Where(x => x.ActualOrLength.Result() - bayLength < 2 * min).Where(x => (x.ActualOrLength.Result() - bayLength) / 2 <= max).OrderBy(x => x.ActivePriority).ThenByDescending(x => x.Width.Result());
         }
@@ -355,8 +355,8 @@ namespace Ixrodor.Designer.Library
                 return Enumerable.Empty<Material>();
             }
 
-            double min = Math.Max((minOverhang ?? SettingsManager.WoodPlankMinOverhang).Result(), bayLength * .05);
-            double max = (maxOverhang ?? SettingsManager.WoodPlankMaxOverhang).Result();
+            double min = Math.Max((minOverhang ?? SettingsManager.WoodPlankMinOverhang).Result(0), bayLength * .05);
+            double max = (maxOverhang ?? SettingsManager.WoodPlankMaxOverhang).Result(0);
 
             return Planks[PlankType.WebValve].Where(x => x.ActualOrLength.Result() - bayLength < 2 * min).Where(x => (x.ActualOrLength.Result() - bayLength) / 2 <= max).OrderBy(x => x.ActivePriority).ThenByDescending(x => x.Width.Result());
         }        

@@ -10,6 +10,8 @@ using System.Linq;
 using System.Threading.Tasks;
 using Ixrodor.Exchange.Library;
 using System.Runtime.CompilerServices;
+using VerticalType = Ixrodor.Exchange.Core.Materials.VerticalType;
+using StairSupportType = Ixrodor.Exchange.Core.Materials.StairSupportType;
 
 namespace Ixrodor.Designer.Library
 {
@@ -496,7 +498,6 @@ namespace Ixrodor.Designer.Library
 				await Task.WhenAll(tasks);
 
 				AddParts(tasks.SelectMany(x => x.Result.Items));
-				AddParts(tasks.SelectMany(x => x.Result.Items));
 			}
 			finally
 			{
@@ -562,7 +563,7 @@ namespace Ixrodor.Designer.Library
 
 				foreach (IEnumerable<Bay> @group in activeBayGroups)
 				{
-					var bayList = group.ToList().SplitList(10);
+					var bayList = ListHelper.SplitList(group.ToList(), 10);
 
 					foreach (var subGroup in bayList)
 					{
@@ -715,15 +716,15 @@ namespace Ixrodor.Designer.Library
 
 										LayoutSides newSide = bay.SupportSide.RightSide();
 
-										lastAddedPartTime = partCol.GetLastOrDefault()?.Id.CreationTime ?? DateTime.Now;
+										lastAddedPartTime = partCol.Items.LastOrDefault()?.Id.CreationTime ?? DateTime.Now;
 
 										partCol.AddBrace(new PartInfo(start1, end1, material, baseLevel, new LayoutSides?(newSide)), levelMaterial,
-                                                         offsetY: offsetYMod);
+                                                         xyOffset: offsetYMod);
 
 										if (isDoubleBrace)
 										{
 											partCol.AddBrace(new PartInfo(start1, end1, material, baseLevel, new LayoutSides?(newSide)), levelMaterial,
-                                                             offsetY: -offsetYMod);
+                                                             xyOffset: -offsetYMod);
 										}
 
 										start1 = baseLevel
@@ -733,12 +734,12 @@ namespace Ixrodor.Designer.Library
 										end1 = baseLevel.GetSideStartNode(bay.SupportSide.LeftSide());
 
 										partCol.AddBrace(new PartInfo(start1, end1, material, baseLevel, new LayoutSides?(bay.SupportSide.LeftSide())),
-                                                         levelMaterial, offsetY: offsetYMod);
+                                                         levelMaterial, xyOffset: offsetYMod);
 
 										if (isDoubleBrace)
 										{
 											partCol.AddBrace(new PartInfo(start1, end1, material, baseLevel, new LayoutSides?(bay.SupportSide.LeftSide())),
-                                                             levelMaterial, offsetY: -offsetYMod);
+                                                             levelMaterial, xyOffset: -offsetYMod);
 										}
 
 										if (MaterialHelper.IsTube(material))
@@ -747,7 +748,7 @@ namespace Ixrodor.Designer.Library
 											partCol
                                                 .GetPartsOfType(PartGroups.ScaffoldBrace)
                                                 .Where(x => x.Id.CreationTime > lastAddedPartTime)
-                                                .ForEach(x => x.Translate(z: -AppSettings.Default.TubeDia));
+                                                .ToList().ForEach(x => x.Translate(0, 0, -AppSettings.Default.TubeDia));
 										}
 									}
 
@@ -829,12 +830,12 @@ namespace Ixrodor.Designer.Library
 
 										lastAddedPartTime = partCol.Items.LastOrDefault()?.Id.CreationTime ?? DateTime.Now;
 										partCol.AddBrace(new PartInfo(start2, end2, material, topLevel, new LayoutSides?(newSide)), levelMaterial,
-                                                         offsetY: offsetYMod);
+                                                         xyOffset: offsetYMod);
 
 										if (isDoubleBrace)
 										{
 											partCol.AddBrace(new PartInfo(start2, end2, material, topLevel, new LayoutSides?(newSide)), levelMaterial,
-                                                             offsetY: -offsetYMod);
+                                                             xyOffset: -offsetYMod);
 										}
 
 										//Top level is to the left
@@ -845,12 +846,12 @@ namespace Ixrodor.Designer.Library
 										end2 = topLevel.GetSideStartNode(newSide);
 
 										partCol.AddBrace(new PartInfo(start2, end2, material, topLevel, new LayoutSides?(newSide)), levelMaterial,
-                                                         offsetY: offsetYMod);
+                                                         xyOffset: offsetYMod);
 
 										if (isDoubleBrace)
 										{
 											partCol.AddBrace(new PartInfo(start2, end2, material, topLevel, new LayoutSides?(newSide)), levelMaterial,
-                                                             offsetY: -offsetYMod);
+                                                             xyOffset: -offsetYMod);
 										}
 
 										if (MaterialHelper.IsTube(material))
@@ -859,7 +860,7 @@ namespace Ixrodor.Designer.Library
 											partCol
                                                 .GetPartsOfType(PartGroups.ScaffoldBrace)
                                                 .Where(x => x.Id.CreationTime > lastAddedPartTime)
-                                                .ForEach(x => x.Translate(z: -AppSettings.Default.TubeDia));
+                                                .ToList().ForEach(x => x.Translate(0, 0, -AppSettings.Default.TubeDia));
 										}
 									}
 								}
@@ -1284,7 +1285,7 @@ namespace Ixrodor.Designer.Library
 					var planks = bays.Except(cornerDeckBays).Where(x => x.GetBaseArea() > 100000).ToList();
 					if (planks.IsNullOrEmpty() == false && MaterialLookup.Planks.IsNullOrEmpty() == false)
 					{
-						var bayList = planks.ToList().SplitList(10);
+						var bayList = ListHelper.SplitList(planks.ToList(), 10);
 						foreach (IEnumerable<Bay> subGroup in bayList)
 						{
 							tasks.Add(Task.Run(() =>
@@ -1538,7 +1539,7 @@ namespace Ixrodor.Designer.Library
 					else
 					{
 						scaffold.BoilerObject =
-							customBoilerObjects.GetFirst(x => x.PlanShapeId.AreUniqueIdsEqual(scaffold.PlanShapeId)) as BoilerObject;
+							customBoilerObjects.GetFirst(x => VisioHelper.AreUniqueIdsEqual(x.PlanShapeId, scaffold.PlanShapeId)) as BoilerObject;
 
 						if (scaffold.BoilerObject != null)
 						{
@@ -1620,7 +1621,7 @@ namespace Ixrodor.Designer.Library
 
 		public string ToDistFx(double dist)
 		{
-			return DisplayUnits.ToDistanceFx(dist);
+			return DisplayUnits.ToDistanceFx(dist).DisplayFormula();
 		}
 	}
 }

@@ -250,7 +250,7 @@ namespace Ixrodor.Designer.Library
 
         public FxValue? GetPlankEdgeOffset(PlankType plankType)
         {
-            if (plankType == PlankType.None)
+            if (plankType == Ixrodor.Exchange.Core.PlankType.None)
                 return EdgeOffset;
 
             return EdgeOffsets.GetValueOrNull(plankType);

@@ -212,7 +212,7 @@ namespace Ixrodor.Designer.Library
                 return null;
             }
 
-            var target = BaySize.Result();
+            var target = BaySize.Result(0);
 
             if (tol == null)
             {
@@ -238,7 +238,7 @@ namespace Ixrodor.Designer.Library
             if (material == null && type == HorizontalTypes.Runner)
             {
                 mats = DbContextManager.Default.MaterialLookup.Trusses;
-                material = MaterialHelper.GetMaterialByLength(mats, BaySize.Result(), tol);
+                material = MaterialHelper.GetMaterialByLength(mats, BaySize.Result(0), tol);
             }
 
             if (material != null)
@@ -249,7 +249,7 @@ namespace Ixrodor.Designer.Library
             if (replacementType != null)
             {
                 mats = sourceMats.Where(x => replacementType.Value.HasFlag(x.GetHorizontalType()));
-                material = MaterialHelper.GetMaterialByLength(mats, BaySize.Result(), tol);
+                material = MaterialHelper.GetMaterialByLength(mats, BaySize.Result(0), tol);
 
                 if (material == null && replacementType.Value.HasFlag(HorizontalTypes.Tube))
                 {

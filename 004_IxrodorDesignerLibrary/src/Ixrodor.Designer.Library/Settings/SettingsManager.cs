@@ -73,7 +73,7 @@ public static class SettingsManager
     {
         get
         {
-            var nodeOffset = NodeSpacing.Result();
+            var nodeOffset = NodeSpacing.Result(0);
             return MathLib.RoundToInt(MathLib.RoundBy((double)(StartElevation + BaseJackHeight + BaseNodeDistance), nodeOffset) / nodeOffset, 1e-6);
         }
         set
@@ -619,7 +619,7 @@ public static class SettingsManager
     {
         if (!plankEdgeOffsets.ContainsKey(plankType))
         {
-            plankEdgeOffsets[plankType] = GetPlankEdgeOffsetValue(plankType).Result();
+            plankEdgeOffsets[plankType] = GetPlankEdgeOffsetValue(plankType).Result(0);
         }
 
         return plankEdgeOffsets.GetValueOrDefault(plankType, (double)AppSettings.Default.PlankEdgeOffset);

@@ -1,5 +1,3 @@
-using Ixrodor.Exchange.Core.Models;
-
 namespace Ixrodor.Designer.Library
 {
     public interface IUndoableBase

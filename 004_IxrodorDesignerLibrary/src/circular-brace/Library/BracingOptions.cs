@@ -1,8 +1,6 @@
 using Ixrodor.Designer.Core;
 using Ixrodor.Designer.Data;
-using Ixrodor.Designer.Library.Rules;
 using Ixrodor.Exchange.Core;
-using Ixrodor.Exchange.Library.Modeling;
 using System.ComponentModel;
 
 namespace Ixrodor.Designer.Library

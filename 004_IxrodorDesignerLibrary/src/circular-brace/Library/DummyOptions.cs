@@ -1,6 +1,4 @@
 using Ixrodor.Designer.Data;
-using Ixrodor.Designer.Library.Rules;
-using Ixrodor.Exchange.Library.Modeling;
 using FluentValidation;
 
 namespace Ixrodor.Designer.Library

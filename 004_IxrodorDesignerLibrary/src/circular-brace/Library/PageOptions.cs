@@ -1,6 +1,5 @@
 using Ixrodor.Designer.Core;
 using Ixrodor.Designer.Data;
-using Ixrodor.Exchange.Library.Modeling;
 
 namespace Ixrodor.Designer.Library
 {

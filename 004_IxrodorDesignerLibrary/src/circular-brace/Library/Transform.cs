@@ -1,7 +1,6 @@
 using Ixrodor.Designer.Core;
 using Ixrodor.Designer.Math3D;
 using Ixrodor.Exchange.Core;
-using Ixrodor.Exchange.Library.Modeling;
 using Ixrodor.Designer.Data;
 
 //Using declarations

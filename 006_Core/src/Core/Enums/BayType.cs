@@ -6,6 +6,13 @@ namespace Ixrodor.Exchange.Core
     [Flags, Serializable]
     public enum BayType
     {
+        Connector = CONNECTOR,
+        CONNECTOR = ConnectorBay,
+        ConnectionBay = ConnectorBay,
+        REGULAR = Default,
+        Regular = Default,
+        StairBay = StairwayBay,
+        Standard = Default,
         Default = 0,
         [Description("Rest Deck Bay")]
         RestDeck = 1,
@@ -16,6 +23,7 @@ namespace Ixrodor.Exchange.Core
         [Description("Side Bracket Bay")]
         BracketBay = 8,
         [Description("Connector Bay")]
-        ConnectorBay = 16
+        ConnectorBay = 16,
+        Single = 32,
     }
 }

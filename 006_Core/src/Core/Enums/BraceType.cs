@@ -18,5 +18,8 @@ namespace Ixrodor.Exchange.Core
         Single = Fixed,
         Diagonal = Fixed,
         Tube = TubeClamp,
+        Normal = 17,
+        OppHand = 18,
+        PipeDripIronX = 19,
     }
 }

@@ -13,5 +13,9 @@ namespace Ixrodor.Exchange.Core
         SixtyDegree = 5,
         Straight = 6,
         XY = 7,
+        See = 8,
+        SeeNotch = 9,
+        Standard = 10,
+        Three = 11,
     }
 }

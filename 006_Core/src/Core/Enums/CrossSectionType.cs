@@ -13,6 +13,8 @@ namespace Ixrodor.Exchange.Core
         U_channel,
         L_angle,
         Tee,
-        Trapezoid
+        Trapezoid,
+        Rectangular = 8,
+        Round = 9,
     }
 }

@@ -5,6 +5,19 @@ namespace Ixrodor.Exchange.Core
     [Serializable, Flags]
     public enum CustomObjectTypes
     {
+        BeamObject = Beam,
+        BoilerObject = Boiler,
+        Building = BuildingObject,
+        ConeObject = Cone,
+        CurvedWallObject = CurvedWall,
+        DomeObject = Dome,
+        PipeObject = Pipe,
+        SPHERE_GEOMETRY_TYPE = Sphere,
+        SlabObject = Slab,
+        SphereObject = Sphere,
+        TANK_TYPE = Tank,
+        TankObject = Tank,
+        WallObject = Wall,
         Custom = 0,
         Group = 1,
         BuildingObject = 1 << 1,
@@ -20,6 +33,9 @@ namespace Ixrodor.Exchange.Core
         CurvedWall = BuildingObject + 1024,
         PipeElbow = BuildingObject + 2048,
         Boiler = BuildingObject + 4096,
-        Room = 1 << 20 | BuildingObject | 1
+        Room = 1 << 20 | BuildingObject | 1,
+        LoadModel = 1 << 21,
+        Site = 1 << 22,
+        Structure = 1 << 23,
     }
 }

@@ -11,6 +11,9 @@ namespace Ixrodor.Exchange.Core
         OHSC = 4,
         TG20 = 8,
         Osha = OSHA,
+        BSSA = 9,
+        EN = 10,
+        Layher = 11,
     }
 
 }

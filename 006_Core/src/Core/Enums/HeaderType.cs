@@ -16,5 +16,7 @@ namespace Ixrodor.Exchange.Core
         TypeA = 16,
         WeatherHead = 32,
         BasePlateWithWedge = 64,
+        Plain = 65,
+        Spigot = 66,
     }
 }

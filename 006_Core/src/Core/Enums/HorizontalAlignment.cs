@@ -6,6 +6,7 @@ namespace Ixrodor.Exchange.Core
         Left = 1, //Front
         Right = 2, //Back
         Middle = 4,
-        Center = Middle
+        Center = Middle,
+        Centered = 5,
     }
 }

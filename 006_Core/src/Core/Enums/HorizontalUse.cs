@@ -6,6 +6,14 @@ namespace Ixrodor.Exchange.Core
         Runner,
         Bearer,
         Guardrail,
-        PlanBrace
+        PlanBrace,
+        IsBearer = Bearer,
+        IsGuardrail = Guardrail,
+        IsPlanBrace = PlanBrace,
+        IsRunner = 5,
+        Main = 6,
+        Plank = 7,
+        Support = 8,
+        Transom = 9,
     }
 }

@@ -20,6 +20,11 @@ namespace Ixrodor.Exchange.Core
         HatchDeck = 8,
       
         [Description("Partially Open")]
-        Opening = 16
+        Opening = 16,
+        BearerLengthPlank = 32,
+        DeckToDeck = 64,
+        InsideLadderHatch = 128,
+        InsideLadderTrapDoor = 256,
+        TransversePlank = 512,
     }
 }

@@ -20,5 +20,13 @@ namespace Ixrodor.Exchange.Core
         [Description("U-head Jack")]
         UHead = 64,
         Full = 128,
+        ScrewJack = Standard,
+        ArcJack = 129,
+        Block = 130,
+        EqualSteps = 131,
+        IndependentEndCasterJack = 132,
+        RoundBaseJack = 133,
+        Screw = 134,
+        ScrewPin = 135,
     }
 }

@@ -4,6 +4,8 @@ namespace Ixrodor.Exchange.Core
     {
         None,
         LadderCage,
-        TubeClamp
+        TubeClamp,
+        Middle = 3,
+        TopAndIntermediate = 4,
     }
 }

@@ -14,5 +14,13 @@ namespace Ixrodor.Exchange.Core
         [Description("First Outside")]
         FirstOut = 1 << 4,
         Staggered = 1 << 5,
+        Bottom = 33,
+        BottomExt = 34,
+        Easy = 35,
+        Inside = 36,
+        Right = 37,
+        Thro = 38,
+        Top = 39,
+        TopExt = 40,
     }
 }

@@ -21,5 +21,16 @@ namespace Ixrodor.Exchange.Core
         [Description("Hook-on Type")]
         HookOn = 8,
         Aluminum = Alum,
+        Aluminum18 = 9,
+        Au = 10,
+        Fiberglass = 11,
+        GatorGuardrail = 12,
+        Nested = 13,
+        Other = 14,
+        Ship = 15,
+        Top = 16,
+        Vertical = 17,
+        WellDone = 18,
+        Wire = 19,
     }
 }

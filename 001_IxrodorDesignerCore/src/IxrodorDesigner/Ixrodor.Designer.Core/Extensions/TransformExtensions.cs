@@ -154,7 +154,7 @@ namespace Ixrodor.Designer.Core
             return side.Value.OppositeSide();
         }
 
-        public static LayoutSides ToLayoutSidesEnum(IEnumerable<LayoutSides> sideList)
+        public static LayoutSides ToLayoutSidesEnum(this IEnumerable<LayoutSides> sideList)
         {
             LayoutSides temp = LayoutSides.None;
 
@@ -165,7 +165,7 @@ namespace Ixrodor.Designer.Core
             return temp;
         }
 
-        public static LayoutCorners ToLayoutCornersEnum(IEnumerable<LayoutCorners> cornerList)
+        public static LayoutCorners ToLayoutCornersEnum(this IEnumerable<LayoutCorners> cornerList)
         {
             LayoutCorners temp = LayoutCorners.None;
 

@@ -96,12 +96,12 @@ namespace Ixrodor.Designer.Library
 				return null;
 			}
 
-			if (entity.bayType == BayType.BracketBay)
+			if (entity.bayType == Exchange.Core.BayType.BracketBay)
 			{
 				return BracketBay.CreateFrom(entity);
 			}
 
-			if (entity.bayType == BayType.ConnectorBay)
+			if (entity.bayType == Exchange.Core.BayType.ConnectorBay)
 			{
 				return ConnectorBay.CreateFrom(entity);
 			}
@@ -245,7 +245,7 @@ namespace Ixrodor.Designer.Library
 
 		public RelatedItemType ElementType { get => RelatedItemType.Bay; set { } }
 
-		double IBayElementModel.BaseElevation { get => BaseElevation.Result(); set => BaseElevation = FxValue.CreateDistance(value); }
+		double IBayElementModel.BaseElevation { get => BaseElevation.Result(0); set => BaseElevation = FxValue.CreateDistance(value); }
 
 		public TransformLayout? ParentLayout { get => Transform?.Layout; set => Transform.Layout = value; }
 
@@ -400,7 +400,7 @@ namespace Ixrodor.Designer.Library
 			set { GetSystemOptions().GetLoadOptions().DeadLoad = value; }
 		}
 
-		public double TotalLoad => (LiveLoad ?? DeadLoad ?? 0);
+		public double TotalLoad => (LiveLoad ?? DeadLoad).Result(0);
 
 		public int UsableDeckLevels
 		{
@@ -435,12 +435,12 @@ namespace Ixrodor.Designer.Library
 
 		public bool HasCompactStairs => StairOptions?.StairTowerType != null && (StairOptions.StairTowerType.ToString().HasString("Compact", true, true) || StairOptions.StairWidth.IsEq((StairOptions.StairBayWidth.Result() / 2), 25));
 
-		public virtual bool IsRegularBay => BayType == BayType.Regular;
-		public virtual bool IsBracketBay => BayType == BayType.BracketBay;
+		public virtual bool IsRegularBay => BayType == Exchange.Core.BayType.Regular;
+		public virtual bool IsBracketBay => BayType == Exchange.Core.BayType.BracketBay;
 		public virtual bool IsCantileverBay => IsBracketBay && !HasSideBracketLedger();
-		public bool IsConnectorBay => BayType == BayType.ConnectorBay;
-		public bool IsStairBay => BayType == BayType.StairBay;
-		public bool IsStairLandingBay => BayType == BayType.StairLandingBay;
+		public bool IsConnectorBay => BayType == Exchange.Core.BayType.ConnectorBay;
+		public bool IsStairBay => BayType == Exchange.Core.BayType.StairBay;
+		public bool IsStairLandingBay => BayType == Exchange.Core.BayType.StairLandingBay;
 		public virtual bool IsCornerDeck
 		{
 			get => PlankType == PlankType.CornerDeck;
@@ -498,7 +498,7 @@ namespace Ixrodor.Designer.Library
 
 		public void SetFeatureSides(SideFeature feature, LayoutSides sides)
 		{
-			foreach (var side in TransformLayout.AllLayoutSides.GetFlags())
+			foreach (var side in TransformLayout.AllLayoutSides.ToList())
 			{
 				if (SideSettings[side] != null)
 				{
@@ -527,7 +527,7 @@ namespace Ixrodor.Designer.Library
 			if (corners == LayoutCorners.None || corners == TransformLayout.AllLayoutCorners)
 			{
 				GetVerticalOptions().SetFeatureValue(feature, corners > 0);
-				foreach (var corner in TransformLayout.AllLayoutCorners.GetFlags())
+				foreach (var corner in TransformLayout.AllLayoutCorners.ToList())
 				{
 					if (Verticals[corner] != null)
 					{
@@ -706,7 +706,7 @@ namespace Ixrodor.Designer.Library
 			}
 		}
 
-		public void LoadChildBays(DbRepository db)
+		public void LoadChildBays(DbRepository db = null)
 		{
 			if (db == null || db.IsDisposed)
 			{
@@ -892,7 +892,7 @@ namespace Ixrodor.Designer.Library
 				material = horz.Material ?? horz.GetMaterial(DbContextManager.Default.MaterialLookup.AllHorizontals, HorizontalTypes.Holder);
 				if (material == null)
 				{
-					DbContextManager.Default.Notifications.AddMaterialWarning(matGroup.ToString(), horz.BaySize.Result(), this, "");
+					DbContextManager.Default.Notifications.AddMaterialWarning(matGroup.ToString(), horz.BaySize.Result(0), this, "");
 					return null;
 				}
 			}
@@ -993,7 +993,7 @@ namespace Ixrodor.Designer.Library
 
 		public void ResetBracketBays()
 		{
-			if (BracketConfig != BracketConfig.Manual)
+			if (BracketConfig != Designer.Core.BracketConfig.Manual)
 			{
 				var topLevels = new List<int>();
 				var levels = Levels.GetPlankedLevels().Select(x => x.Index).OrderBy(x => x).ToList();
@@ -1001,22 +1001,22 @@ namespace Ixrodor.Designer.Library
 				{
 					switch (BracketConfig)
 					{
-						case BracketConfig.UserDefined:
+						case Designer.Core.BracketConfig.UserDefined:
 							topLevels.Add(Levels.TopLevel.Index);
 							break;
-						case BracketConfig.BottomAndTop:
+						case Designer.Core.BracketConfig.BottomAndTop:
 							topLevels.AddRange(levels.TakeLast(2));
 							break;
-						case BracketConfig.BottomTopAndMiddle:
+						case Designer.Core.BracketConfig.BottomTopAndMiddle:
 							topLevels.AddRange(levels.TakeLast(3));
 							break;
-						case BracketConfig.EveryLevel:
+						case Designer.Core.BracketConfig.EveryLevel:
 							topLevels.AddRange(levels);
 							break;
-						case BracketConfig.TopAndEveryAlternateLevel:
+						case Designer.Core.BracketConfig.TopAndEveryAlternateLevel:
 							topLevels.AddRange(levels.GetEveryNthMember(2));
 							break;
-						case BracketConfig.TopAndEveryThirdLevel:
+						case Designer.Core.BracketConfig.TopAndEveryThirdLevel:
 							topLevels.AddRange(levels.GetEveryNthMember(3));
 							break;
 					}
@@ -1656,7 +1656,7 @@ namespace Ixrodor.Designer.Library
 				if (set.LedgerOptions.BaySize != null)
 				{
 					var sideLen = GetSideLength(set.ParentSide ?? LayoutSides.None);
-					var delta = MathLib.AbsMinus(set.LedgerOptions.BaySize.Result(), sideLen);
+					var delta = MathLib.AbsMinus(set.LedgerOptions.BaySize.Result(0), sideLen);
 					if (delta > 100)
 					{
 						set.LedgerOptions.ResetMaterial(true, false);
@@ -1833,10 +1833,10 @@ namespace Ixrodor.Designer.Library
 
 			if (heightDiff > 0)
 			{
-				var levels = Floor(heightDiff / this.LevelHeight.Result(), 0.000001);
+				var levels = Floor(heightDiff / this.LevelHeight.Result(0), 0.000001);
 				if (levels > 0)
 				{
-					returnDiff = levels * this.LevelHeight.Result();
+					returnDiff = levels * this.LevelHeight.Result(0);
 					this.Levels.AddLevels(levels, null, topAnchored);
 				}
 			}
@@ -1867,7 +1867,7 @@ namespace Ixrodor.Designer.Library
 
 		public void SetTopElevations(Dictionary<LayoutCorners, double> targetElevations, BayTopTarget target = BayTopTarget.TopJack)
 		{
-			var maxLevelHeight = Max((ParentStructure?.LevelHeight ?? this.LevelHeight).Result(), NodeSpacing_v);
+			var maxLevelHeight = Max((ParentStructure?.LevelHeight ?? this.LevelHeight).Result(0), NodeSpacing_v);
 
 			var curr = this.GetTopPoints(target).ToDictionary(x => x.Key, y => y.Value.Z);
 			var topElevation = Average(targetElevations[LayoutCorners.NW], targetElevations[LayoutCorners.NE]);
@@ -1914,7 +1914,7 @@ namespace Ixrodor.Designer.Library
 
 		public void SetBaseElevations(Dictionary<LayoutCorners, double> targetElevations, BayBaseTarget target = BayBaseTarget.FirstJack)
 		{
-			var maxLevelHeight = Max((ParentStructure?.LevelHeight ?? this.LevelHeight).Result(), NodeSpacing_v);
+			var maxLevelHeight = Max((ParentStructure?.LevelHeight ?? this.LevelHeight).Result(0), NodeSpacing_v);
 
 			var curr = this.GetBasePoints(target).ToDictionary(x => x.Key, y => y.Value.Z);
 			var e = targetElevations.OrderBy(x => x.Value).LastOrDefault();

@@ -107,7 +107,7 @@ namespace Ixrodor.Designer.Library
         }
         public Vector3 BasePoint { get => Transform?.Position ?? Vector3.Zero; set => Transform.Position = value; }
         public virtual double BaseElevation { get => BasePoint.Z; set => BasePoint = BasePoint.SetZ(value); }
-        public double NodeSpacing_v => NodeSpacing.Result();
+        public double NodeSpacing_v => NodeSpacing.Result(0);
         public virtual FxValue NodeSpacing => ParentBay?.NodeSpacing ?? SettingsManager.NodeSpacing;
         public virtual int NodesPerLevel => ParentBay?.NodesPerLevel ?? SettingsManager.NodesPerLevel;
         public FxValue DefaultLevelHeight => ParentBay?.LevelHeight ?? SettingsManager.LevelHeight;
@@ -120,7 +120,7 @@ namespace Ixrodor.Designer.Library
         public LayoutCorners? ParentCorner { get => ParentLayout?.Corners; set => Transform.LayoutCorner = value; }
         public LayoutSides? ParentSide
         {
-            get => ParentLayout?.Sides ?? ParentLayout?.Corners?.GetLayoutSides().side2;
+            get => ParentLayout?.Sides ?? ParentLayout?.Corners?.GetLayoutSides().Item2;
             set => Transform.LayoutSide = value;
         }
         public virtual LayoutPosition? ParentPosition { get => Transform?.LayoutPosition; set => Transform.LayoutPosition = value; }
@@ -142,7 +142,7 @@ namespace Ixrodor.Designer.Library
 
         #region Public Methods
 
-        public double GetNodeDistance(int numNodes) => NodeSpacing.Result() * numNodes;
+        public double GetNodeDistance(int numNodes) => NodeSpacing.Result(0) * numNodes;
 
         #endregion
 

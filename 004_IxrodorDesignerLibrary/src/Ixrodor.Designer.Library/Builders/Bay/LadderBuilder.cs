@@ -194,7 +194,7 @@ namespace Ixrodor.Designer.Library
                     //   ladder check won't check to see if the ladder has a 90 degree crossbrace...its infinite load carrying capacity
                     if (Eq(totalLength, ladRun.DefaultLevelHeight.Result(), 152.4))
                     {
-                        ladRun.InclinedAngle = Math.Asin(ladRun.DefaultLevelHeight.Result() / ladderMaterials.FirstOrDefault().Length.Result()).ToFxValue(UnitType.Angle);
+                        ladRun.InclinedAngle = Math.Asin(ladRun.DefaultLevelHeight.Result(0) / ladderMaterials.FirstOrDefault().Length.Result(0)).ToFxValue(UnitType.Angle);
                         totalLength = ladRun.GetTotalLength(); // re-calculating the hook to hook length
                     }
                 }
@@ -228,7 +228,7 @@ namespace Ixrodor.Designer.Library
                     // Calculate a new length based on the angle input
                     totalLength = (ladRun.GetTopDeckHeight() - ladRun.GetStartPoint().Z) / Math.Sin(ladRun.InclinedAngle.Result(0));
 
-                    material = GetMaterialByLength(totalLength, ladderMaterials, windowDevPercent: 25);
+                    material = GetMaterialByLength(totalLength, ladderMaterials, tol: 25);
                     if (material == null)
                     {
                         // Material Not found
@@ -246,30 +246,30 @@ namespace Ixrodor.Designer.Library
                 var seg3 = new Segment3(itLadder.StartPoint, itLadder.EndPoint);
 
                 // check options
-                var angleInRad = ladRun.InclinedAngle.Result();
+                var angleInRad = ladRun.InclinedAngle.Result(0);
                 // check for in line
                 if (ladRun.StartBayLevel.HasInsideLadderAccess() && ladRun.LadderOptions.StackedInLine == true)
                 {
                     // recalc start point for maximum offset if there is not enough room for for the required ladder inside access walk area.
                     // NOTE: base on current design there will always be at least 914.4mm to work with.
                     var opening = ladRun.GetTopDeckHeight();
-                    var toeSpaceNeeded = ladRun.LadderOptions.InsideAccessLength.Result();
-                    var virtualToe = opening / Math.Tan(ladRun.InclinedAngle.Result());
+                    var toeSpaceNeeded = ladRun.LadderOptions.InsideAccessLength.Result(0);
+                    var virtualToe = opening / Math.Tan(ladRun.InclinedAngle.Result(0));
                     if (virtualToe < toeSpaceNeeded + 25.4) // 1 inch is very minimal and there is an issue with rounding(in the beck algorithm).
                     {
                         virtualToe = Math.Min(virtualToe + 914.4, toeSpaceNeeded);
                         angleInRad = Math.Atan2(opening, virtualToe);
 
                         itLadder.StartPoint = itLadder.StartPoint.PolarOffset(
-                            (opening / Math.Tan(ladRun.InclinedAngle.Result())) - virtualToe,
+                            (opening / Math.Tan(ladRun.InclinedAngle.Result(0))) - virtualToe,
                             seg3.XYAngle());
                     }
                 }
 
-                var horizontalLength = Multiply(material.Length.Result(), Math.Cos(angleInRad));
+                var horizontalLength = Multiply(material.Length.Result(0), Math.Cos(angleInRad));
 
                 itLadder.EndPoint = itLadder.StartPoint.PolarOffset(horizontalLength, seg3.XYAngle())
-                                                                .OffsetZ(Multiply(material.Length.Result(), Math.Sin(angleInRad)));
+                                                                .OffsetZ(Multiply(material.Length.Result(0), Math.Sin(angleInRad)));
                 AddItem(itLadder);
 
                 // Add outside inclined ladder platform
@@ -318,10 +318,10 @@ namespace Ixrodor.Designer.Library
 
         public void AddLadderCages(LadderRun ladRun, IEnumerable<Material> ladderCages, double ladderWidth)
         {
-            var ladCage = ladderCages.GetFirst(x => x.LengthEquals(ladRun.LadderOptions.LadderCageHeight.Result(), 1)) ?? ladderCages.GetFirst();
+            var ladCage = ladderCages.GetFirst(x => x.LengthEquals(ladRun.LadderOptions.LadderCageHeight.Result(0), 1)) ?? ladderCages.GetFirst();
 
             // [distance from base to the 1st ladder cage needs to be no longer than half the length of the LADDER CAGE]
-            var cagePosZ = ladRun.GroundLevel ? ladRun.LadderCageStartHeight.Result() : Math.Max(ladCage.Length.Result() * 2, 1500);
+            var cagePosZ = ladRun.GroundLevel ? ladRun.LadderCageStartHeight.Result(0) : Math.Max(ladCage.Length.Result(0) * 2, 1500);
 
             var spacing = ladRun.LadderCageSpacing.Result();
             var ladCageCount = RoundToInt((ladRun.GetTotalHeight() - cagePosZ) / (ladCage.Length.Result() + spacing));
@@ -370,7 +370,7 @@ namespace Ixrodor.Designer.Library
                     zRotation = ladRun.RotationZ;
 
                     // Step 1: Calculate horizontal tube placement for the 90* option
-                    var mat = GetMaterialByActualLength(1219.2, tubeMaterials, windowDevPercent: 25);
+                    var mat = GetMaterialByActualLength(1219.2, tubeMaterials, tol: 25);
                     if (ladRun.OutsideInclinedLadderBracket == false
                         && mat != null)
                     {
@@ -396,7 +396,7 @@ namespace Ixrodor.Designer.Library
                     }
 
                     // Step 2: Calculate tube placement for the incline stack.
-                    mat = GetMaterialByActualLength(609.6, tubeMaterials, windowDevPercent: 25);
+                    mat = GetMaterialByActualLength(609.6, tubeMaterials, tol: 25);
                     if (mat != null)
                     {
                         var tube = Part.CreatePart(PartGroups.SupportTube, mat);
@@ -435,7 +435,7 @@ namespace Ixrodor.Designer.Library
                                 if (mat == null)
                                 {
                                     // Try again with smaller tolerances
-                                    mat = GetMaterialByActualLength(totalLength - (ladRun.IsInside ? 304.8 : 0), tubeMaterials, windowDevPercent: 25);
+                                    mat = GetMaterialByActualLength(totalLength - (ladRun.IsInside ? 304.8 : 0), tubeMaterials, tol: 25);
                                 }
 
                                 if (mat != null)
@@ -443,8 +443,8 @@ namespace Ixrodor.Designer.Library
                                     materialCombo.Add(mat);
 
                                     // Subtracted length from totalLength
-                                    var remainingLength = totalLength - materialCombo.Sum(x => x.ActualLength.Result());
-                                    var shortestMat = Math.Max(914.4, tubeMaterials.Min(x => x.Length.Result()) + 304.8);
+                                    var remainingLength = totalLength - materialCombo.Sum(x => x.ActualLength.Result(0));
+                                    var shortestMat = Math.Max(914.4, tubeMaterials.Min(x => x.Length.Result(0)) + 304.8);
 
                                     while (remainingLength >= shortestMat)
                                     {
@@ -455,7 +455,7 @@ namespace Ixrodor.Designer.Library
                                         if (mat == null)
                                         {
                                             // Try again with smaller tolerances
-                                            mat = GetMaterialByActualLength(remainingLength - (ladRun.IsInside ? 304.8 : 0), tubeMaterials, windowDevPercent: 25);
+                                            mat = GetMaterialByActualLength(remainingLength - (ladRun.IsInside ? 304.8 : 0), tubeMaterials, tol: 25);
                                         }
 
                                         if (mat != null)
@@ -463,7 +463,7 @@ namespace Ixrodor.Designer.Library
                                             materialCombo.Add(mat);
 
                                             // Update remaining length
-                                            remainingLength = totalLength - materialCombo.Sum(x => x.ActualLength.Result());
+                                            remainingLength = totalLength - materialCombo.Sum(x => x.ActualLength.Result(0));
                                         }
                                         else
                                         {
@@ -529,8 +529,8 @@ namespace Ixrodor.Designer.Library
                                         zRotation = -zRotation;
                                     }
 
-                                    var p1 = ladRun.ParentBay.GetBasePoints()[ladRun.ParentBay.GetLayoutCorners(parentSide).Item1];
-                                    var p2 = ladRun.ParentBay.GetBasePoints()[ladRun.ParentBay.GetLayoutCorners(parentSide).Item2];
+                                    var p1 = ladRun.ParentBay.GetBasePoints()[parentSide.GetLayoutCorners().Item1];
+                                    var p2 = ladRun.ParentBay.GetBasePoints()[parentSide.GetLayoutCorners().Item2];
 
                                     p2 = p2.PolarOffset(ladRun.LadderWidth.Result() / 2, zRotation).PolarOffset((double)AppSettings.Default.TubeDia, zRotation - (Math.PI / 2)); // offset normal from bay start corners
                                     p1 = p1.PolarOffset((double)AppSettings.Default.TubeDia, zRotation - (Math.PI / 2)); // offset normal from bay start corners

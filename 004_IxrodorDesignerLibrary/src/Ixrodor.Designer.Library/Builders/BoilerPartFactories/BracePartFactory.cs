@@ -175,7 +175,7 @@ namespace Ixrodor.Designer.Library
                               
                                 if(tol.HasValue && material != null)
                                 {
-                                    int height = (material.Height.Result() / level.NodeSpacing_v).RoundToInt();
+                                    int height = (material.Height.Result(0) / level.NodeSpacing_v).RoundToInt();
                                     if (height != numNodes)
                                     {
                                         endNode = endNode.OffsetZ(level.NodeSpacing_v.Multiply(height - numNodes));
@@ -230,7 +230,7 @@ namespace Ixrodor.Designer.Library
 
                                             if (tol.HasValue && material != null)
                                             {
-                                                int height = (material.Height.Result() / level.NodeSpacing_v).RoundToInt();
+                                                int height = (material.Height.Result(0) / level.NodeSpacing_v).RoundToInt();
                                                 if (height != numNodes)
                                                 {
                                                     endNode = endNode.OffsetZ(level.NodeSpacing_v.Multiply(height - numNodes));
@@ -250,7 +250,7 @@ namespace Ixrodor.Designer.Library
                                     material = MaterialLookup.GetFaceBrace(level.GetSideLength(side), level.NodeSpacing_v * numNodes, level.NodeSpacing_v);
                                     if(material != null && material.Height.Result() != 0)
                                     {
-                                        numNodes = (material.Height.Result() / level.NodeSpacing_v).RoundToInt();
+                                        numNodes = (material.Height.Result(0) / level.NodeSpacing_v).RoundToInt();
                                         endDist = offsetDist + numNodes;
                                         endNode = leftDir ? level.GetSideEndNode(side).OffsetZ(endDist * level.NodeSpacing_v) : level.GetSideStartNode(side).OffsetZ(endDist * level.NodeSpacing_v);
                                     }

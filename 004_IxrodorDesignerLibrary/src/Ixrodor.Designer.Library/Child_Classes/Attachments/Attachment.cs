@@ -73,7 +73,7 @@ namespace Ixrodor.Designer.Library
             this.DisplayColor = entity.displayColor is null ? default(Color?) : Color.FromArgb(entity.displayColor.Value);
             this.Transform = Transform.CreateFrom(entity.transform);
             CustomOptions.Items.Clear();
-            if (entity.customOptions.IsNotNullOrEmpty())
+            if (!entity.customOptions.IsNullOrEmpty())
             {
                 foreach (var coi in entity.customOptions)
                 {

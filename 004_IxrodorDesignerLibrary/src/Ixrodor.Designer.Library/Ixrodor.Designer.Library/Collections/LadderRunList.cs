@@ -95,7 +95,7 @@ namespace Ixrodor.Designer.Library
 				return;
 			}
 			var shortestSide = ParentBay.GetShortestSide();
-			if (shortestSide.length < AppSettings.Default.LadderMinBaySize)
+			if (shortestSide.Length < AppSettings.Default.LadderMinBaySize)
 			{
 				DbContextManager.Default.Notifications.AddError($"{ToString()} is too small for adding internal ladders",
 					null);
@@ -170,7 +170,7 @@ namespace Ixrodor.Designer.Library
 				startSide = startSide.RightSide();
 			}
 
-			var tooSmallForInternal = ParentBay.GetShortestSide().length < AppSettings.Default.LadderMinBaySize;
+			var tooSmallForInternal = ParentBay.GetShortestSide().Length < AppSettings.Default.LadderMinBaySize;
 			if (tooSmallForInternal && ParentBay.HasInternalLadders())
 			{
 				DbContextManager.Default.Notifications.AddError(

@@ -30,11 +30,11 @@ namespace Ixrodor.Designer.Library {
 
 		#region Constructors
 		public CircularScaffold() {
-			StructureType = StructureType.Circular;
+			StructureType = Ixrodor.Exchange.Core.StructureType.Circular;
 		}
 
 		protected CircularScaffold(StructureData entity) : base(entity) {
-			StructureType = StructureType.Circular;
+			StructureType = Ixrodor.Exchange.Core.StructureType.Circular;
 		}
 
 		protected CircularScaffold(Structure other) : base(other) {
@@ -302,7 +302,7 @@ namespace Ixrodor.Designer.Library {
 			set {
 				BaseElevation = value + BaseOffset;
 				if (TankObject != null) {
-					TankObject.BaseElevation = value;
+					TankObject.StartElevation = value - TankObject.RefElevation.GetValueOrDefault();
 				}
 			}
 		}
@@ -390,18 +390,18 @@ namespace Ixrodor.Designer.Library {
 			TankWorkingCircle = new Circle3(CenterPoint, ScaffoldIsInside ? TankInsideRadius : TankOutsideRadius);
 			TankOtherCircle   = new Circle3(CenterPoint, !ScaffoldIsInside ? TankInsideRadius : TankOutsideRadius);
 
-			double radius = TankWorkingCircle.Radius + (WallOffset.Result() + (AddSideBrackets ? BracketSize.Result() : 0)) * SideSign;
+			double radius = TankWorkingCircle.Radius + (WallOffset.Result(0) + (AddSideBrackets ? BracketSize.Result(0) : 0)) * SideSign;
 			WorkFaceCircle = new Circle3(CenterPoint, radius);
 
 			double minLedgerDistance = WorkFaceCircle.ChordDistance(RunnerSize.Result());
 			if (RectangularLayout) {
-				radius = MathLib.Hypotenuse(minLedgerDistance + BearerSize.Result() * SideSign, RunnerSize.Result() / 2);
+				radius = MathLib.Hypotenuse(minLedgerDistance + BearerSize.Result(0) * SideSign, RunnerSize.Result(0) / 2);
 			} else {
-				radius = WorkFaceCircle.Radius + BearerSize.Result() * SideSign;
+				radius = WorkFaceCircle.Radius + BearerSize.Result(0) * SideSign;
 			}
 			ExteriorCircle = new Circle3(CenterPoint, radius);
 
-			radius = MathLib.Hypotenuse(minLedgerDistance - BracketSize.Result() * SideSign, RunnerSize.Result() / 2);
+			radius = MathLib.Hypotenuse(minLedgerDistance - BracketSize.Result(0) * SideSign, RunnerSize.Result(0) / 2);
 			BracketsCircle = new Circle3(CenterPoint, radius);
 			if (TargetCircle.Radius < 100 || OtherCircle.Radius < 100) {
 				return Notifications.AddWarning("Unable to build circular scaffold for the specified dimensions.");
@@ -660,8 +660,8 @@ namespace Ixrodor.Designer.Library {
 					}
 				}
 				if (!IsFullCircle) {
-					GetBaysAt(orderX: 0).ToList().ForEach(x => x.SetGuardrails(LayoutSides.Top));
-					GetBaysAt(orderX: GetMaxOrderX(true)).ToList().ForEach(x => x.SetGuardrails(LayoutSides.Bottom));
+					GetBaysAt(orderX: 0).ToList().ForEach(x => x.SetGuardrails(LayoutSides.Top, true));
+					GetBaysAt(orderX: GetMaxOrderX(true)).ToList().ForEach(x => x.SetGuardrails(LayoutSides.Bottom, true));
 				}
 
 				if (CircularLayout.PlankBracketsOnly == true) {
@@ -669,9 +669,9 @@ namespace Ixrodor.Designer.Library {
 						foreach (BayLevel level in bay.Levels.Where(x => x.IsPlanked)) {
 							level.IsPlanked = false;
 							if (AddSideBrackets && !level.GuardrailSides.HasFlag(LayoutSides.Right)) {
-								level.SetGuardrails(LayoutSides.Right);
+								level.SetGuardrails(LayoutSides.Right, true);
 								if (level.ToeBoardSides != level.GuardrailSides) {
-									level.SetToeBoards(LayoutSides.Right);
+									level.SetToeBoards(LayoutSides.Right, true);
 								}
 							}
 						}
@@ -696,10 +696,10 @@ namespace Ixrodor.Designer.Library {
 						Bay bay = GetBaysAt(i, 0).GetFirst();
 						if (bay != null) {
 							if (VerticalBraceSides.HasFlag(LayoutSides.Left)) {
-								bay.SetVerticalBraces(LayoutSides.Left);
+								bay.SetVerticalBraces(LayoutSides.Left, true);
 							}
 							if (VerticalBraceSides.HasFlag(LayoutSides.Right)) {
-								bay.SetVerticalBraces(LayoutSides.Right);
+								bay.SetVerticalBraces(LayoutSides.Right, true);
 							}
 						}
 					}
@@ -709,9 +709,9 @@ namespace Ixrodor.Designer.Library {
 						for (int i = 0; i < GetMaxOrderX(true); i += spacing) {
 							Bay bay = GetBaysAt(i, 0).GetFirst();
 							if (bay != null) {
-								bay.SetVerticalBraces(LayoutSides.Top);
+								bay.SetVerticalBraces(LayoutSides.Top, true);
 								if (VerticalBraceSides.HasFlag(LayoutSides.Bottom)) {
-									bay.SetVerticalBraces(LayoutSides.Bottom);
+									bay.SetVerticalBraces(LayoutSides.Bottom, true);
 								}
 								if (BracingOptions?.BraceInsideDecks != true) {
 									foreach (BayLevel level in bay.Levels.Where(x => x.IsPlanked).ToList()) {
@@ -931,7 +931,7 @@ namespace Ixrodor.Designer.Library {
 		}
 
 		public Result CalculateLevels(bool reset = false) {
-			double scaffTopElevation = TankHeight - TopOffset.Result() - BaseOffset.Result() - SettingsManager.BaseJackHeight.Result();
+			double scaffTopElevation = TankHeight - TopOffset.Result(0) - BaseOffset.Result(0) - SettingsManager.BaseJackHeight.Result(0);
 			if (reset) {
 				LayoutOptions.LayoutLevels.Clear();
 			}
@@ -1266,7 +1266,7 @@ namespace Ixrodor.Designer.Library {
 		#endregion
 
 		public double ActualBracketSize {
-			get => AddSideBrackets ? BracketSize.Result() : 0;
+			get => AddSideBrackets ? BracketSize.Result(0) : 0;
 		}
 
 		public FxValue GetMinLedgerDistance() {

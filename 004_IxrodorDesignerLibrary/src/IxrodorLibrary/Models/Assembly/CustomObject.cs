@@ -403,7 +403,7 @@ public class CustomObject : DbEntityModel<CustomObject, CustomObjectData>, ICust
             return (customObject);
         }
 
-        public void LoadChildObjects(DbRepository db)
+        public void LoadChildObjects(DbRepository db = null)
         {
             if (db == null || db.IsDisposed)
             {

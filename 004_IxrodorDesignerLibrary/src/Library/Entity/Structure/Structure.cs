@@ -521,7 +521,7 @@ namespace Ixrodor.Designer.Library
             }
         }
 
-        public void LoadChildBays(DbRepository db)
+        public void LoadChildBays(DbRepository db = null)
         {
             if (db == null || db.IsDisposed)
             {
@@ -683,22 +683,22 @@ namespace Ixrodor.Designer.Library
             return bay;
         }
 
-        public virtual IEnumerable<Bay> GetBaysAt(double? xOrder, double? yOrder, double? zOrder)
+        public virtual IEnumerable<Bay> GetBaysAt(double? orderX = null, double? orderY = null, double? orderZ = null)
         {
             var bays = ChildBays.Items.ToList() as IEnumerable<Bay>;
-            if (xOrder != null)
+            if (orderX != null)
             {
-                bays = bays.Where(x => x.Transform.Order.HasValue && x.Transform.Order.Value.X.Eq(xOrder.Value, 0.0001)).ToList();
+                bays = bays.Where(x => x.Transform.Order.HasValue && x.Transform.Order.Value.X.Eq(orderX.Value, 0.0001)).ToList();
             }
 
-            if (yOrder != null)
+            if (orderY != null)
             {
-                bays = bays.Where(x => x.Transform.Order.HasValue && x.Transform.Order.Value.Y.Eq(yOrder.Value, 0.0001)).ToList();
+                bays = bays.Where(x => x.Transform.Order.HasValue && x.Transform.Order.Value.Y.Eq(orderY.Value, 0.0001)).ToList();
             }
 
-            if (zOrder != null)
+            if (orderZ != null)
             {
-                bays = bays.Where(x => x.Transform.Order.HasValue && x.Transform.Order.Value.Z.Eq(zOrder.Value, 0.0001)).ToList();
+                bays = bays.Where(x => x.Transform.Order.HasValue && x.Transform.Order.Value.Z.Eq(orderZ.Value, 0.0001)).ToList();
             }
 
             return bays.OrderBy(x => x.Transform.Order?.X ?? 0d)

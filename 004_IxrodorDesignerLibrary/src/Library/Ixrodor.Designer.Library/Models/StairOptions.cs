@@ -3,6 +3,7 @@ using Ixrodor.Designer.Data;
 using Ixrodor.Exchange.Core;
 using System.Collections.Generic;
 using System.Linq;
+using Materials = Ixrodor.Exchange.Core.Materials;
 
 namespace Ixrodor.Designer.Library
 {

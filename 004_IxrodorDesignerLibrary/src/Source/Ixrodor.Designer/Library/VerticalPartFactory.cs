@@ -3,7 +3,6 @@ using Ixrodor.Exchange.Core.Materials;
 using Ixrodor.Exchange.Data;
 using Ixrodor.Designer.Data;
 using Ixrodor.Designer.Core;
-using Ixrodor.Designer.Core.Linq;
 
 namespace Ixrodor.Designer.Library
 {

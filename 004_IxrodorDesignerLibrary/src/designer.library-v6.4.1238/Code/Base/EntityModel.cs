@@ -19,8 +19,6 @@ namespace Ixrodor.Designer.Library
 
 		protected EntityModel(TEntity entity)
 		{
-			Initialize();
-
 			using (SuppressEvents())
 			{
 				MapFromEntity(entity);
@@ -29,8 +27,6 @@ namespace Ixrodor.Designer.Library
 
 		protected EntityModel(EntityModel<TEntity> other)
 		{
-			Initialize();
-
 			using (SuppressEvents())
 			{
 				MapFromEntity(other.CloneEntity());
@@ -47,6 +43,10 @@ namespace Ixrodor.Designer.Library
 		/// identifier is used to determine where the object at then film needs to die when removed.
 		/// </summary>
 		public ObjectId ParentId { get; set; }
+		public IEntityModelBase ParentModel { get; set; }
+		public bool IsDeleted { get; set; }
+		public bool IsValid { get; protected set; } = true;
+		public bool IsSavable => IsDirty && IsValid;
 
 		private void Child_PropertyChanged( object sender, PropertyChangedEventArgs e )
 		{

@@ -7,7 +7,6 @@ using Ixrodor.Designer.Data;
 using FluentValidation;
 using Ixrodor.Designer.Math3D;
 using System.ComponentModel;
-using Ixrodor.Designer.LegacyData.Tools;
 
 namespace Ixrodor.Designer.Library
 {
@@ -50,7 +49,7 @@ namespace Ixrodor.Designer.Library
 
 		public static SphereObject Fetch(ObjectId id)
 		{
-			return Fetch(x => x.Id == id);
+			return Fetch(x => x.id == id);
 		}
 
 		public FxValue? Diameter

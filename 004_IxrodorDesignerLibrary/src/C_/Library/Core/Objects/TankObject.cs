@@ -50,7 +50,7 @@ namespace Ixrodor.Designer.Library
 
 		public static TankObject Fetch(ObjectId id)
 		{
-			return Fetch(x => x.Id == id);
+			return Fetch(x => x.id == id);
 		}
 
 		public override FxValue? StartElevation
@@ -92,6 +92,12 @@ namespace Ixrodor.Designer.Library
 		{
 			get { return Width; }
 			set { Width = value; }
+		}
+
+		public FxValue? OuterRadius
+		{
+			get { return OutsideDiameter / 2; }
+			set { OutsideDiameter = value * 2; }
 		}
 
 		public FxValue BaseElevation

@@ -463,7 +463,7 @@ namespace Ixrodor.Designer.Library
                                         cbay.Verticals[LayoutCorners.BottomLeft].MoveTo(lastBay.Verticals[LayoutCorners.TopLeft].BasePoint.To2D());
                                     }
 
-                                    cbay.ResetSideMaterials(resetManual: true);
+                                    cbay.ResetSideMaterials(resetLedgerType: true);
                                     cbay.ResetTransforms();
                                     AddChildBay(cbay);
                                 }
@@ -593,7 +593,7 @@ namespace Ixrodor.Designer.Library
                                 cbay.Verticals[LayoutCorners.BottomLeft].MoveTo(lb.Verticals[LayoutCorners.TopLeft].BasePoint.To2D());
                             }
 
-                            cbay.ResetSideMaterials(resetManual: true);
+                            cbay.ResetSideMaterials(resetLedgerType: true);
                             cbay.ResetTransforms();
                             AddChildBay(cbay);
                         }

@@ -12,8 +12,7 @@ using Ixrodor.Designer.Library.Utility;
 using Ixrodor.Designer.Math3D;
 using Ixrodor.Exchange.Core;
 using Ixrodor.Exchange.Core.Materials;
-using Ixrodor.Exchange.Data.Options;
-using Ixrodor.Exchange.Data.Options.Configurations;
+using LiteDB;
 using NLog;
 using HideFlags = Ixrodor.Exchange.Core.HideFlags;
 

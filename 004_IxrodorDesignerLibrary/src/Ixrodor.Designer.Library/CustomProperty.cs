@@ -1,0 +1,86 @@
+using System;
+using Ixrodor.Designer.Data;
+using Ixrodor.Exchange.Core;
+
+namespace Ixrodor.Designer.Library
+{
+    /// <summary>
+    /// Key/value option of a Designer model (the Designer counterpart of Exchange.Library.CustomProperty).
+    /// </summary>
+    public class CustomProperty : EntityModel<CustomPropertyData>
+    {
+        public CustomProperty() { }
+
+        protected CustomProperty(CustomPropertyData entity) : base(entity) { }
+
+        protected CustomProperty(CustomProperty other) : base(other) { }
+
+        public static CustomProperty Create(string key, object value, string description = null)
+        {
+            return new CustomProperty { Key = key, Value = value, Description = description, TypeName = value?.GetType().FullName };
+        }
+
+        public static CustomProperty CreateFrom(CustomPropertyData entity)
+        {
+            return entity != null ? new CustomProperty(entity) : null;
+        }
+
+        public string Key { get => GetValue<string>(); set => SetValue(value); }
+
+        public object Value
+        {
+            get => GetValue<object>();
+            set
+            {
+                if (!TypeName.IsNullOrEmpty() && value.GetType().FullName != TypeName) throw new InvalidCastException("value type mismatch");
+                SetValue(value);
+            }
+        }
+
+        public string Description { get => GetValue<string>(); set => SetValue(value); }
+
+        /// <summary>
+        /// Full .NET type name of the value.
+        /// </summary>
+        public string TypeName { get => GetValue<string>(); set => SetValue(value); }
+
+        /// <summary>
+        /// Unit of formulas and measures.
+        /// </summary>
+        public string Unit { get => GetValue<string>(); set => SetValue(value); }
+
+        public CustomPropertyType? ValueKind { get => GetValue<CustomPropertyType?>(); set => SetValue(value); }
+
+        public override void MapFromEntity(CustomPropertyData entity)
+        {
+            Key = entity.key;
+            Value = entity.value;
+            Description = entity.description;
+            TypeName = entity.typeName;
+            Unit = entity.unit;
+            ValueKind = entity.valueKind;
+            base.MapFromEntity(entity);
+        }
+
+        public override void MapToEntity()
+        {
+            base.MapToEntity();
+            Entity.key = Key;
+            Entity.value = Value;
+            Entity.description = Description;
+            Entity.unit = Unit;
+            Entity.valueKind = ValueKind;
+            Entity.typeName = TypeName ?? Value?.GetType().FullName;
+        }
+
+        public Type GetValueType()
+        {
+            return TypeName.IsNullOrEmpty() ? Value?.GetType() : Type.GetType(TypeName);
+        }
+
+        public override string ToString()
+        {
+            return $"{Key} = {Value}";
+        }
+    }
+}
