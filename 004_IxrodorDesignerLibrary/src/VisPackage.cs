@@ -309,7 +309,7 @@ namespace Ixrodor.Designer.Library.Utility
                 settings.Encoding = System.Text.Encoding.UTF8;
                 settings.OmitXmlDeclaration = true;
 
-                using (XmlWriter writer = XmlWriter.Create(part.GetStream(), settings))
+                using (XmlWriter writer = XmlWriter.Create(part.GetStream(FileMode.Create, FileAccess.ReadWrite), settings))
                 {
                     partXML.WriteTo(writer);
                     writer.Flush();
@@ -317,7 +317,7 @@ namespace Ixrodor.Designer.Library.Utility
             }
             else
             {
-                using (Stream stream = part.GetStream())
+                using (Stream stream = part.GetStream(FileMode.Create, FileAccess.ReadWrite))
                 {
                     partXML.Save(stream);
                     stream.Position = 0;
@@ -492,7 +492,7 @@ namespace Ixrodor.Designer.Library.Utility
             }
 
             using (var oldReader = new StreamReader(filePath))
-            using (var writer = new StreamWriter(part.GetStream()))
+            using (var writer = new StreamWriter(part.GetStream(FileMode.Create, FileAccess.ReadWrite)))
                 oldReader.BaseStream.CopyTo(writer.BaseStream);
 
             this.PackageFile.Flush();

@@ -11,7 +11,7 @@ namespace Ixrodor.Designer.Core
         /// <summary>
         /// Splits a list such as "1,3,5" into its values.
         /// </summary>
-        public static List<T> SplitToList<T>(this string value, char separator)
+        public static List<T> SplitToList<T>(this string value, char separator = ',')
         {
             if (value.IsNullOrWhiteSpace())
                 return new List<T>();

@@ -22,6 +22,11 @@ namespace Ixrodor.Designer.Data
         /// </summary>
         public bool IsGeneric() => Manufacturer.IsNullOrEmpty() || Manufacturer.IsEqual(SystemType.ToString(), true, true);
 
+        /// <summary>
+        /// A Kwikstage system of no particular manufacturer
+        /// </summary>
+        public bool IsGenericKwik() => SystemType == SystemTypes.KWIK && IsGeneric();
+
         public SystemManufacturer ToGeneric() => new SystemManufacturer(SystemType, null);
 
         public bool Equals(SystemManufacturer other)

@@ -234,7 +234,7 @@ namespace Ixrodor.Designer.Library
 				part.PartClass = isPlanBrace ? PartGroups.XBrace : PartGroups.Braces;
 				AddItem(part);
 				var unitVector = new Segment3(part.StartPoint, part.EndPoint);
-				if (xyOffset == 0 && MaterialHelper.IsTube(part.Material)) xyOffset = -AppSettings.Default.TubeDia.Result();
+				if (xyOffset == 0 && MaterialHelper.IsTube(part.Material)) xyOffset = -AppSettings.Default.TubeDia.Result(0);
 				if (xyOffset != 0)
 				{
 					double angle = unitVector.XYAngle();

@@ -140,7 +140,7 @@ namespace Ixrodor.Designer.Library
 			get { return LayoutOptions?.DefaultOffset ?? SettingsManager.WallOffset; }
 			set
 			{
-				LayoutOptions.WallOffset = value;
+				LayoutOptions.DefaultOffset = value;
 
 			}
 		}
@@ -848,14 +848,14 @@ namespace Ixrodor.Designer.Library
 							if (step % tieStep == 0)
 							{
 								bay.GetTieOptions().VerticalSpacing = TieVerticalSpacing;
-								bay.TieOptions.StartLevel = TieStartLevel + bay.Levels.OrderBy(x => Math.Abs(x.ZOrder - baseZOrder)).FirstOrDefault().Index;
+								bay.TieOptions.StartLevel = TieStartLevel + bay.Levels.Items.OrderBy(x => Math.Abs(x.ZOrder - baseZOrder)).FirstOrDefault().Index;
 								bay.TieSupportSides = bay.TieSupportSides.AddSides(side.RightSide());
 								bay.ResetLevelTies();
 							}
 							if (step == sideBays.Count() - 1)
 							{
 								bay.GetTieOptions().VerticalSpacing = TieVerticalSpacing;
-								bay.TieOptions.StartLevel = TieStartLevel + bay.Levels.OrderBy(x => Math.Abs(x.ZOrder - baseZOrder)).FirstOrDefault().Index;
+								bay.TieOptions.StartLevel = TieStartLevel + bay.Levels.Items.OrderBy(x => Math.Abs(x.ZOrder - baseZOrder)).FirstOrDefault().Index;
 								bay.TieSupportSides = bay.TieSupportSides.AddSides(side);
 								bay.ResetLevelTies();
 							}
@@ -980,7 +980,7 @@ namespace Ixrodor.Designer.Library
 					}
 				}
 
-				bracketBays = ChildBays.SelectMany(x => x.BracketBays).ToList();
+				bracketBays = ChildBays.Items.SelectMany(x => x.BracketBays).ToList();
 
 				ModelSearch.RejoinBays(ChildBays.Items.Union(bracketBays).ToList(), true, false);
 

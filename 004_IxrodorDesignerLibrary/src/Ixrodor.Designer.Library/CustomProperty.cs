@@ -78,6 +78,23 @@ namespace Ixrodor.Designer.Library
             return TypeName.IsNullOrEmpty() ? Value?.GetType() : Type.GetType(TypeName);
         }
 
+        /// <summary>
+        /// Unit type of the value, from its unit or from the unit symbol in its formula.
+        /// </summary>
+        public UnitType? GetUnitType()
+        {
+            UnitType? result = null;
+            if (!Unit.IsNullOrEmpty())
+            {
+                result = Unit.NullEnumParse<UnitType>() ?? UnitsHelper.GetUnitType(Unit);
+                if (result != null)
+                    return result;
+            }
+            if (Value is string && ValueKind == CustomPropertyType.Formula)
+                result = UnitsHelper.GetUnitType(FormulaHelper.FindUnitSymbol(Value.ToString(), false));
+            return result;
+        }
+
         public override string ToString()
         {
             return $"{Key} = {Value}";

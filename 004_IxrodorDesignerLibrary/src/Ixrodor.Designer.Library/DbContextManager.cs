@@ -95,7 +95,7 @@ namespace Ixrodor.Designer.Library
             int max = _lastBayNumber;
             if (!string.IsNullOrWhiteSpace(DbFilePath))
                 max = Math.Max(max, GetRepository().Bays.ToEnumerable().Max(x => x.number) ?? 0);
-            if (ActiveDocument != null && ActiveModel?.Bays != null)
+            if (ActiveModel?.Bays != null)
                 max = Math.Max(max, ActiveModel.Bays.Items.Max(x => x.Number) ?? 0);
             return _lastBayNumber = max + 1;
         }

@@ -17,12 +17,12 @@ namespace Ixrodor.Designer.Library
 
 		public StairTower()
 		{
-			this.StructureType = new StructureType?(StructureType.StairTower);
+			this.StructureType = new StructureType?(Ixrodor.Exchange.Core.StructureType.StairTower);
 		}
 
 		protected StairTower(StructureData entity) : base(entity)
 		{
-			this.StructureType = new StructureType?(StructureType.StairTower);
+			this.StructureType = new StructureType?(Ixrodor.Exchange.Core.StructureType.StairTower);
 		}
 
 		protected StairTower(Structure other) : base(other)
@@ -685,7 +685,7 @@ namespace Ixrodor.Designer.Library
 
 		private Bay AddFirstStairBay()
 		{
-			Bay bay = this.ModelFactory.CreateBay(this.BasePoint, this.RunnerMaterial, this.BearerMaterial, null);
+			Bay bay = ModelFactory.CreateBay(this.BasePoint, this.RunnerMaterial, this.BearerMaterial, null);
 			bay.BayType = new BayType?(BayType.Standard);
 			bay.NodesPerLevel = this.NodesPerLevel;
 			this.AddChildBay(bay);
@@ -760,7 +760,7 @@ namespace Ixrodor.Designer.Library
 													where x.LengthEquals(this.LeftRestBayMaterial.Length.Result(0.0), 25.0)
 													select x).FirstOrDefault<Material>() ?? this.LeftRestBayMaterial;
 					}
-					Bay landingBay = this.ModelFactory.CreateBay(vector, this.LeftRestBayMaterial, ledgerMaterial, null);
+					Bay landingBay = ModelFactory.CreateBay(vector, this.LeftRestBayMaterial, ledgerMaterial, null);
 					landingBay.BayType = new BayType?(BayType.Single);
 					this.AddChildBay(landingBay);
 					while (landingBay.Levels.Count() > 1)
@@ -790,7 +790,7 @@ namespace Ixrodor.Designer.Library
 						landingBay.PlankDirection = AlignDirection.Vertical;
 					}
 					vector = this.BasePoint.PolarOffset(bay.GetSideLength(LayoutSides.Bottom), 0.0);
-					landingBay = this.ModelFactory.DuplicateBay<Bay>(landingBay, new Vector3?(vector));
+					landingBay = ModelFactory.DuplicateBay<Bay>(landingBay, new Vector3?(vector));
 					this.AddChildBay(landingBay);
 					landingBay.BayType = new BayType?(BayType.Single);
 					landingBay.ParentSide = new LayoutSides?(LayoutSides.Right);
@@ -848,7 +848,7 @@ namespace Ixrodor.Designer.Library
 				bay.ResetElements(false);
 				if (!this.StackedStairs)
 				{
-					bay = ModelFactory.DuplicateBay<Bay>(bay, new Vector3?(this.ModelFactory.GetNextBayBasePoint(bay, LayoutSides.Top, null)));
+					bay = ModelFactory.DuplicateBay<Bay>(bay, new Vector3?(ModelFactory.GetNextBayBasePoint(bay, LayoutSides.Top, null)));
 					this.AddChildBay(bay);
 					bay.BayType = new BayType?(BayType.Standard);
 					bay.ParentSide = new LayoutSides?(LayoutSides.Top);
@@ -926,7 +926,7 @@ namespace Ixrodor.Designer.Library
 					}
 					if (this.LeftLandingType == StairLandingType.Compact)
 					{
-						Bay landingBay = this.ModelFactory.CreateBay(vector, this.LeftRestBayMaterial, landingMaterial, null);
+						Bay landingBay = ModelFactory.CreateBay(vector, this.LeftRestBayMaterial, landingMaterial, null);
 						landingBay.BayType = new BayType?(BayType.Single);
 						this.AddChildBay(landingBay);
 						while (landingBay.Levels.Count() > 1)
@@ -959,14 +959,14 @@ namespace Ixrodor.Designer.Library
 						landingBay.VerticalBraceSides = LayoutSides.Left;
 						if (!this.SingleLandingBay)
 						{
-							landingBay = this.ModelFactory.DuplicateBay<Bay>(landingBay, new Vector3?(vector.PolarOffset(landingLength + midBaySize, 1.5707963267948966)));
+							landingBay = ModelFactory.DuplicateBay<Bay>(landingBay, new Vector3?(vector.PolarOffset(landingLength + midBaySize, 1.5707963267948966)));
 							this.AddChildBay(landingBay);
 							landingBay.BayType = new BayType?(BayType.Single);
 							landingBay.ParentCorner = new LayoutCorners?(LayoutCorners.TopLeft);
 							if (this.NumTowerLegs == 16 && material != null)
 							{
 								vector = vector.PolarOffset(landingLength, 1.5707963267948966);
-								Bay midBay = this.ModelFactory.DuplicateBay<Bay>(landingBay, new Vector3?(vector));
+								Bay midBay = ModelFactory.DuplicateBay<Bay>(landingBay, new Vector3?(vector));
 								this.AddChildBay(midBay);
 								midBay.BayType = new BayType?(BayType.Single);
 								midBay.ParentSide = new LayoutSides?(LayoutSides.Left);
@@ -980,7 +980,7 @@ namespace Ixrodor.Designer.Library
 						foreach (Bay leftBay in this.LeftLandingBays.ToList<Bay>())
 						{
 							vector = leftBay.BasePoint.PolarOffset(restBayLength + this.StairBayLength.Result(0.0), 0.0);
-							Bay rightBay = this.ModelFactory.DuplicateBay<Bay>(leftBay, new Vector3?(vector));
+							Bay rightBay = ModelFactory.DuplicateBay<Bay>(leftBay, new Vector3?(vector));
 							this.AddChildBay(rightBay);
 							rightBay.BayType = new BayType?(BayType.Single);
 							rightBay.ParentSide = leftBay.ParentSide.OppositeSide();

@@ -24,6 +24,7 @@ namespace Ixrodor.Designer.Math3D
         public Segment2 Line2D => BaseLine.To2D();
         public double Length => Line2D.Length;
         public double MinHeight => Math.Min(StartLine.Length, EndLine.Length);
+        public double MaxHeight => Math.Max(StartLine.Length, EndLine.Length);
 
         /// <summary>
         /// Horizontal unit normal, to the left of the base line's direction

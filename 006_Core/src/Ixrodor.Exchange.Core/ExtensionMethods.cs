@@ -193,9 +193,30 @@ namespace Ixrodor.Exchange.Core
             return !value;
         }
 
+        public static void RemoveFirst<T>(this List<T> list)
+        {
+            if (list.Count > 0)
+                list.RemoveAt(0);
+        }
+
+        public static bool Contains<T>(this (T, T) tuple, T value)
+        {
+            return EqualityComparer<T>.Default.Equals(tuple.Item1, value) || EqualityComparer<T>.Default.Equals(tuple.Item2, value);
+        }
+
         public static List<T> ToList<T>(this (T, T) tuple)
         {
             return new List<T> { tuple.Item1, tuple.Item2 };
+        }
+
+        public static KeyValuePair<K, V>? GetValueOrNull<K, V>(this IDictionary<K, V> dictionary, Func<V, bool> predicate)
+        {
+            foreach (var pair in dictionary)
+            {
+                if (predicate(pair.Value))
+                    return pair;
+            }
+            return null;
         }
 
         public static V? GetValueOrNull<K, V>(this IDictionary<K, V> dictionary, K key) where V : struct

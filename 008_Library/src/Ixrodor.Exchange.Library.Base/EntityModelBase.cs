@@ -93,16 +93,29 @@ namespace Ixrodor.Exchange.Library.Base
         }
 
         /// <summary>
-        /// Child models held in the property bag; their changes make this model dirty.
+        /// Child models whose changes make this model dirty (none here).
         /// </summary>
         protected virtual IEnumerable<EntityModelBase> GetChildObjects()
         {
-            return _values.Values.OfType<EntityModelBase>();
+            return Enumerable.Empty<EntityModelBase>();
         }
 
         protected static bool IsMetaProperty(string propertyName)
         {
             return propertyName != null && MetaProperties.Contains(propertyName.Split('.').Last());
+        }
+
+        /// <summary>
+        /// Stored value of the named property (of this model, whatever class asks).
+        /// </summary>
+        public T GetPropertyValue<T>(string propertyName)
+        {
+            return GetValue<T>(propertyName);
+        }
+
+        public T GetPropertyValue<T>(Expression<Func<T>> property)
+        {
+            return GetValue<T>(GetPropertyName(property));
         }
 
         protected T GetProperty<T>(Expression<Func<T>> property)
@@ -128,6 +141,15 @@ namespace Ixrodor.Exchange.Library.Base
                 if (!IsMetaProperty(propertyName))
                     ChangedProperties.Add(propertyName);
                 OnPropertyChanged(this, new PropertyChangedEventArgs(propertyName));
+            }
+        }
+
+        protected void RaisePropertiesChanged(params Expression<Func<object>>[] properties)
+        {
+            foreach (var property in properties)
+            {
+                var body = property.Body is UnaryExpression unary ? unary.Operand : property.Body;
+                RaisePropertiesChanged(((MemberExpression)body).Member.Name);
             }
         }
 

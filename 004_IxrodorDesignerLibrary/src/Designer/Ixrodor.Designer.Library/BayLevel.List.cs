@@ -188,7 +188,7 @@ namespace Ixrodor.Designer.Library
 				{
 					foreach (var sideSetting in level.SideSettings.Items.Where(x => x.LedgerOptions?.BaySize != null))
 					{
-						var baySize = sideSetting.LedgerOptions.BaySize.Result();
+						var baySize = sideSetting.LedgerOptions.BaySize.Result(0);
 						var sideLength = ParentBay.GetSideLength(sideSetting.ParentSide.GetValueOrDefault());
 						if (MathLib.AbsMinus(baySize, sideLength) > 100.0)
 						{

@@ -98,7 +98,7 @@ namespace Ixrodor.Designer.Library
                     { 
                         if (!MathLib.Eq(StartPoint.Z, EndPoint.Z))
                         {
-                            EndPoint = StartPoint.PolarOffset(Height.Result(), Angle.Result());
+                            EndPoint = StartPoint.PolarOffset(Height.Result(), Angle.Result(0));
                         }
                         break;
                     }

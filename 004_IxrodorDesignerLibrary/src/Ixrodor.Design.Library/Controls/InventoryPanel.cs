@@ -3,8 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using Ixrodor.Designer.Core;
 using Ixrodor.Designer.Data;
+using Ixrodor.Designer.Math3D;
 using Ixrodor.Exchange.Core;
 using System.Linq.Expressions;
+using FluentValidation;
 
 namespace Ixrodor.Designer.Library
 {
@@ -102,6 +104,7 @@ namespace Ixrodor.Designer.Library
 
         public FxValue? ActualOrLength => ActualLength ?? Length;
         public double ActualLengthDiff() => System.Math.Abs(Length.Result(0) - ActualOrLength.Result(0));
+        public int MaterialType => (int)(CustomOptions?.VerticalType ?? Exchange.Core.Materials.VerticalType.None);
         public System.Drawing.Color CustomColor
         {
             get => Color ?? MaterialGroup.GetValueOrDefault().GetMaterialColor(System.Drawing.Color.DimGray);
@@ -374,7 +377,7 @@ namespace Ixrodor.Designer.Library
 
         public double GetLengthDiffRatio(double length, Math3D.IntervalD interval = null)
         {
-            var diff = length - this.Length.Result();
+            var diff = length - this.Length.Result(0);
             if (interval != null && interval.Length != 0)
                 return interval.ClosenessFactor(diff);
             else
@@ -383,7 +386,7 @@ namespace Ixrodor.Designer.Library
 
         public double GetActualLengthDiffRatio(double length, Math3D.IntervalD interval)
         {
-            var diff = length - this.ActualLength.Result();
+            var diff = length - this.ActualLength.Result(0);
             if (interval != null && interval.Length != 0)
                 return interval.ClosenessFactor(diff);
             else

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Linq;
+using Ixrodor.Exchange.Core;
 using Ixrodor.Exchange.Library.Base;
 
 namespace Ixrodor.Designer.Library

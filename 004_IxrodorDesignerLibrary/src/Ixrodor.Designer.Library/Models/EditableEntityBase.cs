@@ -60,7 +60,7 @@ namespace Ixrodor.Designer.Library
         /// </summary>
         [JsonIgnore]
         [XmlIgnore]
-        public Dictionary<string, string> Errors => ValidationResult?.GroupByProperty();
+        public Dictionary<string, string> Errors => ValidationResult?.Errors.GroupByProperty();
 
         /// <summary>
         /// Gets the error message.
@@ -76,7 +76,7 @@ namespace Ixrodor.Designer.Library
         public void Validate()
         {
             if (Validator == null) return;
-            ValidationResult = Validator.Validate(this);
+            ValidationResult = Validator.Validate(new ValidationContext<object>(this));
             IsValid = ValidationResult.IsValid;
             OnValidationCompleted?.Invoke(this);
         }

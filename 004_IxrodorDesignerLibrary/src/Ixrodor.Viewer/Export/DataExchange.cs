@@ -21,7 +21,7 @@ namespace Ixrodor.Designer.Library
 	public class DataExchange
 	{
 		public static readonly string ViewerExchangeFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData),
-			@"Ixrodor\ScaffoldDesigner\ScaffoldVR\");
+			"Ixrodor", "ScaffoldDesigner", "ScaffoldVR");
 
 		public static readonly string QuantifyExchangeFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData),
 			@"Ixrodor\Exchange\Quantify\");
@@ -141,7 +141,7 @@ namespace Ixrodor.Designer.Library
 			}
 
 			doc.FileInfo.AuthorAppName = "Ixrodor Designer";
-			doc.FileInfo.AuthorAppVersion = Assembly.GetExecutingAssembly().GetName().Version;
+			doc.FileInfo.AuthorAppVersion = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version;
 			doc.FileInfo.ProductName = Exchange.Core.ProductNames.ArchiCAD;
 			doc.FileInfo.CompanyName = "Ixrodor Software";
 			doc.FileInfo.UserName = Environment.MachineName + "/" + Environment.UserName;
@@ -381,7 +381,7 @@ namespace Ixrodor.Designer.Library
 			{
 				var options = BoilerObject.CreateFrom(data);
 
-				obj.BoilerOptions = new BoilerOptionsData
+				obj.BoilerOptions = new Exchange.Data.Entities.BoilerOptionsData
 				{
 					length = options.Length.ResultIn("m"),
 					width = options.Width.ResultIn("m"),

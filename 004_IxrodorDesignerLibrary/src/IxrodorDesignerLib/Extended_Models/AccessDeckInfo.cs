@@ -90,7 +90,7 @@ namespace Ixrodor.Designer.Library
             // Ledger -> Deck transoms
             if (InsideLadderAccessType.HasFlag(InsideLadderAccessTypes.TransversePlank))
             {
-                MidTransom = MaterialLookup.MidTransoms.Where(x => x.MaterialGroup == MaterialGroup.DeckToDeckTransom).OrderBy(x => MathLib.AbsMinus(OpeningWidth, x.Length.Result())).GetFirst();
+                MidTransom = MaterialLookup.MidTransoms.Where(x => x.MaterialGroup == MaterialGroup.DeckToDeckTransom).OrderBy(x => MathLib.AbsMinus(OpeningWidth, x.Length.Result(0))).GetFirst();
                 if (MidTransom == default(Material))
                 {
                     return Notifications.AddMaterialWarning("ledger-to-deck transom", level);
@@ -106,7 +106,7 @@ namespace Ixrodor.Designer.Library
             }
             else if (InsideLadderAccessType.HasFlag(InsideLadderAccessTypes.DeckToDeck))
             {
-                MidTransom = MaterialLookup.MidTransoms.Where(x => x.MaterialGroup == MaterialGroup.MaterialGroup5001).OrderBy(x => MathLib.AbsMinus(OpeningWidth, x.Length.Result())).GetFirst();
+                MidTransom = MaterialLookup.MidTransoms.Where(x => x.MaterialGroup == MaterialGroup.MaterialGroup5001).OrderBy(x => MathLib.AbsMinus(OpeningWidth, x.Length.Result(0))).GetFirst();
                 if (MidTransom == default(Material))
                 {
                     return Notifications.AddMaterialWarning("deck-to-deck mid-transom", level);

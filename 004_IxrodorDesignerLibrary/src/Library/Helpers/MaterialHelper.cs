@@ -7,7 +7,7 @@ using Ixrodor.Designer.Core;
 
 namespace Ixrodor.Designer.Library
 {
-    public class MaterialHelper
+    public static class MaterialHelper
     {
         public static HorizontalTypes GetHorizontalType(MaterialGroup group)
         {
@@ -95,7 +95,7 @@ namespace Ixrodor.Designer.Library
             }
         }
 
-        public static HorizontalTypes? GetHorizontalType(Material material)
+        public static HorizontalTypes? GetHorizontalType(this Material material)
         {
             if (material == null || material.MaterialGroup == null)
             {
@@ -227,7 +227,7 @@ namespace Ixrodor.Designer.Library
         /// <summary>
         /// Allows you to check IsSideBracket with null check of object
         /// </summary>
-        public static bool IsSideBracket(Material material)
+        public static bool IsSideBracket(this Material material)
         {
             if (material == null || material.MaterialGroup == null)
             {
@@ -291,7 +291,7 @@ namespace Ixrodor.Designer.Library
         /// <summary>
         /// Allows you to check IsTube with null check of object
         /// </summary>
-        public static bool IsTube(Material material)
+        public static bool IsTube(this Material material)
         {
             if (material == null || material.MaterialGroup == null)
             {
@@ -304,7 +304,7 @@ namespace Ixrodor.Designer.Library
         /// <summary>
         /// TubeMaterial, VariableTubeMaterial, FrameGuardLM, SawBarPlank, CoverPlate
         /// </summary>
-        public static bool HasVariableLength(Material material)
+        public static bool HasVariableLength(this Material material)
         {
             if (material == null)
             {
@@ -347,7 +347,7 @@ namespace Ixrodor.Designer.Library
             }
         }
 
-        public static PlankType GetPlankType(Material material)
+        public static PlankType GetPlankType(this Material material)
         {
             if (material == null || material.MaterialGroup == null)
             {
@@ -357,7 +357,7 @@ namespace Ixrodor.Designer.Library
             return GetPlankType(material.MaterialGroup.Value);
         }
 
-        public static ToeBoardType GetToeboardType(Material material)
+        public static ToeBoardType GetToeboardType(this Material material)
         {
             switch (material.MaterialGroup)
             {
@@ -418,22 +418,22 @@ namespace Ixrodor.Designer.Library
             }
         }
 
-        public static IEnumerable<Material> GetMaterialsByLength(IEnumerable<Material> mats, double length, IntervalD tol)
+        public static IEnumerable<Material> GetMaterialsByLength(this IEnumerable<Material> mats, double length, IntervalD tol)
         {
             return mats.Where(x => x.LengthEquals(length, tol)).OrderBy(x => x.GetLengthDiffRatio(length, tol)).ThenBy(x => x.ActivePriority);
         }
 
-        public static Material GetMaterialByLength(IEnumerable<Material> mats, double length, IntervalD tol)
+        public static Material GetMaterialByLength(this IEnumerable<Material> mats, double length, IntervalD tol)
         {
             return GetMaterialsByLength(mats, length, tol).FirstOrDefault();
         }
 
-        public static IEnumerable<Material> GetMaterialsByActualLength(IEnumerable<Material> mats, double length, IntervalD tol)
+        public static IEnumerable<Material> GetMaterialsByActualLength(this IEnumerable<Material> mats, double length, IntervalD tol)
         {
             return mats.Where(x => x.RealLengthEquals(length, tol)).OrderBy(x => x.GetActualLengthDiffRatio(length, tol)).ThenBy(x => x.ActivePriority);
         }
 
-        public static Material GetMaterialByActualLength(IEnumerable<Material> mats, double length, IntervalD tol)
+        public static Material GetMaterialByActualLength(this IEnumerable<Material> mats, double length, IntervalD tol)
         {
             return GetMaterialsByActualLength(mats, length, tol).FirstOrDefault();
         }

@@ -15,6 +15,8 @@ using Newtonsoft.Json.Linq;
 
 namespace Ixrodor.Designer.Library.LegacyData
 {
+    using MaterialOptions = Ixrodor.Designer.LegacyData.MaterialOptions;
+
     public class MaterialConverter
     {
         public static MaterialData MapMaterialFromOldJson(string oldJsonData)
@@ -62,7 +64,7 @@ namespace Ixrodor.Designer.Library.LegacyData
             {
                 mat.customOptions = new MaterialOptionsData()
                 {
-                    Priority = oldObj.Priority == null ? oldObj.CustomOptions?.Priority?.Parse<double?>() : (double?)oldObj.Priority.GetValueOrDefault(),
+                    Priority = oldObj.Priority == null ? oldObj.CustomOptions?.Priority?.Parse<double>() : (double?)oldObj.Priority.GetValueOrDefault(),
                     BuildingObjectType = oldObj.CustomOptions.BuildingObjType.NullEnumParse<BuildingObjType>(),
                     SectionType = oldObj.CustomOptions.SectionType.NullEnumParse<SectionType>(),
                     Material = oldObj.CustomOptions.Material.NullEnumParse<ConstructMaterial>(),

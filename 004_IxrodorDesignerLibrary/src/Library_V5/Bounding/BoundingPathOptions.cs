@@ -273,7 +273,7 @@ namespace Ixrodor.Designer.Library
                 return this.BasePathPoints?.FirstOrDefault();
             }
 
-            return GetBasePointAtProjectedDistance(LeftOffset.Result());
+            return GetBasePointAtProjectedDistance(LeftOffset.Result(0));
         }
 
         public Vector3? GetFirstTopPoint()
@@ -282,7 +282,7 @@ namespace Ixrodor.Designer.Library
             {
                 return this.TopPathPoints?.FirstOrDefault();
             }
-            return GetTopPointAtProjectedDistance(LeftOffset.Result());
+            return GetTopPointAtProjectedDistance(LeftOffset.Result(0));
         }
         
         public Vector3? GetLastBasePoint()
@@ -291,7 +291,7 @@ namespace Ixrodor.Designer.Library
             {
                 return this.BasePathPoints?.LastOrDefault();
             }
-            return GetBasePointAtProjectedDistance(this.ProjectedBaseLength() - RightOffset.Result());
+            return GetBasePointAtProjectedDistance(this.ProjectedBaseLength() - RightOffset.Result(0));
         }
 
         public Vector3? GetLastTopPoint()
@@ -300,7 +300,7 @@ namespace Ixrodor.Designer.Library
             {
                 return this.TopPathPoints?.LastOrDefault();
             }
-            return GetTopPointAtProjectedDistance(ProjectedTopLength() - RightOffset.Result());
+            return GetTopPointAtProjectedDistance(ProjectedTopLength() - RightOffset.Result(0));
         }
         
         public double GetHeightAtDistance(double distance)

@@ -163,7 +163,7 @@ namespace Ixrodor.Designer.Library
         /// <returns></returns>
         public double GetPageWidth()
         {
-            return Width.Result() / GetScaleFactor();
+            return Width.Result(0) / GetScaleFactor();
         }
 
         /// <summary>
@@ -172,7 +172,7 @@ namespace Ixrodor.Designer.Library
         /// <returns></returns>
         public double GetPageHeight()
         {
-            return Height.Result() / GetScaleFactor();
+            return Height.Result(0) / GetScaleFactor();
         }
 
         /// <summary>

@@ -19,7 +19,10 @@ namespace Ixrodor.Exchange.Core
         Binary = 6,
 
         EnumChoice = Enum,
-        Distance = 7
+        Distance = 7,
+        Value = 8,
+        Metric = 9,
+        Input = Formula
 
     }
 }

@@ -23,5 +23,8 @@ namespace Ixrodor.Exchange.Core
         Selection = 64,
         View = 128,
         Warnings = 256,
+        Base = 512,
+        BoilerPlate = 1024,
+        Cladding = 2048,
     }
 }

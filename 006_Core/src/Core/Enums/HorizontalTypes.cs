@@ -10,11 +10,9 @@ namespace Ixrodor.Exchange.Core
         Bearer = Transom,
         BridgeBeam = BridgingBeam,
         Default = Ledger,
-        FrameGuard = FrameGuardrail,
         GuardRail = Guardrail,
         InFillLedger = InfillLedger,
         IsFrameGuardrail = FrameGuardrail,
-        Kickplate = ToeBoard,
         None = Unknown,
         Runner = Ledger,
         StandardLedger = Ledger,
@@ -78,5 +76,7 @@ namespace Ixrodor.Exchange.Core
         ToeBoard = 1L << 39,
         VerticalBracket = 1L << 40,
         ViennaCrossBar = 1L << 41,
+        Kickplate = 1L << 42,
+        FrameGuard = 1L << 43,
     }
 }

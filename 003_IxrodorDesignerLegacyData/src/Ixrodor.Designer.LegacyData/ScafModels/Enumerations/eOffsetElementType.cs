@@ -8,6 +8,11 @@ namespace Ixrodor.Designer.LegacyData
         Verticals = 3,
         Ledgers = 4,
         Frame = 5,
-        Top = Frame
+        Top = Frame,
+        None = 6,
+        Stair = 7,
+        StairShelf = 8,
+        Boiler = 9,
+        Bracket = 10
     }
 }

@@ -505,7 +505,7 @@ namespace Ixrodor.Designer.Library
             if (this.PartClass == null)
                 return PartGroups.Unknown;
 
-            var ret = ((int)this.PartClass / 10.0).Round(1E-6).ToInt() * 10;
+            var ret = ((int)this.PartClass / 10.0).Round().ToInt() * 10;
 
             if (ret != 0 && Enum.IsDefined(typeof(PartGroups), ret))
                 return (PartGroups)ret;

@@ -194,7 +194,7 @@ namespace Ixrodor.Designer.Library
 
         public virtual void Rotate(double radians, Vector3 centerPoint) => BasePoint = BasePoint.RotateZ(radians, centerPoint).FixedRound();
         public virtual void Translate(Vector3 offset) => BasePoint = BasePoint.Translate(offset);
-        public void Translate(double dx, double dy, double dz) => Translate(new Vector3(dx, dy, dz));
+        public void Translate(double dx, double dy, double dz = 0) => Translate(new Vector3(dx, dy, dz));
 
         #endregion
 
@@ -202,6 +202,50 @@ namespace Ixrodor.Designer.Library
 
         public virtual void MoveTo(Vector3 basePoint) => BasePoint = BasePoint.Translate(basePoint - BasePoint);
         public virtual void MoveTo(Vector2 xyPoint) => BasePoint = BasePoint.Translate((xyPoint - BasePoint.To2D()).To3D(0));
+        #endregion
+
+        #region Mapping
+
+        public override void MapFromEntity(T entity)
+        {
+            Id = entity.id;
+            ParentId = entity.parentId;
+            if (entity is BayElementBase data)
+            {
+                if (data.transform != null)
+                    Transform = Transform.CreateFrom(data.transform);
+                Active = data.active;
+                Visibility = data.visibility;
+                GroupTag = data.groupTag;
+                WorkPhase = data.workPhase;
+                PlanShapeId = data.planShapeId;
+                View3dEntityId = data.view3dEntityId;
+                PartMods.Items.Clear();
+                data.partMods?.ForEach(x => PartMods.AddItem(PartMod.CreateFrom(x)));
+                ExcludedMetrics = data.excludedMetrics == null ? null : new ObservableCollection<MetricsQuantityType>(data.excludedMetrics);
+            }
+            base.MapFromEntity(entity);
+        }
+
+        public override void MapToEntity()
+        {
+            base.MapToEntity();
+            Entity.id = Id;
+            Entity.parentId = ParentId;
+            if (Entity is BayElementBase data)
+            {
+                data.transform = GetProperty(() => Transform)?.MapAndGetEntity();
+                data.active = Active;
+                data.visibility = Visibility;
+                data.groupTag = GroupTag;
+                data.workPhase = WorkPhase;
+                data.planShapeId = PlanShapeId;
+                data.view3dEntityId = View3dEntityId;
+                data.partMods = PartMods.Items.IsNullOrEmpty() ? null : PartMods.GetEntityModels(true)?.ToList();
+                data.excludedMetrics = ExcludedMetrics?.ToList();
+            }
+        }
+
         #endregion
 
         #region Protected Methods

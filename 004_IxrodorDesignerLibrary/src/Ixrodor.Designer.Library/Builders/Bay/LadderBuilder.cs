@@ -222,7 +222,7 @@ namespace Ixrodor.Designer.Library
                 //  NOTE:  There is NO shim reduction method available for inclined ladders.  If a shim is required in addition to the angle,
                 //         use the dynamic calculation with the customized values.
                 //         ...shim reductions are also the issues that the users see where the TopPlate is calculated based on the length of the Material for the Bay.
-                var material = GetMaterialByLength(ladderMaterials, totalLength, ladderWindow);
+                var material = MaterialHelper.GetMaterialByLength(ladderMaterials, totalLength, ladderWindow);
                 if (material == null)
                 {
                     // Calculate a new length based on the angle input
@@ -430,7 +430,7 @@ namespace Ixrodor.Designer.Library
                                 // Get total length
                                 var totalLength = ladderPartsList.Sum(x => (double)x.Length);
                                 var materialCombo = new List<Material>();
-                                var mat = GetMaterialByActualLength(tubeMaterials, totalLength,
+                                var mat = MaterialHelper.GetMaterialByActualLength(tubeMaterials, totalLength,
                                     new IntervalD(ladRun.IsInside ? -609.6 : -304.8, ladRun.IsInside ? 152.4 : 609.6));
                                 if (mat == null)
                                 {
@@ -449,7 +449,7 @@ namespace Ixrodor.Designer.Library
                                     while (remainingLength >= shortestMat)
                                     {
                                         // Add Additional complimentary materials
-                                        mat = GetMaterialByActualLength(tubeMaterials, remainingLength,
+                                        mat = MaterialHelper.GetMaterialByActualLength(tubeMaterials, remainingLength,
                                                     new IntervalD(ladRun.IsInside ? -609.6 : -304.8, ladRun.IsInside ? 152.4 : 609.6));
 
                                         if (mat == null)
@@ -516,7 +516,7 @@ namespace Ixrodor.Designer.Library
                                                  ladRun.ParentSide.RightSide() :
                                                  ladRun.ParentSide.LeftSide()).GetValueOrDefault();
 
-                                var mat = GetMaterialByLength(tubeMaterials,
+                                var mat = MaterialHelper.GetMaterialByLength(tubeMaterials,
                                           ladRun.ParentBay.GetSideLength(parentSide) + 304.8,
                                           new IntervalD(-152.4, 609.6));
 

@@ -33,7 +33,7 @@ namespace Ixrodor.Designer.Library {
 				Material runner = RunnerMaterial;
 				if (FitBestLedger) {
 					// the ledger that leaves the smallest remainder
-					Material best = GetCandidLedgerMaterials().OrderBy(x => fillAngle % TargetCircle.CentralAngle_deg(x.Length.Result(0))).FirstOrDefault();
+					Material best = GetCandidLedgerMaterials().Where(x => x.Length.Result(0) > 0).OrderBy(x => fillAngle % TargetCircle.CentralAngle_deg(x.Length.Result(0))).FirstOrDefault();
 					if (best != null) {
 						runner = best;
 						standardAngle = TargetCircle.CentralAngle_deg(best.Length.Result(0));

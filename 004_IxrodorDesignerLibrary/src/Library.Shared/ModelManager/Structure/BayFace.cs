@@ -165,7 +165,7 @@ namespace Ixrodor.Designer.Library
 			set => GetSideOptions().GuardrailsConfig = value;
 		}
 
-		public bool EnableGuardrailConfig => GuardrailType == GuardrailType.Flexible || GuardrailType == GuardrailType.FlexibleIncrement;
+		public bool EnableGuardrailConfig => GuardrailType == Ixrodor.Exchange.Core.GuardrailType.Flexible || GuardrailType == Ixrodor.Exchange.Core.GuardrailType.FlexibleIncrement;
 		public virtual GuardrailType? GuardrailType
 		{
 			get => SideOptions?.GuardrailType ?? ParentBay?.GuardrailType;
@@ -366,7 +366,7 @@ namespace Ixrodor.Designer.Library
 			if (feature == SideFeature.ToeBoard && !CanUseToeBoard())
 				return false;
 
-			var result = ParentSideSettings.FeatureSideSettings?.GetFeatureSides(feature)?.GetSideValue(ParentSide);
+			var result = ParentSideSettings.FeatureSideSettings?.GetFeatureSides(feature)?.GetSideValue(ParentSide.Value);
 			if (result == null)
 			{
 				if (feature == SideFeature.ToeBoard && !SettingsManager.IndependentToeBoards)
@@ -375,7 +375,7 @@ namespace Ixrodor.Designer.Library
 				}
 				else if (ParentBay is BracketBay bracketBay && (feature == SideFeature.WorkingSide || feature == SideFeature.LoadingSide))
 				{
-					result = bracketBay.ParentBay?.SideFeatureSettings?.GetFeatureSides(feature)?.GetSideValue(ParentSide);
+					result = bracketBay.ParentBay?.SideFeatureSettings?.GetFeatureSides(feature)?.GetSideValue(ParentSide.Value);
 				}
 				else if (feature == SideFeature.SideBracket && ParentBay != null)
 				{

@@ -45,7 +45,7 @@ namespace Ixrodor.Designer.Library
         }
         protected static StructureData FetchEntity(System.Linq.Expressions.Expression<Func<StructureData, bool>> criteria)
         {
-            return Structure.DbEntityModel<Structure, StructureData>.FetchEntities(criteria).FirstOrDefault();
+            return DbEntityModel<Structure, StructureData>.FetchEntities(criteria).FirstOrDefault();
         }
         protected static StructureData FetchEntity(LiteDB.ObjectId id)
         {
@@ -139,7 +139,7 @@ namespace Ixrodor.Designer.Library
 
         public new IConceptModelItem ParentModel
         {
-            get => base.ParentModel ?? ParentStructure ?? this.ConceptModel;
+            get => base.ParentModel ?? (IConceptModelItem)ParentStructure ?? this.ConceptModel;
             set => base.ParentModel = value;
         }
 
@@ -893,7 +893,7 @@ namespace Ixrodor.Designer.Library
         }
         protected internal static StructureSide ToPlacementSide(LayoutPlacement sides)
         {
-            return sides;
+            return (StructureSide)sides;
         }
         #endregion
     }

@@ -25,7 +25,7 @@ namespace Ixrodor.Designer.Library
         }
 
         public double GetTotalHeight()
-            => Items.Sum(x => x.GetHeight(NodeSpacing).Result());
+            => Items.Sum(x => x.GetHeight(NodeSpacing).Result(0));
 
         public Result CalculateLevels(double targetHeight)
         {
@@ -50,7 +50,7 @@ namespace Ixrodor.Designer.Library
                 UpdateLevels();
 
                 // Calculate the height below, and test against the height epsilon.
-                height = targetHeight - Items.Take(Count() - 1).Sum(x => x.GetHeight().Result());
+                height = targetHeight - Items.Take(Count() - 1).Sum(x => x.GetHeight().Result(0));
 
                 if (MathLib.IsWithin(height, epsilon))
                 {
@@ -75,7 +75,7 @@ namespace Ixrodor.Designer.Library
                 {
                     var diff = height;
 
-                    var numNodes = MathLib.RoundToInt(MathLib.Abs(diff / NodeSpacing.Result()));
+                    var numNodes = MathLib.RoundToInt(MathLib.Abs(diff / NodeSpacing.Result(0)));
 
                     domainLevel = GetLast();
 

@@ -10,7 +10,7 @@ using Ixrodor.Designer.Core;
 
 namespace Ixrodor.Designer.Library
 {
-    public class PartCollection : DbEntityModelCollection<Part, PartData>
+    public class PartCollection : DbEntityModelCollection<Part, PartData>, IDisposable
     {
         private Assembly _assembly;
 
@@ -32,6 +32,11 @@ namespace Ixrodor.Designer.Library
 
         #region Methods
 
+        /// <summary>
+        /// Releases the loaded parts.
+        /// </summary>
+        public void Dispose() => Clear();
+
         public override void Load()
         {
             Items.Clear();
@@ -41,7 +46,7 @@ namespace Ixrodor.Designer.Library
 
             foreach (var entity in DbContextManager.Default.GetRepository().Parts.Where(Criteria).ToEnumerable())
             {
-                AddItem(CreateFrom(entity));
+                AddItem(Part.CreateFrom(entity));
             }
             MarkClean(true);
         }

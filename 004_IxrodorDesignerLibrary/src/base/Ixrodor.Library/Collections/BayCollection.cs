@@ -214,7 +214,7 @@ namespace Ixrodor.Designer.Library
 
         private static IEnumerable<BayData> GetNearbyBays(BayData targetBay, IEnumerable<BayData> sourceBays, double factor = 2)
         {
-            return sourceBays.Where(x => targetBay.GetProximityFactor(x) <= factor);
+            return sourceBays.Where(x => DataExt.GetProximityFactor(targetBay, x) <= factor);
         }
 
         /// <summary>

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
+using System.Linq;
 using System.Runtime.CompilerServices;
 using Ixrodor.Designer.Data;
 using Ixrodor.Exchange.Core;
@@ -12,6 +14,7 @@ namespace Ixrodor.Designer.Library
 	{
 		private ObjectId _id;
 		TEntity _entity;
+		readonly HashSet<string> _childProperties = new HashSet<string>();
 
 		protected EntityModel()
 		{
@@ -72,11 +75,18 @@ namespace Ixrodor.Designer.Library
 				value.PropertyChanged += Child_PropertyChanged;
 			}
 
+			_childProperties.Add( propertyName );
+
 			if( value is IOptionsEntityModelBase optionModel )
 			{
 				optionModel.OwnerTypeName = GetType().Name;
 				optionModel.OwnerId = Id;
 			}
+		}
+
+		protected override IEnumerable<EntityModelBase> GetChildObjects()
+		{
+			return _childProperties.Select( x => GetValue<EntityModelBase>( x ) ).Where( x => x != null );
 		}
 
 		protected bool SetChildValue<T>( T value, [CallerMemberName] string propertyName = null ) where T : EntityModelBase

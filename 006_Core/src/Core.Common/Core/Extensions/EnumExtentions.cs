@@ -48,7 +48,7 @@ namespace Ixrodor.Exchange.Core
             return null;
         }
 
-        public static TEnum? NullEnumParse<TEnum>(object value, bool ignoreCase = false) where TEnum : struct
+        public static TEnum? NullEnumParse<TEnum>(this object value, bool ignoreCase = false) where TEnum : struct
         {
             if (value == null || value.ToStringOrNull().IsNullOrEmpty())
             {
@@ -179,9 +179,11 @@ namespace Ixrodor.Exchange.Core
                 if (value == null)
                     return String.Empty;
 
-                var auributes =
-                    value.GetType().GetField(value.ToString()).GetCustomAttributes(typeof (System.ComponentModel.DescriptionAttribute), false)
-                         as System.ComponentModel.DescriptionAttribute[];
+                // synonyms share a value and ToString may give any of them: take the description of whichever carries one
+                var auributes = value.GetType().GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static)
+                    .Where(x => x.GetValue(null).Equals(value))
+                    .SelectMany(x => x.GetCustomAttributes(typeof (System.ComponentModel.DescriptionAttribute), false))
+                    .Cast<System.ComponentModel.DescriptionAttribute>().ToArray();
 
                 if (auributes != null && auributes.Length > 0)
                 {

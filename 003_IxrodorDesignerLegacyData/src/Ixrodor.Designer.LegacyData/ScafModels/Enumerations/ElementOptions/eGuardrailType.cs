@@ -20,6 +20,11 @@ namespace Ixrodor.Designer.LegacyData.Utils
         [Description("Frame Guardrail")]
         FrameGuardrail = 0x20,
         [Description("Child-safe Guardrail")]
-        ChildSafeGuardrail = 0x40
+        ChildSafeGuardrail = 0x40,
+        Double = Guardrail2,
+        Triple = Guardrail3,
+        MidRail = 0x80,
+        Skip = 0x100,
+        Manual = 0x200
     }
 }

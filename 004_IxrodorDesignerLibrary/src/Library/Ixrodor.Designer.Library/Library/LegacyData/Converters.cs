@@ -18,6 +18,20 @@ using HideFlags = Ixrodor.Exchange.Core.HideFlags;
 
 namespace Ixrodor.Designer.Library.LegacyData
 {
+    // the legacy classes, not the Library ones of the same names
+    using BayLevelOptions = Ixrodor.Designer.LegacyData.BayLevelOptions;
+    using BoilerOptions = Ixrodor.Designer.LegacyData.BoilerOptions;
+    using BracingOptions = Ixrodor.Designer.LegacyData.BracingOptions;
+    using DeckAccessOptions = Ixrodor.Designer.LegacyData.DeckAccessOptions;
+    using DeckingOptions = Ixrodor.Designer.LegacyData.DeckingOptions;
+    using FallProtectionOptions = Ixrodor.Designer.LegacyData.FallProtectionOptions;
+    using HorizontalOptions = Ixrodor.Designer.LegacyData.HorizontalOptions;
+    using MidTransomOptions = Ixrodor.Designer.LegacyData.MidTransomOptions;
+    using NodeOptions = Ixrodor.Designer.LegacyData.NodeOptions;
+    using StairOptions = Ixrodor.Designer.LegacyData.StairOptions;
+    using VerticalOptions = Ixrodor.Designer.LegacyData.VerticalOptions;
+    using Materials = Ixrodor.Exchange.Core.Materials;
+
     public static class Converters
     {
         private static Dictionary<Guid, ObjectId> ParentIdMapping = new Dictionary<Guid, ObjectId>();
@@ -544,7 +558,7 @@ namespace Ixrodor.Designer.Library.LegacyData
                     xOptions._HidePendants.GetValueOrDefault() || xOptions._Hide3DView.GetValueOrDefault()
                         ? HideFlags.Selection | HideFlags.View | HideFlags.Output
                         : HideFlags.None,
-                addBullNose = !xOptions._NoseDepth.IsNullOrZero(),
+                addBullNose = !MathLib.IsNullOrZero(xOptions._NoseDepth),
                 cornerChamfer = FxValueExtensions.ToFxValue(xOptions._CornerChamfer),
                 flatBottom = xOptions._IsFlatBottom,
                 addThroatHeaders = xOptions._ThroatHeaderDecks,
@@ -1534,7 +1548,7 @@ namespace Ixrodor.Designer.Library.LegacyData
                             quantityMod = bom.dbAddQty
                         };
 
-                        if (bom.dbRunQty.IsNullOrZero())
+                        if (MathLib.IsNullOrZero(bom.dbRunQty))
                         {
                             record.userAdded = true;
                         }
@@ -1631,15 +1645,15 @@ namespace Ixrodor.Designer.Library.LegacyData
                 data.systemOptions.stairOptions.useStairUnit = xStr.dbUseStairUnit;
                 data.systemOptions.stairOptions.halfPlanked = xStr.HalfBayPlanked;
                 data.systemOptions.stairOptions.landingSides = (LayoutSides) xStr.LandingSides;
-                data.systemOptions.stairOptions.landingType1 = xStr.LeftLandingType;
-                data.systemOptions.stairOptions.landingType2 = xStr.RightLandingType;
-                data.systemOptions.stairOptions.stairTowerType = xStr.StairTowerType;
-                data.systemOptions.stairOptions.stairSupportType = xStr.StairSupportType;
-                data.systemOptions.stairOptions.innerHandrailType = xStr.StairInHandrailType;
-                data.systemOptions.stairOptions.outerHandrailType = xStr.StairOutHandrailType;
-                data.systemOptions.stairOptions.stairArrangement = xStr.StairArrangement;
-                data.systemOptions.stairOptions.builtInRestDeck = xStr.BuiltInRestDeck;
-                data.systemOptions.stairOptions.inBayRestDeck = xStr.InBayRestDeck;
+                data.systemOptions.stairOptions.landingType1 = (StairLandingType?)xStr.LeftLandingType;
+                data.systemOptions.stairOptions.landingType2 = (StairLandingType?)xStr.RightLandingType;
+                data.systemOptions.stairOptions.stairTowerType = (StairTowerType?)xStr.StairTowerType;
+                data.systemOptions.stairOptions.stairSupportType = (Materials.StairSupportType?)xStr.StairSupportType;
+                data.systemOptions.stairOptions.innerHandrailType = (StairHandrailType?)xStr.StairInHandrailType;
+                data.systemOptions.stairOptions.outerHandrailType = (StairHandrailType?)xStr.StairOutHandrailType;
+                data.systemOptions.stairOptions.stairArrangement = (StairwayArrangement?)xStr.StairArrangement;
+                data.systemOptions.stairOptions.builtInRestDeck = (LayoutPosition?)xStr.BuiltInRestDeck;
+                data.systemOptions.stairOptions.inBayRestDeck = (LayoutPosition?)xStr.InBayRestDeck;
                 data.systemOptions.stairOptions.stairWidth = xStr.StairwayWidth.ToFxValue();
                 data.systemOptions.stairOptions.stairBayRunner = new HorizontalOptionsData
                     {baySize = xStr.StairwayBayLength.ToFxValue()};
@@ -1725,13 +1739,13 @@ namespace Ixrodor.Designer.Library.LegacyData
             
             if (!xEntity.ParentElementID.IsNullOrEmpty())
             {
-                data.systemOptions.structureId = data.parentId =
+                data.structureId = data.parentId =
                     ParentIdMapping.GetValueOrNull(xEntity.ParentElementID.GetValueOrDefault());
             }
 
             if (!xEntity.ModelID.IsNullOrEmpty())
             {
-                data.systemOptions.modelId = ParentIdMapping.GetValueOrNull(xEntity.ModelID.GetValueOrDefault());
+                data.modelId = ParentIdMapping.GetValueOrNull(xEntity.ModelID.GetValueOrDefault());
             }
 
             return data;

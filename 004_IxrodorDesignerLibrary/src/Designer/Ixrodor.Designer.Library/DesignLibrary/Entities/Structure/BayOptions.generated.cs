@@ -281,7 +281,7 @@ namespace Ixrodor.Designer.Library
 			set
 			{
 				ParentLayout = ParentLayout.WithCorners(value);
-				RaisePropertiesChanged(nameof(ParentLayout) + "." + nameof(ParentLayout.Corners));
+				RaisePropertiesChanged(nameof(ParentLayout) + "." + nameof(TransformLayout.Corners));
 			}
 		}
 
@@ -295,7 +295,7 @@ namespace Ixrodor.Designer.Library
 			set
 			{
 				ParentLayout = ParentLayout.WithSides(value);
-				RaisePropertiesChanged(nameof(ParentLayout) + "." + nameof(ParentLayout.Sides));
+				RaisePropertiesChanged(nameof(ParentLayout) + "." + nameof(TransformLayout.Sides));
 			}
 		}
 
@@ -305,7 +305,7 @@ namespace Ixrodor.Designer.Library
 			set
 			{
 				ParentLayout = ParentLayout.WithPosition(value);
-				RaisePropertiesChanged(nameof(ParentLayout) + "." + nameof(ParentLayout.Position));
+				RaisePropertiesChanged(nameof(ParentLayout) + "." + nameof(TransformLayout.Position));
 			}
 		}
 
@@ -315,7 +315,7 @@ namespace Ixrodor.Designer.Library
 			set
 			{
 				ParentLayout = ParentLayout.WithPlacement(value);
-				RaisePropertiesChanged(nameof(ParentLayout) + "." + nameof(ParentLayout.Placement));
+				RaisePropertiesChanged(nameof(ParentLayout) + "." + nameof(TransformLayout.Placement));
 			}
 		}
 
@@ -717,8 +717,8 @@ namespace Ixrodor.Designer.Library
 			var _ = options.GetSideOptions().GetBracingOptions();
 			options.SideFeatureSettings = new SideFeatureSettings()
 			{
-				VerticalBraceSides = LayoutSides.All,
-				GuardrailSides = LayoutSides.Left
+				VerticalBraceSides = (FeatureSides)LayoutSides.All,
+				GuardrailSides = (FeatureSides)LayoutSides.Left
 			};
 			options.CircularLayoutOptions = new CircularLayoutOptions()
 			{
@@ -734,7 +734,7 @@ namespace Ixrodor.Designer.Library
 			var _ = options.GetSideOptions().GetBracingOptions();
 			options.SideFeatureSettings = new SideFeatureSettings()
 			{
-				GuardrailSides = LayoutSides.None
+				GuardrailSides = (FeatureSides)LayoutSides.None
 			};
 			options.BoilerOptions = new BoilerOptions();
 			return options;
