@@ -80,10 +80,10 @@ namespace Ixrodor.Designer.Library
                     set.LeftStringer = set.RightStringer = stairway;
                     set.StairTread = treads.FirstOrDefault(Refers);
                 }
-                set.InnerHandrail = Rail(StairGuardrailType.IntermediateRail) ?? Rail(StairGuardrailType.Internal);
-                set.OuterHandrail = Rail(StairGuardrailType.DefaultStair) ?? Rail(StairGuardrailType.LadderEndHand) ?? Rail(StairGuardrailType.External);
+                set.InnerHandrail = Rail(StairGuardrailType.IntermediateRail) ?? Rail(StairGuardrailType.Internal) ?? Rail(StairGuardrailType.AluminumTube1) ?? Rail(StairGuardrailType.OneSide);
+                set.OuterHandrail = Rail(StairGuardrailType.DefaultStair) ?? Rail(StairGuardrailType.LadderEndHand) ?? Rail(StairGuardrailType.External) ?? Rail(StairGuardrailType.Aluminum3board) ?? Rail(StairGuardrailType.LeftNonAdjust);
                 set.ChildSafeGuardrail = Rail(StairGuardrailType.ChildSafe);
-                set.ExtendedTopHandrail = Rail(StairGuardrailType.ExtendedTopHandrail);
+                set.ExtendedTopHandrail = Rail(StairGuardrailType.ExtendedTopHandrail) ?? Rail(StairGuardrailType.AluminumTube2);
                 set.TopHandrail = Rail(StairGuardrailType.TopRail);
                 set.LandingDeckHandrail = Rail(StairGuardrailType.LandingRailPlatformBased) ?? Rail(StairGuardrailType.LandingDeck);
                 set.LandingDeck = landings.FirstOrDefault(Refers);

@@ -1142,7 +1142,6 @@ namespace Ixrodor.Exchange.Core
     {
         None = 0,
         // the newer names first: ToString of a [Flags] enum gives the name declared last, so the older names stay in stored data
-        All = T | L | B | R,
         BACK = Back,
         East = Right,
         FRONT = Front,

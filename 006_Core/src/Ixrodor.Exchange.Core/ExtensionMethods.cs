@@ -123,9 +123,15 @@ namespace Ixrodor.Exchange.Core
             return predicate == null ? source.FirstOrDefault() : source.FirstOrDefault(predicate);
         }
 
+        /// <summary>
+        /// The first item that matches, else the first item (Converters' loop over legacy structures relies on it to end).
+        /// </summary>
         public static T GetFirstOrDefault<T>(this IEnumerable<T> source, Func<T, bool> predicate = null)
         {
-            return source.GetFirst(predicate);
+            if (source == null || predicate == null || !source.Any(predicate))
+                return source.GetFirst();
+
+            return source.First(predicate);
         }
 
         public static T GetLast<T>(this IEnumerable<T> source, Func<T, bool> predicate = null)

@@ -717,7 +717,7 @@ namespace Ixrodor.Designer.Library
 			var _ = options.GetSideOptions().GetBracingOptions();
 			options.SideFeatureSettings = new SideFeatureSettings()
 			{
-				VerticalBraceSides = (FeatureSides)LayoutSides.All,
+				VerticalBraceSides = (FeatureSides)TransformLayout.AllLayoutSides,
 				GuardrailSides = (FeatureSides)LayoutSides.Left
 			};
 			options.CircularLayoutOptions = new CircularLayoutOptions()
