@@ -160,7 +160,7 @@ namespace Ixrodor.Designer.Library
                     CreatedBy = Environment.UserName,
                     CreateVersion = AppSettings.ProductVersion?.ToString(),
                     ConceptModel = new ConceptModel(),
-                    Assembly = new Assembly(),
+                    Assembly = new Assembly { Transform = new Transform() },
                 };
                 ActiveDocument = doc;
                 doc.ConceptModel.Save();

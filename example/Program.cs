@@ -1,0 +1,56 @@
+// Does Visio's part only: makes a drawing (.vsdx) when there is none, then calls the add-in's start and commands.
+using System;
+using System.IO;
+using System.IO.Packaging;
+using System.Linq;
+using System.Text;
+using Ixrodor.Designer.Data;
+using Ixrodor.Designer.Library;
+using Ixrodor.Designer.Math3D;
+using Ixrodor.Exchange.Core;
+
+var drawing = Path.GetFullPath(args.FirstOrDefault() ?? "example.vsdx");
+if (!File.Exists(drawing))
+    MakeDrawing(drawing);
+
+DesignerAddIn.Load();
+
+// open the drawing; a new design takes the Ringlock system; add a bay beside the others and build the assembly and BOM
+var doc = DesignerAddIn.OpenDrawing(drawing).Value;
+doc.ScaffoldSystem ??= ScaffoldSystem.GetScaffoldSystem(new SystemManufacturer(SystemTypes.Ringlock, null));
+var model = DbContextManager.Default.ActiveModel;
+model.LoadAllObjects();
+Console.WriteLine($"Opened {Path.GetFileName(drawing)}: {model.Bays.Count()} bay(s)");
+var bay = ModelFactory.CreateBay(new Vector3(model.Bays.Count() * 3000, 0, 0), "8ft", "4ft");
+model.AddBayItem(bay);
+doc.Assembly.Build().Wait();
+doc.Assembly.Save();
+doc.SaveBomTable();
+model.Save();
+Console.WriteLine($"Added bay {bay.Number}; the assembly has {doc.Assembly.Parts.Count()} part(s)");
+
+// export the design for other programs, then save it into the drawing, as Visio's save does
+var exchangeFile = DataExchange.CreateExchangeFile(Path.ChangeExtension(drawing, "scaffold"));
+Ixrodor.Exchange.Library.DbContextManager.Default.CloseDataFile();
+Console.WriteLine($"Exported {Path.GetFileName(exchangeFile)}");
+DesignerAddIn.SaveDrawing();
+DesignerAddIn.CloseDrawing();
+
+// reopen the drawing and print what its design holds
+doc = DesignerAddIn.OpenDrawing(drawing).Value;
+doc.ConceptModel.LoadAllObjects();
+Console.WriteLine($"Reopened: {doc.SystemType} design saved by version {doc.AppVersion}, bays {string.Join(", ", doc.ConceptModel.Bays.Items.Select(x => x.Number))}; BOM:");
+doc.BomTable.Load();
+foreach (var item in doc.BomTable.GetItems())
+    Console.WriteLine($"  {item.Quantity,4} x {item.Material?.PartNumber} {item.Material?.Description}");
+DesignerAddIn.CloseDrawing();
+
+// A new drawing as Visio saves it, reduced to what the add-in reads: the document part and its relationship
+static void MakeDrawing(string path)
+{
+    using var package = Package.Open(path, FileMode.Create);
+    var part = package.CreatePart(new Uri("/visio/document.xml", UriKind.Relative), "application/vnd.ms-visio.drawing.main+xml");
+    using (var stream = part.GetStream())
+        stream.Write(Encoding.UTF8.GetBytes("<VisioDocument xmlns='http://schemas.microsoft.com/office/visio/2012/main'/>"));
+    package.CreateRelationship(part.Uri, TargetMode.Internal, "http://schemas.microsoft.com/visio/2010/relationships/document");
+}
