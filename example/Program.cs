@@ -1,4 +1,5 @@
-// Does Visio's part only: makes a drawing (.vsdx) when there is none, then calls the add-in's start and commands.
+// Does Visio's part only: makes a drawing (.vsdx) when there is none (default: ixrodor-example.vsdx in the temp folder),
+// then calls the add-in's start and commands.
 using System;
 using System.IO;
 using System.IO.Packaging;
@@ -9,7 +10,7 @@ using Ixrodor.Designer.Library;
 using Ixrodor.Designer.Math3D;
 using Ixrodor.Exchange.Core;
 
-var drawing = Path.GetFullPath(args.FirstOrDefault() ?? "example.vsdx");
+var drawing = Path.GetFullPath(args.FirstOrDefault() ?? Path.Combine(Path.GetTempPath(), "ixrodor-example.vsdx"));
 if (!File.Exists(drawing))
     MakeDrawing(drawing);
 

@@ -94,8 +94,7 @@ namespace Ixrodor.Tests
         [Fact]
         public void VisioPackageTellsVersionAndTypeAndTakesTheDesignOutAndIn()
         {
-            var drawing = MakeDrawing("made.vsdx", "7.1.0");
-            Assert.Equal(new Version(7, 1, 0), VisioHelper.GetDesignerVersion(drawing).Value);
+            var drawing = MakeDrawing("made.vsdx");
             Assert.True(VisioHelper.ExtractDataFile(drawing).Failed);
 
             var dbFile = Path.Combine(dir, "design.addb");
@@ -167,6 +166,29 @@ namespace Ixrodor.Tests
             {
                 exchange.CloseDataFile();
             }
+        }
+
+        [Theory]
+        [InlineData("7.1.0", "7.1.0")]
+        [InlineData("8.0.2", "6.4.777")]
+        [InlineData("", null)]
+        public void DesignerVersionIsReadFromTheDrawing(string cell, string version)
+        {
+            var result = VisioHelper.GetDesignerVersion(MakeDrawing("v.vsdx", cell));
+            Assert.Equal(version, result.Value?.ToString());
+            Assert.Equal(version == null, result.Failed);
+        }
+
+        [Fact]
+        public void UnreadableLegacyDataOrNoVisioDocumentIsRefused()
+        {
+            var drawing = MakeDrawing("bad.vsdx", legacyData: "<NotScaffoldData/>");
+            Assert.True(DesignerAddIn.OpenDrawing(drawing).Failed);
+            Assert.Null(DbContextManager.Default.ActiveDocument);
+
+            var other = Path.Combine(dir, "other.vsdx");
+            Package.Open(other, FileMode.Create).Close();
+            Assert.Throws<Exception>(() => DesignerAddIn.OpenDrawing(other));
         }
     }
 }

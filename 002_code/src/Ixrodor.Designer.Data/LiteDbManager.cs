@@ -11,7 +11,7 @@ namespace Ixrodor.Designer.Data
     {
         static readonly string commonDocuments = System.Environment.GetFolderPath(Environment.SpecialFolder.CommonDocuments);
         // CommonDocuments is empty off Windows: the user's local application data folder stands in for it there
-        static readonly string rootFolder = commonDocuments.IsNullOrEmpty() ? Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) : commonDocuments;
+        static readonly string rootFolder = commonDocuments.IsNullOrEmpty() ? Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create) : commonDocuments;
         /// <summary>
         /// We want the app folder name to be F:\Users\Public\Documents\Ixrodor Designer. 
         /// </summary>

@@ -32,7 +32,7 @@ namespace Ixrodor.Designer
         public static readonly string ProductName = "Ixrodor Designer";
 
         //implemented properties
-        public static string SettingsFolderPath { get; set; } = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Avontus", "Designer");
+        public static string SettingsFolderPath { get; set; } = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.Create), "Avontus", "Designer");
         private AppSettings()
         {
             IsMetric = RegionInfo.CurrentRegion.IsMetric; 
