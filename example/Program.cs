@@ -14,6 +14,8 @@ var drawing = Path.GetFullPath(args.FirstOrDefault() ?? Path.Combine(Path.GetTem
 if (!File.Exists(drawing))
     MakeDrawing(drawing);
 
+// the add-in's messages, as Visio shows them
+Ixrodor.Designer.Core.MessageEvents.ErrorMessageShowEvent += (e, message, caller) => Console.WriteLine($"{message}: {e?.Message}");
 DesignerAddIn.Load();
 
 // open the drawing; a new design takes the Ringlock system; add a bay beside the others and build the assembly and BOM
@@ -40,7 +42,7 @@ DesignerAddIn.CloseDrawing();
 // reopen the drawing and print what its design holds
 doc = DesignerAddIn.OpenDrawing(drawing).Value;
 doc.ConceptModel.LoadAllObjects();
-Console.WriteLine($"Reopened: {doc.SystemType} design saved by version {doc.AppVersion}, bays {string.Join(", ", doc.ConceptModel.Bays.Items.Select(x => x.Number))}; BOM:");
+Console.WriteLine($"Reopened: {doc.SystemType.GetDescription()} design saved by version {doc.AppVersion}, bays {string.Join(", ", doc.ConceptModel.Bays.Items.Select(x => x.Number))}; BOM:");
 doc.BomTable.Load();
 foreach (var item in doc.BomTable.GetItems())
     Console.WriteLine($"  {item.Quantity,4} x {item.Material?.PartNumber} {item.Material?.Description}");
