@@ -92,7 +92,7 @@ namespace Ixrodor.Tests
         }
 
         [Fact]
-        public void VisioPackageTellsVersionAndTypeAndTakesTheDesignOutAndIn()
+        public void VisioPackageTellsTheDataTypeAndTakesTheDesignOutAndIn()
         {
             var drawing = MakeDrawing("made.vsdx");
             Assert.True(VisioHelper.ExtractDataFile(drawing).Failed);
