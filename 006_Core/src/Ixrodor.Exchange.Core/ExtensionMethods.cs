@@ -170,7 +170,8 @@ namespace Ixrodor.Exchange.Core
 
         public static T Do<T>(this T item, Action<T> action)
         {
-            action(item);
+            if (item != null)
+                action(item);
             return item;
         }
 
