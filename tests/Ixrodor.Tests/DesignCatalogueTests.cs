@@ -77,5 +77,45 @@ namespace Ixrodor.Tests
             Assert.True(again.IsDeleted);
             Assert.Null(Material.Fetch(mat.Id));
         }
+
+        [Fact]
+        public void LegacyMaterialMasterIsImportedIntoTheMasterDb()
+        {
+            var json = "[{'ID':'~M1','PartNo':'L2000','Description':'Ledger 2m','Length':2000,'Weight':10.5,'Active':true,'Priority':3,"
+                + "'SupportedScafSystemList':'Ringlock','dbMaterialGroup':" + (int)MaterialGroup.Ledger + ","
+                + "'dbCustomOptions':'{\\'_Angle\\':\\'45\\',\\'PartMods\\':\\'CLAMP,CLAMP\\',\\'Manufacturer\\':\\'Acme\\'}'},"
+                + "{'ID':'M2','PartNo':'X1','Length':1,'Active':false}]";
+            var path = Path.Combine(dir, "legacy.mm");
+            File.WriteAllText(path, GZipHelper.CompressToString(json.Replace('\'', '"')));
+
+            var read = Ixrodor.Designer.Library.LegacyData.MaterialConverter.ImportMaterialsFromLegacyMaster(path).ToList();
+            Assert.Equal(new[] { "L2000", "X1" }, read.Select(x => x.PartNumber));
+
+            Ixrodor.Designer.Library.LegacyData.MaterialConverter.ImportOldMaterialMaster(path);
+            var mat = Material.Fetch(x => x.partNo == "L2000");
+            Assert.Equal(MaterialGroup.Ledger, mat.MaterialGroup);
+            Assert.Equal(SystemTypes.Ringlock, mat.SupportedSystems);
+            Assert.Equal("Acme", mat.Manufacturer);
+            Assert.Equal(3, mat.ActivePriority);
+            Assert.Equal(2000, mat.Length.Result(0), 6);
+            Assert.Equal(Math.PI / 4, mat.Angle.Result(0), 6);
+            Assert.Equal(2, mat.PartMods.Items.Single(x => x.PartNumber == "CLAMP").Quantity);
+            Assert.Equal(MaterialGroup.Other, Material.Fetch(x => x.partNo == "X1").MaterialGroup);
+
+            Ixrodor.Designer.Library.LegacyData.MaterialConverter.ImportOldMaterialMaster(path, false);
+            var all = new MaterialCollection();
+            all.Load();
+            Assert.Equal(mat.Id, all.Items.Single(x => x.PartNumber == "L2000").Id);
+            Assert.Equal(2, all.Items.Count);
+
+            File.WriteAllText(path, "<Materials><Material><PartNo>T1</PartNo><Length>1500</Length><MaterialGroup>Ledger</MaterialGroup>"
+                + "<Active>true</Active><SupportedScafSystemList>Cuplock</SupportedScafSystemList><dbCustomOptions>{\"_Spacing\":\"2 in\"}</dbCustomOptions></Material></Materials>");
+            var xml = Ixrodor.Designer.Library.LegacyData.MaterialConverter.ImportMaterialsFromOldXmlFile(path).Single();
+            Assert.Equal(20, xml.oldId.Length);
+            Assert.Equal(MaterialGroup.Ledger, xml.materialGroup);
+            Assert.Equal(SystemTypes.Cuplock, xml.systems);
+            Assert.Equal(1500, xml.length.Result(0), 6);
+            Assert.Equal("2 in", xml.customOptions.Spacing);
+        }
     }
 }
