@@ -6,6 +6,7 @@ using Ixrodor.Designer;
 using Ixrodor.Designer.Core;
 using Ixrodor.Designer.Data;
 using Ixrodor.Designer.Library;
+using Ixrodor.Designer.Math3D;
 using Ixrodor.Exchange.Core;
 using Ixrodor.Exchange.Core.Materials;
 using LiteDB;
@@ -116,6 +117,57 @@ namespace Ixrodor.Tests
             Assert.Equal(SystemTypes.Cuplock, xml.systems);
             Assert.Equal(1500, xml.length.Result(0), 6);
             Assert.Equal("2 in", xml.customOptions.Spacing);
+        }
+
+        static WallObject Wall(double x1, double y1, double x2, double y2) =>
+            new WallObject { StartPoint = new Vector3(x1, y1, 0), EndPoint = new Vector3(x2, y2, 0), Height = "3 m", Thickness = "200 mm" };
+
+        [Fact]
+        public void BuildingObjectsAreSavedAndLoadedAsTheirOwnKind()
+        {
+            DbContextManager.Default.OpenDataFile(Path.Combine(dir, "design.addb"));
+            var group = new BuildingGroup { GroupTag = "G1" };
+            group.Save();
+            var walls = new[] { Wall(0, 0, 3000, 0), Wall(3000, 0, 3000, 2000), Wall(3000, 2000, 0, 2000) };
+            var objects = new List<CustomObject>(walls)
+            {
+                new CurvedWallObject { StartPoint = new Vector3(0, 0, 0), EndPoint = new Vector3(0, 2000, 0), Height = "3 m", Radius = "2 m" },
+                new TankObject { OutsideDiameter = "4 m", Height = "5 m", StartCapType = VesselCapType.Flat },
+                new SphereObject { Diameter = "3 m" }, new DomeObject { BaseDiameter = "3 m", Height = "1 m" },
+                new ConeObject { BaseDiameter = "2 m", TopDiameter = "1 m", Height = "2 m" },
+                new BeamObject { EndPoint = new Vector3(4000, 0, 0), Width = "300 mm", Height = "500 mm", SectionType = CrossSectionType.Rectangular, DraftAngle = "10 deg" },
+            };
+            foreach (var obj in objects)
+            {
+                obj.SetParentObject(group);
+                obj.Validate();
+                Assert.True(obj.IsValid, obj.GetType().Name + ": " + obj.ErrorMessage);
+                obj.Save();
+            }
+
+            var loaded = CustomObjectCollection.FetchAll().ToList();
+            Assert.Equal(new[] { typeof(BuildingGroup), typeof(WallObject), typeof(WallObject), typeof(WallObject), typeof(CurvedWallObject), typeof(TankObject),
+                typeof(SphereObject), typeof(DomeObject), typeof(ConeObject), typeof(BeamObject) }, loaded.Select(x => x.GetType()));
+            Assert.All(loaded.Skip(1), x => Assert.Equal(group.Id, x.ParentId));
+            Assert.Equal(2000, ((CurvedWallObject)loaded[4]).Radius.Result(0), 6);
+            Assert.Equal(2000, ((TankObject)loaded[5]).OuterRadius.Result(0), 6);
+            Assert.Equal(VesselCapType.Flat, ((TankObject)loaded[5]).StartCapType);
+            Assert.Equal(1000, ((ConeObject)loaded[8]).TopDiameter.Result(0), 6);
+            Assert.Equal(Math.PI / 18, ((BeamObject)loaded[9]).DraftAngle.Result(0), 6);
+
+            var chain = new WallList(CustomObjectCollection.FetchWallObjects(x => x.parentId == group.Id));
+            Assert.Equal(new[] { 3000d, 2000, 3000 }, chain.Items.Select(x => x.BaseLine.Length));
+            Assert.Equal(3000, chain.MaxElevation, 6);
+            Assert.False(chain.IsClosed);
+            var groups = WallList.ConnectWalls(chain.Items).ToList();
+            Assert.Single(groups);
+            Assert.Same(chain.Items[1], chain.Items[0].EndWall);
+            Assert.True(chain.Items[1].StartJointInfo.Perpendicular);
+            Assert.Equal(WallJointType.Corner, chain.Items[1].EndJointInfo.JointType);
+
+            DbContextManager.Default.ActiveModel.LoadAllCustomObjects();
+            var model = DbContextManager.Default.ActiveModel.CustomObjects;
+            Assert.Equal(objects.Count, model.Items.Single(x => x.Id == group.Id).ChildObjects.Items.Count);
         }
     }
 }

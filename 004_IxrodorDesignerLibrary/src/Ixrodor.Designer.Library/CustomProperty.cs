@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Ixrodor.Designer.Data;
 using Ixrodor.Exchange.Core;
 
@@ -54,7 +55,10 @@ namespace Ixrodor.Designer.Library
         public override void MapFromEntity(CustomPropertyData entity)
         {
             Key = entity.key;
-            Value = entity.value;
+            // LiteDB gives back a struct or class value (FxValue...) as a plain document: rebuild it from its type name
+            var type = entity.value is System.Collections.Generic.Dictionary<string, object> && entity.typeName != null
+                ? AppDomain.CurrentDomain.GetAssemblies().Select(x => x.GetType(entity.typeName)).FirstOrDefault(x => x != null) : null;
+            Value = type == null ? entity.value : LiteDB.BsonMapper.Global.Deserialize(type, LiteDB.BsonMapper.Global.Serialize(entity.value));
             Description = entity.description;
             TypeName = entity.typeName;
             Unit = entity.unit;

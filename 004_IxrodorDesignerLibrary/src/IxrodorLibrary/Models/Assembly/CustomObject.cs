@@ -43,7 +43,7 @@ public class CustomObject : DbEntityModel<CustomObject, CustomObjectData>, ICust
                 {
                     return BuildingGroup.CreateFrom(entity);
                 }
-                if (flag.HasFlag(CustomObjectTypes.WallObject))
+                if (flag.HasFlag(CustomObjectTypes.WallObject) || flag.HasFlag(CustomObjectTypes.CurvedWallObject))
                 {
                     if (flag.HasFlag(CustomObjectTypes.CurvedWallObject))
                     {
