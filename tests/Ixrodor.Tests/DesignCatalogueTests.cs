@@ -169,5 +169,38 @@ namespace Ixrodor.Tests
             var model = DbContextManager.Default.ActiveModel.CustomObjects;
             Assert.Equal(objects.Count, model.Items.Single(x => x.Id == group.Id).ChildObjects.Items.Count);
         }
+
+        [Fact]
+        public void SystemOptionsTreeKeepsItsValuesThroughTheDatabase()
+        {
+            // SettingsManager's first load on a fresh master DB fails (a known fault handled elsewhere); bay layout options read it
+            try { SettingsManager.LoadDefaultSystemOptions(); } catch (NullReferenceException) { }
+            var options = new SystemOptions { SystemType = SystemTypes.Ringlock, Manufacturer = "Acme", UnitOptions = UnitOptions.GetDefaults(UnitSystem.US) };
+            options.GetMidTransomOptions().Spacing = "600 mm";
+            options.GetTieOptions().AddTieToEnd = true;
+            options.GetBracingOptions().BraceType = BraceType.Single;
+            options.GetOrCreateDeckAccessOptions().InsideAccessWidth = "700 mm";
+            options.GetVerticalOptions().GetNodeOptions().Spacing = "500 mm";
+            options.GetStairOptions().NumLevels = 4;
+            options.GetBayLayoutOptions().GetBoilerOptions().AboveNoseDepth = "1 m";
+            options.BayLayoutOptions.BoilerOptions.Pendants.AddItem(new PendantsOptions { Spacing = "2 m" });
+
+            var stored = BsonMapper.Global.ToObject<SystemOptionsData>(BsonMapper.Global.ToDocument(options.MapAndGetEntity()));
+            var back = SystemOptions.CreateFrom(stored);
+            Assert.Equal(600, back.MidTransomOptions.Spacing.Result(0), 6);
+            Assert.True(back.TieOptions.AddTieToEnd);
+            Assert.Equal(BraceType.Single, back.BracingOptions.BraceType);
+            Assert.Equal(700, back.DeckAccessOptions.InsideAccessWidth.Result(0), 6);
+            Assert.Equal(500, back.VerticalOptions.NodeOptions.Spacing.Result(0), 6);
+            Assert.Equal(4, back.StairOptions.NumLevels);
+            Assert.Equal(1000, back.BayLayoutOptions.BoilerOptions.AboveNoseDepth.Result(0), 6);
+            Assert.Equal(2000, back.BayLayoutOptions.BoilerOptions.Pendants.Items.Single().Spacing.Result(0), 6);
+            Assert.Equal("Acme", back.SystemManufacturer.Manufacturer);
+            Assert.Equal(new[] { "ft", "lb" }, back.UnitOptions.Units.Items.Where(x => x.UnitType == UnitType.Linear || x.UnitType == UnitType.Weight).Select(x => x.Symbol));
+
+            var page = PageOptions.CreateFrom(PageOptions.GetDefault(true).MapAndGetEntity());
+            Assert.Equal(PaperKind.A4, page.PaperKind);
+            Assert.Equal(42000, page.Width.Result(0), 6);
+        }
     }
 }

@@ -122,6 +122,7 @@ namespace Ixrodor.Designer.Library
             VerticalSpacing = entity.verticalSpacing;
             MinVerticalSpacing = entity.minVerticalSpacing;
             HeightToBaseRatio = entity.heightToBaseRatio;
+            AddTieToEnd = entity.addTieToEnd;
 
             base.MapFromEntity(entity);
         }
@@ -140,6 +141,7 @@ namespace Ixrodor.Designer.Library
             Entity.verticalSpacing = GetProperty(() => VerticalSpacing);
             Entity.minVerticalSpacing = GetProperty(() => MinVerticalSpacing);
             Entity.heightToBaseRatio = GetProperty(() => HeightToBaseRatio);
+            Entity.addTieToEnd = GetProperty(() => AddTieToEnd);
         }
 
         #endregion Class Overrides

@@ -114,6 +114,9 @@ namespace Ixrodor.Designer.Library
         /// <param name="entity"></param>
         public override void MapFromEntity(MidTransomOptionsData entity)
         {
+            TransomType = entity.transomType;
+            Layout = entity.layout;
+            Spacing = entity.spacing;
             base.MapFromEntity(entity);
         }
 
@@ -123,6 +126,9 @@ namespace Ixrodor.Designer.Library
         public override void MapToEntity()
         {
             base.MapToEntity();
+            Entity.transomType = GetProperty(() => TransomType);
+            Entity.layout = GetProperty(() => Layout);
+            Entity.spacing = GetProperty(() => Spacing);
         }
 
 

@@ -268,6 +268,7 @@ namespace Ixrodor.Designer.Library
             BayLayoutOptions = Library.BayLayoutOptions.CreateFrom(entity.bayLayoutOptions);
             UnitOptions = Library.UnitOptions.CreateFrom(entity.unitOptions);
             PlanBraceOptions = Library.PlanBraceOptions.CreateFrom(entity.planBraceOptions);
+            MidTransomOptions = Library.MidTransomOptions.CreateFrom(entity.midTransomOptions);
             GetStoredLadderOptions().Clear();
             if (!entity.storedLadderOptions.IsNullOrEmpty())
             {
@@ -294,6 +295,7 @@ namespace Ixrodor.Designer.Library
             Entity.bayLayoutOptions = GetProperty(() => BayLayoutOptions)?.MapAndGetEntity();
             Entity.unitOptions = GetProperty(() => UnitOptions)?.MapAndGetEntity();
             Entity.planBraceOptions = GetProperty(() => PlanBraceOptions)?.MapAndGetEntity();
+            Entity.midTransomOptions = GetProperty(() => MidTransomOptions)?.MapAndGetEntity();
             Entity.storedLadderOptions = StoredLadderOptions.IsNullOrEmpty() ? null : StoredLadderOptions.Items.Select(x => { return x.MapAndGetEntity(); }).ToList();
         }
 

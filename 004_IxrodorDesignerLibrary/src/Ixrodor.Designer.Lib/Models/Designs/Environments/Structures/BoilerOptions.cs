@@ -222,6 +222,7 @@ namespace Ixrodor.Designer.Library
 			NoseDepth = entity.noseDepth;
 			NoseTipHeight = entity.noseTipHeight;
 			NoseTopAngle = entity.noseTopAngle;
+			AboveNoseDepth = entity.aboveNoseDepth;
 
 			CornerChamfer = entity.cornerChamfer;
 			ThroatOpening = entity.throatOpening;
@@ -266,6 +267,7 @@ namespace Ixrodor.Designer.Library
 			Entity.noseDepth = GetProperty<FxValue?>( () => NoseDepth );
 			Entity.noseTipHeight = GetProperty<FxValue?>( () => NoseTipHeight );
 			Entity.noseTopAngle = GetProperty<FxValue?>( () => NoseTopAngle );
+			Entity.aboveNoseDepth = GetProperty<FxValue?>( () => AboveNoseDepth );
 
 			Entity.cornerChamfer = GetProperty<FxValue?>( () => CornerChamfer );
 			Entity.throatOpening = GetProperty<FxValue?>( () => ThroatOpening );
