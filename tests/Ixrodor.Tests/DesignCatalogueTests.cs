@@ -89,6 +89,7 @@ namespace Ixrodor.Tests
             var path = Path.Combine(dir, "legacy.mm");
             File.WriteAllText(path, GZipHelper.CompressToString(json.Replace('\'', '"')));
 
+            Assert.Equal("X1", Ixrodor.Designer.Library.LegacyData.MaterialConverter.MapMaterialFromOldJson("{\"PartNo\":\"X1\"}").partNo);
             var read = Ixrodor.Designer.Library.LegacyData.MaterialConverter.ImportMaterialsFromLegacyMaster(path).ToList();
             Assert.Equal(new[] { "L2000", "X1" }, read.Select(x => x.PartNumber));
 
@@ -164,6 +165,10 @@ namespace Ixrodor.Tests
             Assert.Same(chain.Items[1], chain.Items[0].EndWall);
             Assert.True(chain.Items[1].StartJointInfo.Perpendicular);
             Assert.Equal(WallJointType.Corner, chain.Items[1].EndJointInfo.JointType);
+            chain.Items[1].Save();
+            var middle = WallObject.Fetch(chain.Items[1].Id);
+            Assert.Equal(chain.Items[0].Id, middle.GetStartWallInfo().id);
+            Assert.Equal(chain.Items[2].Id, middle.GetEndWallInfo().id);
 
             DbContextManager.Default.ActiveModel.LoadAllCustomObjects();
             var model = DbContextManager.Default.ActiveModel.CustomObjects;
@@ -201,6 +206,48 @@ namespace Ixrodor.Tests
             var page = PageOptions.CreateFrom(PageOptions.GetDefault(true).MapAndGetEntity());
             Assert.Equal(PaperKind.A4, page.PaperKind);
             Assert.Equal(42000, page.Width.Result(0), 6);
+        }
+
+        [Theory]
+        [InlineData("wall", "'Length' cannot be less than")]
+        [InlineData("sloped", "Top elevations must be above base elevations")]
+        [InlineData("curved", "must be greater than or equal to half the 'Chord Length'")]
+        [InlineData("tank", "Wall thickness must be less than half the tank outside diameter")]
+        [InlineData("dome", "'Height' must be less than 5 x 'Base Diameter'")]
+        [InlineData("material", "Length is required for this material")]
+        public void ValidatorsRejectImpossibleShapes(string kind, string message)
+        {
+            dynamic obj = kind switch
+            {
+                "wall" => new WallObject { Length = "10 mm" },
+                "sloped" => new WallObject { SlopedWall = true, StartElevation = "2 m", EndElevation = "0 m", TopStartElevation = "1 m", TopEndElevation = "3 m" },
+                "curved" => new CurvedWallObject { ChordLength = "4 m", Radius = "1 m" },
+                "tank" => new TankObject { OutsideDiameter = "2 m", Height = "3 m", Thickness = "1.5 m" },
+                "dome" => new DomeObject { BaseDiameter = "1 m", Height = "6 m" },
+                _ => (object)new Material { PartNumber = "P1", MaterialGroup = MaterialGroup.WoodPlanks },
+            };
+            obj.Validate();
+            Assert.False((bool)obj.IsValid);
+            Assert.Contains(message, (string)obj.ErrorMessage);
+        }
+
+        [Theory]
+        [InlineData(3000, 0, 3000, 2000, WallJointType.Corner, 90, true)]
+        [InlineData(3000, 0, 6000, 0, WallJointType.Corner, 0, true)]
+        [InlineData(1500, 0, 1500, 2000, WallJointType.T, 90, true)]
+        [InlineData(3000, 0, 1000, 2000, WallJointType.Corner, 135, true)]
+        [InlineData(0, 0, 0, 2000, WallJointType.Corner, 90, false)]
+        [InlineData(4000, 0, 4000, 2000, null, 0, false)]
+        public void WallJointsKnowTheirKindAndAngle(double x1, double y1, double x2, double y2, WallJointType? type, double degrees, bool chained)
+        {
+            var first = Wall(0, 0, 3000, 0);
+            var joint = WallJointInfo.GetWallJointInfo(Wall(x1, y1, x2, y2), first);
+            Assert.Equal(type, joint?.JointType);
+            Assert.Equal(chained, first.ConnectsTo(Wall(x1, y1, x2, y2)));
+            if (joint == null) return;
+            Assert.Equal(degrees, joint.InsideAngle * 180 / Math.PI, 6);
+            Assert.Equal(degrees == 90, joint.Perpendicular);
+            Assert.Equal(degrees == 0, joint.Continuous);
         }
     }
 }
