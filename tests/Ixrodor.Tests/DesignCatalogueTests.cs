@@ -84,7 +84,7 @@ namespace Ixrodor.Tests
         {
             var json = "[{'ID':'~M1','PartNo':'L2000','Description':'Ledger 2m','Length':2000,'Weight':10.5,'Active':true,'Priority':3,"
                 + "'SupportedScafSystemList':'Ringlock','dbMaterialGroup':" + (int)MaterialGroup.Ledger + ","
-                + "'dbCustomOptions':'{\\'_Angle\\':\\'45\\',\\'PartMods\\':\\'CLAMP,CLAMP\\',\\'Manufacturer\\':\\'Acme\\'}'},"
+                + "'dbCustomOptions':'{\\'_Angle\\':\\'45\\',\\'PartMods\\':\\'CLAMP,CLAMP\\',\\'Manufacturer\\':\\'Acme\\',\\'Position\\':\\'Inside\\',\\'HandSide\\':\\'Left\\'}'},"
                 + "{'ID':'M2','PartNo':'X1','Length':1,'Active':false}]";
             var path = Path.Combine(dir, "legacy.mm");
             File.WriteAllText(path, GZipHelper.CompressToString(json.Replace('\'', '"')));
@@ -98,6 +98,7 @@ namespace Ixrodor.Tests
             Assert.Equal(MaterialGroup.Ledger, mat.MaterialGroup);
             Assert.Equal(SystemTypes.Ringlock, mat.SupportedSystems);
             Assert.Equal("Acme", mat.Manufacturer);
+            Assert.Equal((Position.Inside, Position.Left), (mat.CustomOptions.Position, mat.CustomOptions.HandSide));
             Assert.Equal(3, mat.ActivePriority);
             Assert.Equal(2000, mat.Length.Result(0), 6);
             Assert.Equal(Math.PI / 4, mat.Angle.Result(0), 6);
@@ -181,7 +182,7 @@ namespace Ixrodor.Tests
             // SettingsManager's first load on a fresh master DB fails (a known fault handled elsewhere); bay layout options read it
             try { SettingsManager.LoadDefaultSystemOptions(); } catch (NullReferenceException) { }
             var options = new SystemOptions { SystemType = SystemTypes.Ringlock, Manufacturer = "Acme", UnitOptions = UnitOptions.GetDefaults(UnitSystem.US) };
-            options.GetMidTransomOptions().Spacing = "600 mm";
+            options.GetMidTransomOptions().StartOffset = "600 mm";
             options.GetTieOptions().AddTieToEnd = true;
             options.GetBracingOptions().BraceType = BraceType.Single;
             options.GetOrCreateDeckAccessOptions().InsideAccessWidth = "700 mm";
@@ -192,7 +193,7 @@ namespace Ixrodor.Tests
 
             var stored = BsonMapper.Global.ToObject<SystemOptionsData>(BsonMapper.Global.ToDocument(options.MapAndGetEntity()));
             var back = SystemOptions.CreateFrom(stored);
-            Assert.Equal(600, back.MidTransomOptions.Spacing.Result(0), 6);
+            Assert.Equal(600, back.MidTransomOptions.StartOffset.Result(0), 6);
             Assert.True(back.TieOptions.AddTieToEnd);
             Assert.Equal(BraceType.Single, back.BracingOptions.BraceType);
             Assert.Equal(700, back.DeckAccessOptions.InsideAccessWidth.Result(0), 6);

@@ -68,7 +68,7 @@ namespace Ixrodor.Designer.Library.LegacyData
                     BuildingObjectType = oldObj.CustomOptions.BuildingObjType.NullEnumParse<BuildingObjType>(),
                     SectionType = oldObj.CustomOptions.SectionType.NullEnumParse<SectionType>(),
                     Material = oldObj.CustomOptions.Material.NullEnumParse<ConstructMaterial>(),
-                    Position = oldObj.CustomOptions.HandSide.NullEnumParse<Position>(),
+                    Position = oldObj.CustomOptions.Position.NullEnumParse<Position>(),
                     HandSide = oldObj.CustomOptions.HandSide.NullEnumParse<Position>(),
                     Alignment = oldObj.CustomOptions.Alignment.NullEnumParse<Alignment>(),
                     VerticalType = oldObj.CustomOptions.VerticalType.NullEnumParse<VerticalType>(),

@@ -117,6 +117,7 @@ namespace Ixrodor.Designer.Library
             TransomType = entity.transomType;
             Layout = entity.layout;
             Spacing = entity.spacing;
+            StartOffset = entity.startDistance;
             base.MapFromEntity(entity);
         }
 
@@ -129,6 +130,7 @@ namespace Ixrodor.Designer.Library
             Entity.transomType = GetProperty(() => TransomType);
             Entity.layout = GetProperty(() => Layout);
             Entity.spacing = GetProperty(() => Spacing);
+            Entity.startDistance = GetProperty(() => StartOffset);
         }
 
 
