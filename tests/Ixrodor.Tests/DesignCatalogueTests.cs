@@ -11,6 +11,7 @@ using Ixrodor.Exchange.Core;
 using Ixrodor.Exchange.Core.Materials;
 using LiteDB;
 using Xunit;
+using MaterialConverter = Ixrodor.Designer.Library.LegacyData.MaterialConverter;
 
 namespace Ixrodor.Tests
 {
@@ -67,12 +68,14 @@ namespace Ixrodor.Tests
             var list = new MaterialCollection();
             list.Load(x => x.partNo == "TST-1");
             Assert.Equal("Test ledger", list.Items.Single().Description);
+            list.Items.Single().Notes = "N1";
+            list.Save();
 
             var again = new Material { Id = mat.Id };
             again.Load(null);
             again.Description = "Changed";
             again.Save();
-            Assert.Equal("Changed", Material.Fetch(mat.Id).Description);
+            Assert.Equal(("Changed", "N1"), (Material.Fetch(mat.Id).Description, Material.Fetch(mat.Id).Notes));
 
             again.Delete();
             Assert.True(again.IsDeleted);
@@ -89,11 +92,11 @@ namespace Ixrodor.Tests
             var path = Path.Combine(dir, "legacy.mm");
             File.WriteAllText(path, GZipHelper.CompressToString(json.Replace('\'', '"')));
 
-            Assert.Equal("X1", Ixrodor.Designer.Library.LegacyData.MaterialConverter.MapMaterialFromOldJson("{\"PartNo\":\"X1\"}").partNo);
-            var read = Ixrodor.Designer.Library.LegacyData.MaterialConverter.ImportMaterialsFromLegacyMaster(path).ToList();
+            Assert.Equal("X1", MaterialConverter.MapMaterialFromOldJson("{\"PartNo\":\"X1\"}").partNo);
+            var read = MaterialConverter.ImportMaterialsFromLegacyMaster(path).ToList();
             Assert.Equal(new[] { "L2000", "X1" }, read.Select(x => x.PartNumber));
 
-            Ixrodor.Designer.Library.LegacyData.MaterialConverter.ImportOldMaterialMaster(path);
+            MaterialConverter.ImportOldMaterialMaster(path);
             var mat = Material.Fetch(x => x.partNo == "L2000");
             Assert.Equal(MaterialGroup.Ledger, mat.MaterialGroup);
             Assert.Equal(SystemTypes.Ringlock, mat.SupportedSystems);
@@ -105,7 +108,7 @@ namespace Ixrodor.Tests
             Assert.Equal(2, mat.PartMods.Items.Single(x => x.PartNumber == "CLAMP").Quantity);
             Assert.Equal(MaterialGroup.Other, Material.Fetch(x => x.partNo == "X1").MaterialGroup);
 
-            Ixrodor.Designer.Library.LegacyData.MaterialConverter.ImportOldMaterialMaster(path, false);
+            MaterialConverter.ImportOldMaterialMaster(path, false);
             var all = new MaterialCollection();
             all.Load();
             Assert.Equal(mat.Id, all.Items.Single(x => x.PartNumber == "L2000").Id);
@@ -113,7 +116,7 @@ namespace Ixrodor.Tests
 
             File.WriteAllText(path, "<Materials><Material><PartNo>T1</PartNo><Length>1500</Length><MaterialGroup>Ledger</MaterialGroup>"
                 + "<Active>true</Active><SupportedScafSystemList>Cuplock</SupportedScafSystemList><dbCustomOptions>{\"_Spacing\":\"2 in\"}</dbCustomOptions></Material></Materials>");
-            var xml = Ixrodor.Designer.Library.LegacyData.MaterialConverter.ImportMaterialsFromOldXmlFile(path).Single();
+            var xml = MaterialConverter.ImportMaterialsFromOldXmlFile(path).Single();
             Assert.Equal(20, xml.oldId.Length);
             Assert.Equal(MaterialGroup.Ledger, xml.materialGroup);
             Assert.Equal(SystemTypes.Cuplock, xml.systems);
