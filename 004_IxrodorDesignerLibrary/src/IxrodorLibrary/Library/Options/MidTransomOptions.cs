@@ -114,6 +114,10 @@ namespace Ixrodor.Designer.Library
         /// <param name="entity"></param>
         public override void MapFromEntity(MidTransomOptionsData entity)
         {
+            TransomType = entity.transomType;
+            Layout = entity.layout;
+            Spacing = entity.spacing;
+            StartOffset = entity.startDistance;
             base.MapFromEntity(entity);
         }
 
@@ -123,6 +127,10 @@ namespace Ixrodor.Designer.Library
         public override void MapToEntity()
         {
             base.MapToEntity();
+            Entity.transomType = GetProperty(() => TransomType);
+            Entity.layout = GetProperty(() => Layout);
+            Entity.spacing = GetProperty(() => Spacing);
+            Entity.startDistance = GetProperty(() => StartOffset);
         }
 
 
