@@ -739,6 +739,56 @@ namespace Ixrodor.Designer.Library
         }
         public virtual int ZLevel { get => ZFactor.RoundToInt(); set => ZFactor = value; }
 
+        #region Mapping
+
+        public override void MapFromEntity(TEntity entity)
+        {
+            if (entity is ConceptModelItem data)
+            {
+                ConceptModelId = data.modelId;
+                ParentStructureId = data.structureId;
+                if (data.transform != null)
+                    Transform = Transform.CreateFrom(data.transform);
+                _active = data.active;
+                Visibility = data.visibility;
+                GroupTag = data.groupTag;
+                WorkPhase = data.workPhase;
+                PlanShapeId = data.planShapeId;
+                View3dEntityId = data.view3dEntityId;
+                PartMods.Items.Clear();
+                data.partMods?.ForEach(x => PartMods.AddItem(PartMod.CreateFrom(x)));
+                ExcludedMetrics = data.excludedMetrics;
+                RelatedItems.Clear();
+                data.relatedItems?.ForEach(RelatedItems.Add);
+                if (data.systemOptions != null)
+                    SystemOptions = SystemOptions.CreateFrom(data.systemOptions);
+            }
+            base.MapFromEntity(entity);
+        }
+
+        public override void MapToEntity()
+        {
+            base.MapToEntity();
+            if (Entity is ConceptModelItem data)
+            {
+                data.modelId = ConceptModelId ?? ConceptModel?.Id;
+                data.structureId = ParentStructureId;
+                data.transform = GetProperty(() => Transform)?.MapAndGetEntity();
+                data.active = _active;
+                data.visibility = Visibility;
+                data.groupTag = GroupTag;
+                data.workPhase = WorkPhase;
+                data.planShapeId = PlanShapeId;
+                data.view3dEntityId = View3dEntityId;
+                data.partMods = PartMods.Items.IsNullOrEmpty() ? null : PartMods.GetEntityModels(true)?.ToList();
+                data.excludedMetrics = ExcludedMetrics;
+                data.relatedItems = RelatedItems?.ToList();
+                data.systemOptions = GetProperty(() => SystemOptions)?.MapAndGetEntity();
+            }
+        }
+
+        #endregion
+
     }
 
 }

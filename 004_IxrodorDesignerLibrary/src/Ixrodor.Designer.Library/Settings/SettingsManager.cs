@@ -277,7 +277,7 @@ public static class SettingsManager
         _defaultSystem = new ScaffoldSystem();
         _defaultSystem.LoadDefault();
 
-        if (_defaultSystem?.Entity == null)
+        if (_defaultSystem.IsNew) // Entity is never null: an unfound system leaves an empty one
         {
             MasterDbHelper.AddDefaultScaffoldSystem();
             _defaultSystem.LoadDefault();
