@@ -47,7 +47,8 @@ namespace Ixrodor.Tests
 
         static Material Ledger(FxValue length) => Material.CreateFrom(new MaterialData { id = ObjectId.NewObjectId(), partNo = "L" + length.Formula(), length = length, materialGroup = MaterialGroup.Ledgers });
 
-        static Bay NewBay(double x) => ModelFactory.CreateBay((Ledger("2.5 m"), null), (Ledger("1.25 m"), null), new Vector3(x, 0, 0));
+        // a new bay takes its options from the document's settings, as a structure's bays do
+        static Bay NewBay(double x) => ModelFactory.CreateBay((Ledger("2.5 m"), null), (Ledger("1.25 m"), null), new Vector3(x, 0, 0)).Do(b => b.PersistOptions());
 
         [Fact]
         public void DesignIsSavedAndLoaded()
@@ -82,6 +83,40 @@ namespace Ixrodor.Tests
             Assert.Equal("S1", model.Structures.Items.Single().Label);
             Assert.IsType<WallObject>(model.CustomObjects.Items.Single());
             Assert.Equal((FxValue)"0.5 m", model.VerticalOptions.NodeSpacing);
+        }
+
+        static string P(Vector3 v) => $"({v.X:0.#},{v.Y:0.#},{v.Z:0.#})";
+
+        [Fact]
+        public void BaysAreCreatedAndEdited()
+        {
+            Open();
+            var bay = NewBay(0);
+            Assert.Equal(2500, bay.GetSideLength(LayoutSides.Front), 3);
+            Assert.Equal(1250, bay.GetSideLength(LayoutSides.Left), 3);
+
+            var twin = ModelFactory.DuplicateBay(bay, new Vector3(0, 5000, 0));
+            Assert.Equal(bay.Number + 1, twin.Number);
+            twin.Rotate(Math.PI / 2, twin.BasePoint);
+            twin.Translate(new Vector3(100, 0, 0));
+            Assert.Equal("(1350,7500,0)", P(twin.Verticals[LayoutCorners.BR].BasePoint));
+            Assert.Equal(2500, twin.GetSideLength(LayoutSides.Front), 3);
+
+            ModelFactory.AddLevelToBays(new[] { bay });
+            Assert.Equal(4000, bay.Levels.GetTotalHeight(true));
+            ModelFactory.RemoveTopLevels(new[] { bay });
+            Assert.Equal(2, bay.Levels.Items.Count);
+            bay.SetTotalLevelHeight(6000);
+            Assert.Equal(4, bay.Levels.Items.Count);
+            bay.Levels.RemoveLevel(0, true);
+            Assert.Equal(2000, (double)bay.BaseElevation);
+
+            var bracket = ModelFactory.AddBracketBay(bay, 1, LayoutSides.Front, Material.CreateFrom(new MaterialData { id = ObjectId.NewObjectId(), partNo = "B", length = "0.75 m", materialGroup = MaterialGroup.SideBrackets }));
+            Assert.Same(bracket, bay.Levels.GetLevelByIndex(1).GetBracketBay(LayoutSides.Front));
+
+            var connector = ModelFactory.CreateConnectorBay(new Vector3(0, -3000, 0), "2.5 m", "1.25 m");
+            Assert.Equal(1250, connector.GetSideLength(LayoutSides.Front), 3);
+            Assert.Equal(2500, connector.GetSideLength(LayoutSides.Back), 3);
         }
 
         [Fact]
