@@ -120,6 +120,41 @@ namespace Ixrodor.Tests
         }
 
         [Fact]
+        public void AdjoiningBaysAreFound()
+        {
+            Open();
+            var bay = NewBay(0);
+            var right = NewBay(2500);
+            var far = NewBay(20000);
+            var bays = new[] { bay, right, far };
+            ModelSearch.FindAndSetAdjoiningBays(bays);
+            Assert.Equal(new[] { right }, bay.GetAdjoiningBays());
+            Assert.Equal(LayoutSides.Left, bay.AdjoiningBays[LayoutSides.Right].Single().Side);
+            Assert.Empty(far.GetAdjoiningBays());
+            ModelSearch.RejoinBays(bays);
+            Assert.Single(bay.Levels.TopLevel.AdjoiningLevels[LayoutSides.Right]);
+        }
+
+        [Fact]
+        public void LadderRunsFollowTheBay()
+        {
+            Open();
+            var bay = NewBay(0);
+            ModelFactory.AddLevelToBays(new[] { bay });
+            bay.AddLadders = true;
+            bay.LevelsPerLadderRun = 1;
+            bay.LadderRuns.UpdateLadderRuns(true);
+            Assert.Equal(new[] { (0, 1), (1, 2) }, bay.LadderRuns.Items.Select(x => (x.StartLevelIndex, x.TopLevelIndex)));
+            var run = bay.LadderRuns.Items[1];
+            Assert.Equal(2000, run.GetStartPoint().Z);
+            Assert.True(run.GetTotalLength() > run.GetTotalHeight());
+
+            ModelFactory.RemoveTopLevels(new[] { bay });
+            bay.LadderRuns.UpdateLadderRuns();
+            Assert.Equal(new[] { (0, 1) }, bay.LadderRuns.Items.Select(x => (x.StartLevelIndex, x.TopLevelIndex)));
+        }
+
+        [Fact]
         public void DefaultSystemOptionsLoadOnFreshMasterDb()
         {
             var sys = new ScaffoldSystem(); sys.LoadDefault();
