@@ -155,16 +155,26 @@ namespace Ixrodor.Tests
         }
 
         [Fact]
-        public void DefaultSystemOptionsLoadOnFreshMasterDb()
+        public void SettingsComeFromDocumentThenDefaultSystemThenAppSettings()
         {
-            var sys = new ScaffoldSystem(); sys.LoadDefault();
-            MasterDbHelper.AddDefaultScaffoldSystem();
-            using (var db = new DbRepository(LiteDbManager.MasterDbFilePath)) { var d = db.ScaffoldSystems.ToList(); Console.WriteLine(d.Count + " " + d[0].ToJson()); }
-            sys.LoadDefault();
-            Console.WriteLine("E " + sys.Entity?.ToJson());
-            Console.WriteLine("S " + (sys.SystemOptions == null));
-            SettingsManager.LoadDefaultSystemOptions();
-            Assert.NotNull(SettingsManager.AppSystemOptions.UnitOptions);
+            SettingsManager.LoadDefaultSystemOptions(); // a fresh master DB gets its default system
+            Assert.NotNull(ScaffoldSystem.Fetch(ScaffoldSystem.DefaultSystemName).SystemOptions.UnitOptions);
+            DbContextManager.Default.OpenDataFile(DbPath);
+            Assert.Equal((FxValue)"500 mm", SettingsManager.NodeSpacing);
+            Assert.Equal(AppSettings.Default.PlankWidth, SettingsManager.PlankWidth);
+
+            var own = new SystemOptions { VerticalOptions = new VerticalOptions { NodeOptions = new NodeOptions { TopOffset = "50 mm" } } };
+            own.SetParentOptions(SettingsManager.AppSystemOptions);
+            Assert.Equal((FxValue)"500 mm", own.VerticalOptions.NodeSpacing);
+            Assert.Equal((FxValue)"50 mm", own.VerticalOptions.NodeOptions.TopOffset);
+
+            var doc = new ScaffoldSystem { Name = "Mine", SystemOptions = own };
+            DbContextManager.Default.ActiveDocument.ScaffoldSystem = doc;
+            Assert.Equal((FxValue)"50 mm", SettingsManager.TopNodeDistance);
+            doc.Save();
+            Assert.Equal((FxValue)"50 mm", ScaffoldSystem.Fetch("Mine").SystemOptions.VerticalOptions.NodeOptions.TopOffset);
+            doc.Delete();
+            Assert.Null(ScaffoldSystem.Fetch("Mine"));
         }
     }
 }

@@ -170,7 +170,8 @@ namespace Ixrodor.Exchange.Core
 
         public static T Do<T>(this T item, Action<T> action)
         {
-            action(item);
+            if (item != null) // Fetch(...).Do(...) passes over an item not found
+                action(item);
             return item;
         }
 
