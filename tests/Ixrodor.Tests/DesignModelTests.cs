@@ -155,6 +155,38 @@ namespace Ixrodor.Tests
         }
 
         [Fact]
+        public void ModelsAreSavedUndoneValidatedAndDeleted()
+        {
+            Open();
+            var wall = new WallObject { Length = "3 m", Height = "2 m" };
+            wall.Save();
+            Assert.False(wall.IsDirty);
+            wall.ApplyChanges();
+            wall.Length = "5 m";
+            wall.UndoChanges();
+            Assert.Equal((FxValue)"3 m", wall.Length);
+            wall.RedoChanges();
+            Assert.Equal((FxValue)"5 m", wall.Length);
+
+            wall.Length = "1 mm";
+            wall.Validate();
+            Assert.False(wall.IsValid);
+            Assert.Contains(nameof(WallObject.Length), wall.Errors.Keys);
+            wall.Length = "4 m";
+            wall.Save();
+            Assert.Equal((FxValue)"4 m", CustomObjectCollection.FetchWallObjects(x => x.id == wall.Id).Single().Length);
+
+            var walls = new CustomObjectCollection();
+            walls.Load();
+            walls.AddItem(new WallObject { Length = "2 m" });
+            walls.Save();
+            Assert.Equal(2, CustomObjectCollection.FetchAll().Count());
+            wall.Delete();
+            Assert.Null(CustomObject.Fetch(wall.Id));
+            Assert.Equal(1, walls.DeleteAll());
+        }
+
+        [Fact]
         public void SettingsComeFromDocumentThenDefaultSystemThenAppSettings()
         {
             SettingsManager.LoadDefaultSystemOptions(); // a fresh master DB gets its default system
