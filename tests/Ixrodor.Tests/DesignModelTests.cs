@@ -187,6 +187,29 @@ namespace Ixrodor.Tests
         }
 
         [Fact]
+        public void MetricsAreCalculated()
+        {
+            Open();
+            var doc = DbContextManager.Default.ActiveDocument;
+            var bay = NewBay(0);
+            doc.ConceptModel.AddBayItem(bay);
+            Assert.Equal(2500 * 1250 * 3000.0, bay.GetVolume());
+            Assert.Equal(3000, bay.GetTotalHeight());
+            Assert.Equal(2500 * 1250.0, bay.GetTotalDeckArea());
+
+            doc.CalculateMetrics();
+            double? Metric(string name) => doc.Metrics.Items.Single(x => x.UnitName == name).BaseValue;
+            Assert.Equal(2500 * 1250.0, Metric("TDA"));
+            Assert.Equal(1, Metric("TPL"));
+            Assert.Equal(2500, Metric("LBL"));
+
+            doc.Metrics.Items.Single(x => x.UnitName == "TDA").Description = "Deck";
+            doc.Metrics.SaveAsDefault();
+            Assert.Equal("Deck", new MetricsMaster().GetOrCreateMetrics().Single(x => x.UnitName == "TDA").Description);
+            Assert.Equal(doc.Metrics.Items.Count, new MetricsCollection().GetOrCreateMetrics().Count());
+        }
+
+        [Fact]
         public void SettingsComeFromDocumentThenDefaultSystemThenAppSettings()
         {
             SettingsManager.LoadDefaultSystemOptions(); // a fresh master DB gets its default system

@@ -408,7 +408,7 @@ namespace Ixrodor.Designer.Library
 		/// </summary>
 		public MetricsCollection GetMetricsCollection()
 		{
-			if (Metrics == null)
+			if (Metrics.IsNullOrEmpty()) // Initialize leaves an empty collection
 			{
 				Metrics = new MetricsCollection();
 				Metrics.GetOrCreateMetrics();
