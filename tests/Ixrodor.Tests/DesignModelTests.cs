@@ -45,6 +45,7 @@ namespace Ixrodor.Tests
             DbContextManager.Default.OpenDataFile(DbPath);
         }
 
+        // made here: the seeded catalogue yields no default runner or bearer yet
         static Material Ledger(FxValue length) => Material.CreateFrom(new MaterialData { id = ObjectId.NewObjectId(), partNo = "L" + length.Formula(), length = length, materialGroup = MaterialGroup.Ledgers });
 
         // a new bay takes its options from the document's settings, as a structure's bays do
@@ -207,6 +208,35 @@ namespace Ixrodor.Tests
             doc.Metrics.SaveAsDefault();
             Assert.Equal("Deck", new MetricsMaster().GetOrCreateMetrics().Single(x => x.UnitName == "TDA").Description);
             Assert.Equal(doc.Metrics.Items.Count, new MetricsCollection().GetOrCreateMetrics().Count());
+        }
+
+        [Fact]
+        public void CollectionSavesOnlyChangesAndDeletesRemovedItems()
+        {
+            Open();
+            var walls = new CustomObjectCollection();
+            walls.AddItems(new[] { new WallObject { Length = "2 m" }, new WallObject { Length = "3 m" } });
+            Assert.All(walls.Items, x => Assert.True(x.IsNew && x.IsDirty));
+            walls.Save();
+            Assert.All(walls.Items, x => Assert.False(x.IsDirty));
+
+            var kept = (WallObject)walls.Items[0];
+            kept.Length = "4 m";
+            kept.MarkClean(); // a clean item is not written again
+            walls.RemoveItem(walls.Items[1]);
+            walls.Save();
+            Assert.Equal((FxValue)"2 m", CustomObjectCollection.FetchWallObjects(x => true).Single().Length);
+        }
+
+        [Fact]
+        public void BayLevelChangesOutOfRangeAreRefused()
+        {
+            Open();
+            var bay = NewBay(0);
+            Assert.Throws<ArgumentException>(() => bay.SetTotalLevelHeight(100));
+            Assert.Throws<IndexOutOfRangeException>(() => bay.Levels.AddLevel(5));
+            bay.Levels.RemoveLevel();
+            Assert.Throws<InvalidOperationException>(() => bay.Levels.RemoveLevel());
         }
 
         [Fact]
