@@ -175,7 +175,7 @@ namespace Ixrodor.Tests
             Assert.Contains(nameof(WallObject.Length), wall.Errors.Keys);
             wall.Length = "4 m";
             wall.Save();
-            Assert.Equal((FxValue)"4 m", CustomObjectCollection.FetchWallObjects(x => x.id == wall.Id).Single().Length);
+            Assert.Equal((FxValue)"4 m", Assert.IsType<WallObject>(CustomObject.Fetch(wall.Id)).Length);
 
             var walls = new CustomObjectCollection();
             walls.Load();

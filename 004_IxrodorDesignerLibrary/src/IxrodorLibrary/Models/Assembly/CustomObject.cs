@@ -33,6 +33,17 @@ public class CustomObject : DbEntityModel<CustomObject, CustomObjectData>, ICust
             }
         }
 
+        // as Bay and Structure: a fetched object is made as its own type (WallObject, TankObject...)
+        public static new CustomObject Fetch(System.Linq.Expressions.Expression<Func<CustomObjectData, bool>> criteria)
+        {
+            return CreateFrom(FetchEntity(criteria)).Do(x => x.MarkClean(false));
+        }
+
+        public static new CustomObject Fetch(ObjectId id)
+        {
+            return Fetch(x => x.id == id);
+        }
+
         public static CustomObject CreateFrom(CustomObjectData entity)
         {
             if (entity == null) { return (null); }
