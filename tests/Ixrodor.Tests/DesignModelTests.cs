@@ -80,6 +80,7 @@ namespace Ixrodor.Tests
             Assert.Equal(basePoint, loaded.BasePoint);
             Assert.Equal(Math.PI, loaded.RotationZ, 6);
             Assert.Equal(2, loaded.Levels.Items.Count);
+            Assert.All(loaded.Levels.TopLevel.SideSettings.Items, x => Assert.Equal(loaded.Levels.TopLevel.Id, x.ParentId));
             Assert.Equal(new Vector3(3500, 1250, 0), loaded.Verticals.Items[2].BasePoint);
             Assert.Equal("S1", model.Structures.Items.Single().Label);
             Assert.IsType<WallObject>(model.CustomObjects.Items.Single());

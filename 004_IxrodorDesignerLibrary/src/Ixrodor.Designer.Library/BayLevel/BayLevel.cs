@@ -547,6 +547,7 @@ public partial class BayLevel : BayElement<BayLevelData>, IHasSideOptions
     /// </summary>
     public override void MapFromEntity(BayLevelData entity)
     {
+        Id = entity.id; // the sides added below take it as their parent id
         LevelOptions = BayLevelOptions.CreateFrom(entity.levelOptions);
         SideSettings.Clear();
         if (!entity.sides.IsNullOrEmpty())
