@@ -49,6 +49,23 @@ namespace Ixrodor.Designer.Library
                     return HorizontalTypes.HangRail;
                 case MaterialGroup.HangMidrail:
                     return HorizontalTypes.HangRail;
+                case MaterialGroup.StandardLedger:
+                    return HorizontalTypes.StandardLedger;
+                case MaterialGroup.Transom:
+                    return HorizontalTypes.Transom;
+                case MaterialGroup.DoubleLedger:
+                    return HorizontalTypes.DoubleLedger;
+                case MaterialGroup.Trusses:
+                    return HorizontalTypes.Truss;
+                case MaterialGroup.SideBracket:
+                case MaterialGroup.SideBracketsIn:
+                    return HorizontalTypes.SideBracket;
+                case MaterialGroup.BridgingBeams:
+                    return HorizontalTypes.BridgingBeam;
+                case MaterialGroup.LadderBeams:
+                    return HorizontalTypes.LadderBeam;
+                case MaterialGroup.InFillLedger:
+                    return HorizontalTypes.InfillLedger;
                 default:
                     return HorizontalTypes.None;
             }
@@ -342,6 +359,10 @@ namespace Ixrodor.Designer.Library
                     return PlankType.AluminumPlank;
                 case MaterialGroup.FormedSheetPlank:
                     return PlankType.FormedSheetPlank;
+                case MaterialGroup.SteelPlank:
+                    return PlankType.Steel;
+                case MaterialGroup.WoodPlank:
+                    return PlankType.Wood;
                 default:
                     return PlankType.None;
             }

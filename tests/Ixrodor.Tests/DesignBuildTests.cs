@@ -1,0 +1,96 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using Ixrodor.Designer;
+using Ixrodor.Designer.Core;
+using Ixrodor.Designer.Data;
+using Ixrodor.Designer.Library;
+using Ixrodor.Designer.Math3D;
+using Ixrodor.Exchange.Core;
+using LiteDB;
+using Xunit;
+
+namespace Ixrodor.Tests
+{
+    // design db opened through DbContextManager.Default on a seeded master DB in a temp folder
+    [Collection("ExchangeDataFile")]
+    public class DesignBuildTests : IDisposable
+    {
+        readonly string dir = Path.Combine(Path.GetTempPath(), "ixr-build-" + Guid.NewGuid().ToString("N"));
+        readonly Func<Type, string> exchangeNames = BsonMapper.Global.ResolveCollectionName;
+
+        readonly bool metric = AppSettings.IsMetric;
+
+        public DesignBuildTests()
+        {
+            Directory.CreateDirectory(dir);
+            LiteDbManager.CustomMasterDbFolder = Path.Combine(dir, "Data");
+            LiteDbManager.UserDataBackupFolder = Path.Combine(dir, "Backups");
+            AppSettings.SettingsFolderPath = Path.Combine(dir, "Settings");
+            LiteDbManager.ConfigDatabase();
+            BsonMapper.Global.ResolveCollectionName = LiteDbManager.GetCollectionName;
+            AppSettings.Default.Load();
+            AppSettings.IsMetric = false; // the stock Ringlock catalogue has the US default bay sizes
+            MasterDbHelper.EnsureMasterDbExists();
+            DbContextManager.Default.OpenDataFile(Path.Combine(dir, "Design", "DesignerDocument.addb"));
+            DbContextManager.Default.ActiveModel.SystemType = SystemTypes.Ringlock;
+            DbContextManager.Default.ActiveModel.Manufacturer = null;
+        }
+
+        public void Dispose()
+        {
+            DbContextManager.Default.CloseDataFile();
+            AppSettings.IsMetric = metric;
+            BsonMapper.Global.ResolveCollectionName = exchangeNames;
+            Directory.Delete(dir, true);
+        }
+
+        [Fact]
+        public void CatalogueMaterialsAreLookedUp()
+        {
+            var ctx = DbContextManager.Default;
+            var lookup = ctx.MaterialLookup;
+            Assert.Equal("RL080", ctx.DefaultRunner.PartNumber);
+            Assert.Equal("RL040", ctx.DefaultBearer.PartNumber);
+            Assert.Contains(ctx.DefaultSideBracket, lookup.SideBrackets);
+            Assert.NotEmpty(lookup.FaceBraces);
+            Assert.NotEmpty(lookup.Planks[PlankType.Steel]);
+            Assert.NotEmpty(new MaterialList(x => true).Transoms);
+            Assert.Same(ctx.DefaultRunner, lookup.FindHorizontal(2438.4, IntervalD.ExactFit, HorizontalTypes.StandardLedger));
+        }
+
+        List<string> errors = new List<string>();
+
+        Bay[] AddBays(int count)
+        {
+            var model = DbContextManager.Default.ActiveModel;
+            var bays = Enumerable.Range(0, count).Select(i => ModelFactory.CreateBay(new Vector3(i * 2438.4, 0, 0))).ToArray();
+            foreach (var bay in bays)
+                model.Bays.AddItem(bay);
+            return bays;
+        }
+
+        [Fact]
+        public async Task AssemblyIsBuiltAndBomSaved()
+        {
+            MessageEvents.ErrorMessageShowEvent += OnError;
+            try
+            {
+                AddBays(2);
+                var doc = DbContextManager.Default.ActiveDocument;
+                await doc.Assembly.Build();
+                Assert.Empty(errors);
+                doc.Assembly.Save();
+                Assert.Contains(doc.Assembly.Parts.GetItems(), x => x.Material?.PartNumber == "RL080");
+                doc.SaveBomTable();
+                foreach (var g in doc.Assembly.Parts.GetItems().GroupBy(x => x.Material?.PartNumber + " " + x.Material?.MaterialGroup)) Console.WriteLine(g.Key + " " + g.Count());
+                foreach (var n in DbContextManager.Default.Notifications.Items) Console.WriteLine("N " + n);
+            }
+            finally { MessageEvents.ErrorMessageShowEvent -= OnError; }
+        }
+
+        void OnError(Exception e, string msg, string caller) => errors.Add(msg + ": " + e);
+    }
+}
