@@ -86,9 +86,49 @@ namespace Ixrodor.Tests
                 Assert.Contains(doc.Assembly.Parts.GetItems(), x => x.Material?.PartNumber == "RL080");
                 doc.SaveBomTable();
                 foreach (var g in doc.Assembly.Parts.GetItems().GroupBy(x => x.Material?.PartNumber + " " + x.Material?.MaterialGroup)) Console.WriteLine(g.Key + " " + g.Count());
-                foreach (var n in DbContextManager.Default.Notifications.Items) Console.WriteLine("N " + n);
+                foreach (var n in DbContextManager.Default.Notifications.Items) Console.WriteLine("N " + string.Join(" / ", n.Reasons.Select(r => r.Message)));
             }
             finally { MessageEvents.ErrorMessageShowEvent -= OnError; }
+        }
+
+        static string Messages(Result r) => string.Join(" / ", r.Reasons.Select(x => x.Message + (x as ExceptionalError)?.Exception))
+            + string.Join(" / ", DbContextManager.Default.Notifications.Items.SelectMany(n => n.Reasons).Select(x => x.Message + (x as ExceptionalError)?.Exception));
+
+        [Fact]
+        public void WallScaffoldIsBuiltAlongWalls()
+        {
+            var walls = new WallList(new[]
+            {
+                new WallObject { StartPoint = new Vector3(0, 0, 0), EndPoint = new Vector3(8000, 0, 0), Height = "6 m", Width = "200 mm" },
+                new WallObject { StartPoint = new Vector3(8000, 0, 0), EndPoint = new Vector3(8000, 6000, 0), Height = "6 m", Width = "200 mm" },
+            });
+            var wall = new WallScaffold { Walls = walls };
+            var result = wall.Build();
+            Assert.True(result.Success, Messages(result));
+            Assert.NotEmpty(wall.ChildBays.Items);
+        }
+
+        [Fact]
+        public void BoilerScaffoldIsBuilt()
+        {
+            var boiler = new BoilerScaffold { BoilerObject = new BoilerObject { Length = "6 m", Width = "4 m", Height = "8 m" } };
+            var result = boiler.Build();
+            Assert.True(result.Success, Messages(result));
+            Assert.NotEmpty(boiler.ChildBays.Items);
+        }
+
+        [Fact]
+        public void CircularScaffoldAndStairTowerAreBuilt()
+        {
+            var circular = new CircularScaffold { TankObject = new TankObject { OuterRadius = "5 m", Height = "6 m" } };
+            var result = circular.Build();
+            Assert.True(result.Success, Messages(result));
+            Assert.NotEmpty(circular.ChildBays.Items);
+
+            var tower = new StairTower();
+            result = tower.Build();
+            Assert.True(result.Success, Messages(result));
+            Assert.NotEmpty(tower.ChildBays.Items);
         }
 
         void OnError(Exception e, string msg, string caller) => errors.Add(msg + ": " + e);

@@ -119,7 +119,7 @@ namespace Ixrodor.Designer.Library
     public Result AddMaterialWarning(string materialName, IBayElementModel address = null, string details = "") {
       var msg = "Unable to find any '" + materialName + "' material";
       if (address != null) {
-        msg += " for " + address.GetElementAddress() + ".";
+        msg += " for " + address?.GetElementAddress() + ".";
       }
       var warning = Result.Warning(msg);
       if (!details.IsNullOrWhiteSpace()) {
@@ -138,7 +138,7 @@ namespace Ixrodor.Designer.Library
 
     public Result AddMaterialWarning(string materialName, FxValue length, IBayElementModel address, string details = "") {
       var warning = Result.Warning("Unable to find a " + length.DisplayFormula() + " '" + materialName +
-                                   "' material for " + address.GetElementAddress() + ".");
+                                   "' material for " + address?.GetElementAddress() + ".");
       if (!details.IsNullOrWhiteSpace()) {
         warning = warning.WithWarning(details);
       }

@@ -40,7 +40,7 @@ namespace Ixrodor.Exchange.Core
         GRADE = 12,
         GroundModuleTop = 13,
         GuardRailLevel = 14,
-        Ledger = 15,
+        Ledger = FirstNode,
         LegMember = 16,
         NoLimit = 17,
         NominalFacadePlane = 18,

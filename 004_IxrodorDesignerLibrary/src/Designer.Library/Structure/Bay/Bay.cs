@@ -1245,7 +1245,7 @@ namespace Ixrodor.Designer.Library
 			this.VerticalOptions.BaseJackHeight = this.VerticalOptions.BaseJackHeight ?? SettingsManager.BaseJackHeight;
 			this.VerticalOptions.TopJackHeight = this.VerticalOptions.TopJackHeight ?? SettingsManager.TopJackHeight;
 			this.Verticals.ForEach(x => x.GetVerticalOptions().SetParentOptions(this.VerticalOptions));
-			this.SystemOptions.VerticalOptions.NodeOptions = null;
+			this.SystemOptions.VerticalOptions?.NodeOptions = null;
 		}
 
 		public void ResetAdjoiningBays(bool refetch = false)
