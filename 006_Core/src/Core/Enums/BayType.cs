@@ -12,7 +12,7 @@ namespace Ixrodor.Exchange.Core
         REGULAR = Default,
         Regular = Default,
         StairBay = StairwayBay,
-        Standard = Default,
+        Standard = StairwayBay,
         Default = 0,
         [Description("Rest Deck Bay")]
         RestDeck = 1,
@@ -24,6 +24,6 @@ namespace Ixrodor.Exchange.Core
         BracketBay = 8,
         [Description("Connector Bay")]
         ConnectorBay = 16,
-        Single = 32,
+        Single = StairLandingBay,
     }
 }
