@@ -35,8 +35,7 @@ namespace Ixrodor.Tests
             AppSettings.IsMetric = false; // the stock Ringlock catalogue has the US default bay sizes
             MasterDbHelper.EnsureMasterDbExists();
             DbContextManager.Default.OpenDataFile(Path.Combine(dir, "Design", "DesignerDocument.addb"));
-            DbContextManager.Default.ActiveModel.SystemType = SystemTypes.Ringlock;
-            DbContextManager.Default.ActiveModel.Manufacturer = null;
+            DbContextManager.Default.ActiveDocument.ScaffoldSystem = ScaffoldSystem.Fetch(SystemTypes.Ringlock.GetDescription());
         }
 
         public void Dispose()
@@ -83,10 +82,12 @@ namespace Ixrodor.Tests
                 await doc.Assembly.Build();
                 Assert.Empty(errors);
                 doc.Assembly.Save();
-                Assert.Contains(doc.Assembly.Parts.GetItems(), x => x.Material?.PartNumber == "RL080");
-                doc.SaveBomTable();
-                foreach (var g in doc.Assembly.Parts.GetItems().GroupBy(x => x.Material?.PartNumber + " " + x.Material?.MaterialGroup)) Console.WriteLine(g.Key + " " + g.Count());
-                foreach (var n in DbContextManager.Default.Notifications.Items) Console.WriteLine("N " + string.Join(" / ", n.Reasons.Select(r => r.Message)));
+                Assert.False(doc.SaveBomTable().HasErrors);
+                var bom = new BomCollection();
+                bom.Load();
+                var runners = doc.Assembly.Parts.GetItems().Count(x => x.Material?.PartNumber == "RL080"); // ledgers and the guardrails they stand in for
+                Assert.True(runners >= 8); // 2 bays x 2 levels x front and back
+                Assert.Equal(runners, bom.GetItems().Single(x => x.Material.PartNumber == "RL080").Quantity);
             }
             finally { MessageEvents.ErrorMessageShowEvent -= OnError; }
         }
@@ -111,7 +112,7 @@ namespace Ixrodor.Tests
         [Fact]
         public void BoilerScaffoldIsBuilt()
         {
-            var boiler = new BoilerScaffold { BoilerObject = new BoilerObject { Length = "6 m", Width = "4 m", Height = "8 m" } };
+            var boiler = new BoilerScaffold { SystemOptions = SettingsManager.GetBoilerScaffoldSystemOptions(), BoilerObject = new BoilerObject { Length = "6 m", Width = "4 m", Height = "8 m" } };
             var result = boiler.Build();
             Assert.True(result.Success, Messages(result));
             Assert.NotEmpty(boiler.ChildBays.Items);

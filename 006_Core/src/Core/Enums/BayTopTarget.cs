@@ -43,13 +43,13 @@ namespace Ixrodor.Exchange.Core
         EndProtection = 15,
         Ledger = 16,
         NoLimit = 17,
-        PokeTop = 18,
+        PokeTop = VerticalTop,
         StandardDeck = 19,
         TOP_OF_GUARDRAIL_STAGE_MAX = 20,
         TOP_OF_SCAFFOLD = 21,
         TOP_OF_TOP_EDGE_CURB_STAGE = 22,
         TopDeckPlane = 23,
         TopHorizontalPlane = 24,
-        TransomTie = 25,
+        TransomTie = TopHorizontal,
     }
 }
