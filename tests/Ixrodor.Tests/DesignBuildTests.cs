@@ -132,6 +132,30 @@ namespace Ixrodor.Tests
             Assert.NotEmpty(tower.ChildBays.Items);
         }
 
+        [Fact]
+        public void DeckBuilderFillsTheBayWidthWithRunnerLengthPlanks()
+        {
+            var level = AddBays(1)[0].Levels.TopLevel;
+            var planks = new DeckBuilder { Assembly = DbContextManager.Default.ActiveAssembly }.AddBayLevelPlanks(level).ToList();
+            Assert.NotEmpty(planks);
+            Assert.All(planks, x => Assert.Equal(PlankType.Steel, x.Material.GetPlankType()));
+            Assert.All(planks, x => Assert.Equal(2438.4, x.Material.Length.Result(0), 1));
+            Assert.InRange(planks.Sum(x => x.Material.Width.Result(0)), 900, 1219.2);
+        }
+
+        [Theory]
+        [InlineData(5500, "3000,2000,500")]
+        [InlineData(4000, "3000,500,500")]
+        [InlineData(2600, "2000,500")]
+        [InlineData(400, "500")]
+        [InlineData(300, "")]
+        public void BestCombinationCoversTheLength(double target, string expected)
+        {
+            var mats = new[] { 3000, 2000, 1000, 500 }.Select(x => new Material { Length = FxValue.CreateDistance(x) }).ToList();
+            var result = MaterialHelper.FindBestCombination(mats, target, new IntervalD(-150, 150));
+            Assert.Equal(expected, string.Join(",", result.Select(x => x.Length.Result(0))));
+        }
+
         void OnError(Exception e, string msg, string caller) => errors.Add(msg + ": " + e);
     }
 }

@@ -104,8 +104,8 @@ namespace Ixrodor.Designer.Library
 
 				if (MaterialHelper.IsTube(partInfo.material) && clampMaterial != null)
 				{
-					part.StartPoint = part.StartPoint.Translate(50, angle - MathLib.Pi / 2);
-					part.EndPoint = part.EndPoint.Translate(50, angle - MathLib.Pi / 2);
+					part.StartPoint = part.StartPoint.PolarOffset(50, angle - MathLib.Pi / 2);
+					part.EndPoint = part.EndPoint.PolarOffset(50, angle - MathLib.Pi / 2);
 
 					LayoutSides side = partInfo.parentSide.GetValueOrDefault();
 

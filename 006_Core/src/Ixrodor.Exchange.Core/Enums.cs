@@ -1626,7 +1626,7 @@ namespace Ixrodor.Exchange.Core
         BaseMetricsQty = 121,
         Btu = 122,
         MM = Distance,
-        Millimeters = 124,
+        Millimeters = Distance,
         ModelSpace = 125,
         Cubicmeter = Volume,
         Kilogram = Mass,

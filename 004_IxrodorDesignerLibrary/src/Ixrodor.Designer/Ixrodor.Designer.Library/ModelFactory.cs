@@ -63,9 +63,9 @@ namespace Ixrodor.Designer.Library
             Vector3[] points = new Vector3[4];
 
             points[0] = basePoint;
-            points[1] = points[0].Translate(qRunnerSize.Result(0), angle).FixedRound();
-            points[2] = points[1].Translate(qBearerSize.Result(0), angle + Math.PI / 2).FixedRound();
-            points[3] = points[0].Translate(qBearerSize.Result(0), angle + Math.PI / 2).FixedRound();
+            points[1] = points[0].PolarOffset(qRunnerSize.Result(0), angle).FixedRound();
+            points[2] = points[1].PolarOffset(qBearerSize.Result(0), angle + Math.PI / 2).FixedRound();
+            points[3] = points[0].PolarOffset(qBearerSize.Result(0), angle + Math.PI / 2).FixedRound();
 
             qBay.Verticals.Items.Add(new BayVertical() { ParentLayout = TransformLayout.BL, Index = 0, BasePoint = points[0] });
             qBay.Verticals.Items.Add(new BayVertical() { ParentLayout = TransformLayout.BR, Index = 1, BasePoint = points[1] });

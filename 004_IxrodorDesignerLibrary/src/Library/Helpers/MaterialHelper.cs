@@ -612,7 +612,7 @@ namespace Ixrodor.Designer.Library
                 double total = MathLib.Add((last.Item1.Length.Result(0)), (last.Item2?.Length.Result(0) ?? 0));
 
                 // first remove the smaller material
-                if (retVal.IsNullOrEmpty() || (total - remainder) < (retVal.LastOrDefault().Length.Result(0) - remainder))
+                if (retVal.IsNullOrEmpty() || Math.Abs(total - remainder) < Math.Abs(retVal.LastOrDefault().Length.Result(0) - remainder))
                 {
                     if (retVal.Any())
                     {

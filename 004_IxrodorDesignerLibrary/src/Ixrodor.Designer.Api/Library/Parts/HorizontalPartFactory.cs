@@ -420,10 +420,10 @@ namespace Ixrodor.Designer.Library
                                             switch (ledgerSplitPosition)
                                             {
                                                 case LayoutPosition.Start:
-                                                    end = start.Translate(splitLedgerLength, tiltAngle);
+                                                    end = start.PolarOffset(splitLedgerLength, tiltAngle);
                                                     break;
                                                 default:
-                                                    start = start.Translate(sideLength - splitLedgerLength, tiltAngle);
+                                                    start = start.PolarOffset(sideLength - splitLedgerLength, tiltAngle);
                                                     break;
                                             }
                                         }
