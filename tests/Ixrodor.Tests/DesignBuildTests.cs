@@ -87,6 +87,7 @@ namespace Ixrodor.Tests
                 bom.Load();
                 var runners = doc.Assembly.Parts.GetItems().Count(x => x.Material?.PartNumber == "RL080"); // ledgers and the guardrails they stand in for
                 Assert.True(runners >= 8); // 2 bays x 2 levels x front and back
+                Assert.Contains(doc.Assembly.Parts.GetItems(), x => x.Material?.GetPlankType() == PlankType.Steel);
                 Assert.Equal(runners, bom.GetItems().Single(x => x.Material.PartNumber == "RL080").Quantity);
             }
             finally { MessageEvents.ErrorMessageShowEvent -= OnError; }
@@ -141,6 +142,20 @@ namespace Ixrodor.Tests
             Assert.All(planks, x => Assert.Equal(PlankType.Steel, x.Material.GetPlankType()));
             Assert.All(planks, x => Assert.Equal(2438.4, x.Material.Length.Result(0), 1));
             Assert.InRange(planks.Sum(x => x.Material.Width.Result(0)), 900, 1219.2);
+        }
+
+        // the stock catalogue's groups (Designer.Data MaterialMaster) as the builders look them up
+        [Theory]
+        [InlineData(MaterialGroup.Horizontals, HorizontalTypes.StandardLedger)]
+        [InlineData(MaterialGroup.ReturnTransom, HorizontalTypes.Transom)]
+        [InlineData(MaterialGroup.LedgersDouble, HorizontalTypes.DoubleLedger)]
+        [InlineData(MaterialGroup.TrussBeams, HorizontalTypes.Truss)]
+        [InlineData(MaterialGroup.SideBracketsIn, HorizontalTypes.SideBracket)]
+        [InlineData(MaterialGroup.SteelTube, HorizontalTypes.Tube)]
+        [InlineData(MaterialGroup.AlumTube, HorizontalTypes.Tube)]
+        public void CatalogueGroupsGiveHorizontalTypes(MaterialGroup group, HorizontalTypes type)
+        {
+            Assert.Equal(type, MaterialHelper.GetHorizontalType(group));
         }
 
         [Theory]
