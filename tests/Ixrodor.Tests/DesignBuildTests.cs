@@ -56,6 +56,7 @@ namespace Ixrodor.Tests
             Assert.Contains(ctx.DefaultSideBracket, lookup.SideBrackets);
             Assert.NotEmpty(lookup.FaceBraces);
             Assert.NotEmpty(lookup.Planks[PlankType.Steel]);
+            Assert.NotEmpty(lookup.ToeBoards[ToeBoardType.Steel]);
             Assert.NotEmpty(new MaterialList(x => true).Transoms);
             Assert.Same(ctx.DefaultRunner, lookup.FindHorizontal(2438.4, IntervalD.ExactFit, HorizontalTypes.StandardLedger));
         }

@@ -388,6 +388,8 @@ namespace Ixrodor.Designer.Library
                     return ToeBoardType.CoverPlate;
                 case MaterialGroup.ToeboardLM:
                     return ToeBoardType.Toeboard;
+                case MaterialGroup.ToeBoard:
+                    return ToeBoardType.Steel;
                 default:
                     return ToeBoardType.None;
             }
