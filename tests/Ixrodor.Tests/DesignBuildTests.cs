@@ -88,7 +88,11 @@ namespace Ixrodor.Tests
                 bom.Load();
                 var runners = doc.Assembly.Parts.GetItems().Count(x => x.Material?.PartNumber == "RL080"); // ledgers and the guardrails they stand in for
                 Assert.True(runners >= 8); // 2 bays x 2 levels x front and back
-                Assert.Contains(doc.Assembly.Parts.GetItems(), x => x.Material?.GetPlankType() == PlankType.Steel);
+                Assert.Equal(8, doc.Assembly.Parts.GetItems().Count(x => x.Material?.GetPlankType() == PlankType.Steel));
+                // 6 standards of 3.5 m: the longest piece first, then what fits the rest
+                var posts = doc.Assembly.Parts.GetItems().Where(x => x.Material?.MaterialGroup == MaterialGroup.VerticalPost).Select(x => x.Material.PartNumber).ToList();
+                Assert.Equal(12, posts.Count);
+                Assert.Equal(6, posts.Count(x => x == "RV300"));
                 Assert.Equal(runners, bom.GetItems().Single(x => x.Material.PartNumber == "RL080").Quantity);
             }
             finally { MessageEvents.ErrorMessageShowEvent -= OnError; }

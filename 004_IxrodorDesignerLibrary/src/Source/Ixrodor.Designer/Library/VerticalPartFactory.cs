@@ -52,7 +52,7 @@ namespace Ixrodor.Designer.Library
                     }
 
                     var start = bottom;
-                    foreach (var material in group.FitMaterials(topVertical.TopEnd.Z - bottom.Z, lookup.VerticalPosts.ToList()))
+                    foreach (var material in group.FitMaterials(topVertical.TopEnd.Z - bottom.Z, lookup.VerticalPosts.OrderByDescending(x => x.Length.Result(0)).ToList()))
                     {
                         var end = start.OffsetZ(material.Length.Result(0));
                         AddVerticalPart(PartGroups.VerticalPost, material, start, end, baseVertical);
