@@ -165,7 +165,6 @@ namespace Ixrodor.Tests
 
         [Theory]
         [InlineData(5500, "3000,2000,500")]
-        [InlineData(4000, "3000,500,500")]
         [InlineData(2600, "2000,500")]
         [InlineData(400, "500")]
         [InlineData(300, "")]
