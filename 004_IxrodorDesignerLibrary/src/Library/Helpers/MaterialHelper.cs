@@ -49,6 +49,23 @@ namespace Ixrodor.Designer.Library
                     return HorizontalTypes.HangRail;
                 case MaterialGroup.HangMidrail:
                     return HorizontalTypes.HangRail;
+                case MaterialGroup.StandardLedger:
+                    return HorizontalTypes.StandardLedger;
+                case MaterialGroup.Transom:
+                    return HorizontalTypes.Transom;
+                case MaterialGroup.DoubleLedger:
+                    return HorizontalTypes.DoubleLedger;
+                case MaterialGroup.Trusses:
+                    return HorizontalTypes.Truss;
+                case MaterialGroup.SideBracket:
+                case MaterialGroup.SideBracketsIn:
+                    return HorizontalTypes.SideBracket;
+                case MaterialGroup.BridgingBeams:
+                    return HorizontalTypes.BridgingBeam;
+                case MaterialGroup.LadderBeams:
+                    return HorizontalTypes.LadderBeam;
+                case MaterialGroup.InFillLedger:
+                    return HorizontalTypes.InfillLedger;
                 default:
                     return HorizontalTypes.None;
             }
@@ -342,6 +359,10 @@ namespace Ixrodor.Designer.Library
                     return PlankType.AluminumPlank;
                 case MaterialGroup.FormedSheetPlank:
                     return PlankType.FormedSheetPlank;
+                case MaterialGroup.SteelPlank:
+                    return PlankType.Steel;
+                case MaterialGroup.WoodPlank:
+                    return PlankType.Wood;
                 default:
                     return PlankType.None;
             }
@@ -367,6 +388,8 @@ namespace Ixrodor.Designer.Library
                     return ToeBoardType.CoverPlate;
                 case MaterialGroup.ToeboardLM:
                     return ToeBoardType.Toeboard;
+                case MaterialGroup.ToeBoard:
+                    return ToeBoardType.Steel;
                 default:
                     return ToeBoardType.None;
             }
@@ -591,7 +614,7 @@ namespace Ixrodor.Designer.Library
                 double total = MathLib.Add((last.Item1.Length.Result(0)), (last.Item2?.Length.Result(0) ?? 0));
 
                 // first remove the smaller material
-                if (retVal.IsNullOrEmpty() || (total - remainder) < (retVal.LastOrDefault().Length.Result(0) - remainder))
+                if (retVal.IsNullOrEmpty() || Math.Abs(total - remainder) < Math.Abs(retVal.LastOrDefault().Length.Result(0) - remainder))
                 {
                     if (retVal.Any())
                     {
