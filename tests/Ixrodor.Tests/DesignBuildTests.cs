@@ -16,21 +16,12 @@ namespace Ixrodor.Tests
 {
     // design db opened through DbContextManager.Default on a seeded master DB in a temp folder
     [Collection("ExchangeDataFile")]
-    public class DesignBuildTests : IDisposable
+    public class DesignBuildTests : DesignerTestFolder
     {
-        readonly string dir = Path.Combine(Path.GetTempPath(), "ixr-build-" + Guid.NewGuid().ToString("N"));
-        readonly Func<Type, string> exchangeNames = BsonMapper.Global.ResolveCollectionName;
-
         readonly bool metric = AppSettings.IsMetric;
 
         public DesignBuildTests()
         {
-            Directory.CreateDirectory(dir);
-            LiteDbManager.CustomMasterDbFolder = Path.Combine(dir, "Data");
-            LiteDbManager.UserDataBackupFolder = Path.Combine(dir, "Backups");
-            AppSettings.SettingsFolderPath = Path.Combine(dir, "Settings");
-            LiteDbManager.ConfigDatabase();
-            BsonMapper.Global.ResolveCollectionName = LiteDbManager.GetCollectionName;
             AppSettings.Default.Load();
             AppSettings.IsMetric = false; // the stock Ringlock catalogue has the US default bay sizes
             MasterDbHelper.EnsureMasterDbExists();
@@ -38,12 +29,10 @@ namespace Ixrodor.Tests
             DbContextManager.Default.ActiveDocument.ScaffoldSystem = ScaffoldSystem.Fetch(SystemTypes.Ringlock.GetDescription());
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
-            DbContextManager.Default.CloseDataFile();
             AppSettings.IsMetric = metric;
-            BsonMapper.Global.ResolveCollectionName = exchangeNames;
-            Directory.Delete(dir, true);
+            base.Dispose();
         }
 
         [Fact]

@@ -16,28 +16,8 @@ using MaterialConverter = Ixrodor.Designer.Library.LegacyData.MaterialConverter;
 namespace Ixrodor.Tests
 {
     [Collection("ExchangeDataFile")]
-    public class DesignCatalogueTests : IDisposable
+    public class DesignCatalogueTests : DesignerTestFolder
     {
-        readonly string dir = Path.Combine(Path.GetTempPath(), "ixr-cat-" + Guid.NewGuid().ToString("N"));
-        readonly Func<Type, string> exchangeNames = BsonMapper.Global.ResolveCollectionName;
-
-        public DesignCatalogueTests()
-        {
-            Directory.CreateDirectory(dir);
-            LiteDbManager.CustomMasterDbFolder = Path.Combine(dir, "Data");
-            LiteDbManager.UserDataBackupFolder = Path.Combine(dir, "Backups");
-            AppSettings.SettingsFolderPath = Path.Combine(dir, "Settings");
-            LiteDbManager.ConfigDatabase();
-            BsonMapper.Global.ResolveCollectionName = LiteDbManager.GetCollectionName;
-        }
-
-        public void Dispose()
-        {
-            DbContextManager.Default.CloseDataFile();
-            BsonMapper.Global.ResolveCollectionName = exchangeNames;
-            Directory.Delete(dir, true);
-        }
-
         [Fact]
         public void MaterialIsSavedFetchedAndDeletedInTheMasterDb()
         {

@@ -14,28 +14,8 @@ namespace Ixrodor.Tests
 {
     // the design and master databases, AppSettings and DbContextManager.Default are shared static state
     [Collection("ExchangeDataFile")]
-    public class DesignModelTests : IDisposable
+    public class DesignModelTests : DesignerTestFolder
     {
-        readonly string dir = Path.Combine(Path.GetTempPath(), "ixr-model-" + Guid.NewGuid().ToString("N"));
-        readonly Func<Type, string> exchangeNames = BsonMapper.Global.ResolveCollectionName;
-
-        public DesignModelTests()
-        {
-            Directory.CreateDirectory(dir);
-            LiteDbManager.CustomMasterDbFolder = Path.Combine(dir, "Data");
-            LiteDbManager.UserDataBackupFolder = Path.Combine(dir, "Backups");
-            AppSettings.SettingsFolderPath = Path.Combine(dir, "Settings");
-            LiteDbManager.ConfigDatabase();
-            BsonMapper.Global.ResolveCollectionName = LiteDbManager.GetCollectionName;
-        }
-
-        public void Dispose()
-        {
-            DbContextManager.Default.CloseDataFile();
-            BsonMapper.Global.ResolveCollectionName = exchangeNames;
-            Directory.Delete(dir, true);
-        }
-
         string DbPath => Path.Combine(dir, "Drawing", LiteDbManager.DocumentDbFileName);
 
         void Open()

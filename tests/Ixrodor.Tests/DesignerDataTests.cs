@@ -14,27 +14,8 @@ namespace Ixrodor.Tests
 {
     // LiteDB's global mapper is shared with the Exchange library, which names collections its own way
     [Collection("ExchangeDataFile")]
-    public class DesignerDataTests : IDisposable
+    public class DesignerDataTests : DesignerTestFolder
     {
-        readonly string dir = Path.Combine(Path.GetTempPath(), "ixr-data-" + Guid.NewGuid().ToString("N"));
-        readonly Func<Type, string> exchangeNames = BsonMapper.Global.ResolveCollectionName;
-
-        public DesignerDataTests()
-        {
-            Directory.CreateDirectory(dir);
-            LiteDbManager.CustomMasterDbFolder = Path.Combine(dir, "Data");
-            LiteDbManager.UserDataBackupFolder = Path.Combine(dir, "Backups");
-            AppSettings.SettingsFolderPath = Path.Combine(dir, "Settings");
-            LiteDbManager.ConfigDatabase();
-            BsonMapper.Global.ResolveCollectionName = LiteDbManager.GetCollectionName;
-        }
-
-        public void Dispose()
-        {
-            BsonMapper.Global.ResolveCollectionName = exchangeNames;
-            Directory.Delete(dir, true);
-        }
-
         static List<MaterialData> MasterMaterials()
         {
             using (var db = new DbRepository(LiteDbManager.MasterDbFilePath))

@@ -19,24 +19,14 @@ using ExchangeContext = Ixrodor.Exchange.Library.DbContextManager;
 namespace Ixrodor.Tests
 {
     [Collection("ExchangeDataFile")]
-    public class DesignerStartTests : IDisposable
+    public class DesignerStartTests : DesignerTestFolder
     {
-        readonly string dir = Directory.CreateTempSubdirectory("ixr-start").FullName;
-        readonly Func<Type, string> exchangeNames = BsonMapper.Global.ResolveCollectionName;
+        public DesignerStartTests() => DesignerAddIn.Load();
 
-        public DesignerStartTests()
-        {
-            LiteDbManager.CustomMasterDbFolder = Path.Combine(dir, "Data");
-            AppSettings.SettingsFolderPath = Path.Combine(dir, "Settings");
-            BsonMapper.Global.ResolveCollectionName = LiteDbManager.GetCollectionName;
-            DesignerAddIn.Load();
-        }
-
-        public void Dispose()
+        public override void Dispose()
         {
             DesignerAddIn.CloseDrawing();
-            BsonMapper.Global.ResolveCollectionName = exchangeNames;
-            Directory.Delete(dir, true);
+            base.Dispose();
         }
 
         // A drawing as Visio saves it: the document part with the Designer's version cell and one page, "Plan";
