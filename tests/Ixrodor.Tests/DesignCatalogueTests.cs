@@ -104,6 +104,33 @@ namespace Ixrodor.Tests
             Assert.Equal("2 in", xml.customOptions.Spacing);
         }
 
+        [Fact]
+        public void OldXmlCatalogueKeepsItsManufacturerAndEverySystem()
+        {
+            var path = Path.Combine(dir, "old.xml");
+            File.WriteAllText(path, "<Materials><Material><PartNo>R1</PartNo><Manufacturer>Acme</Manufacturer><SupportedScafSystemList>Ringlock;Cuplock</SupportedScafSystemList></Material>"
+                + "<Material><PartNo>H1</PartNo><SupportedScafSystemList>Frame;HakiSouth</SupportedScafSystemList></Material></Materials>");
+
+            var mats = MaterialConverter.ImportMaterialsFromOldXmlFile(path);
+            Assert.Equal(("Acme", SystemTypes.Ringlock | SystemTypes.Cuplock), (mats[0].manufacturer, mats[0].systems));
+            Assert.Equal((null, SystemTypes.Frame | SystemTypes.Other), (mats[1].manufacturer, mats[1].systems));
+        }
+
+        [Fact]
+        public void ManufacturersOwnSystemIsFoundBeforeTheGenericOne()
+        {
+            MasterDbHelper.EnsureMasterDbExists();
+            var acme = new ScaffoldSystem { Name = "Acme Ringlock", SystemOptions = new SystemOptions { SystemType = SystemTypes.Ringlock, Manufacturer = "Acme" } };
+            acme.SystemOptions.GetVerticalOptions().GetNodeOptions().Spacing = "0.6 m";
+            acme.Save();
+
+            var found = ScaffoldSystem.GetScaffoldSystem(new SystemManufacturer(SystemTypes.Ringlock, "Acme"));
+            Assert.Equal("Acme Ringlock", found.Name);
+            Assert.Equal(600, found.SystemOptions.VerticalOptions.NodeOptions.Spacing.Result(0), 6);
+            Assert.Equal(SystemTypes.Ringlock.GetDescription(), ScaffoldSystem.GetScaffoldSystem(new SystemManufacturer(SystemTypes.Ringlock, "Other Co")).Name);
+            Assert.Equal(SystemTypes.CupLock.GetDescription(), ScaffoldSystem.GetScaffoldSystem(new SystemManufacturer(SystemTypes.CupLock, "Acme")).Name);
+        }
+
         static WallObject Wall(double x1, double y1, double x2, double y2) =>
             new WallObject { StartPoint = new Vector3(x1, y1, 0), EndPoint = new Vector3(x2, y2, 0), Height = "3 m", Thickness = "200 mm" };
 

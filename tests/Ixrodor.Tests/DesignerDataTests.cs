@@ -44,6 +44,21 @@ namespace Ixrodor.Tests
         }
 
         [Fact]
+        public void DefaultSystemTakesNodeOffsetsAndBearerTypeFromTheirOwnSettings()
+        {
+            AppSettings.Default.Load();
+            AppSettings.Default.BearerType = HorizontalTypes.Transom;
+            MasterDbHelper.EnsureMasterDbExists();
+
+            var options = MasterDbHelper.GetDefaultScaffoldSystem().systemOptions;
+            Assert.Equal(((FxValue)"100 mm", (FxValue)"400 mm"), (options.verticalOptions.nodeOptions.baseOffset, options.verticalOptions.nodeOptions.topOffset));
+            Assert.Equal((HorizontalTypes.Ledger, HorizontalTypes.Transom), (options.bayLayoutOptions.runnerOptions.materialType, options.bayLayoutOptions.bearerOptions.materialType));
+            foreach (var system in new[] { SystemTypes.CupLock, SystemTypes.Ringlock })
+                Assert.Equal(HorizontalTypes.Transom, MasterDbHelper.GetSystemOptions(new SystemManufacturer(system, null)).bayLayoutOptions.bearerOptions.materialType);
+            AppSettings.Default.Load();
+        }
+
+        [Fact]
         public void MasterDbBackupIsRestoredWholeOrMaterialsOnly()
         {
             MasterDbHelper.EnsureMasterDbExists();

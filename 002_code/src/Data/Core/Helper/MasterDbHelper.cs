@@ -203,7 +203,7 @@ namespace Ixrodor.Designer.Data
                     bayLayoutOptions = new BayLayoutOptionsData()
                     {
                         runnerOptions = new HorizontalOptionsData { baySize = AppSettings.Default.RunnerSize, materialType = AppSettings.Default.RunnerType },
-                        bearerOptions = new HorizontalOptionsData { baySize = AppSettings.Default.BearerSize, materialType = AppSettings.Default.RunnerType },
+                        bearerOptions = new HorizontalOptionsData { baySize = AppSettings.Default.BearerSize, materialType = AppSettings.Default.BearerType },
                         bracketOptions = new HorizontalOptionsData { baySize = AppSettings.Default.BracketSize, materialType = HorizontalTypes.Bracket }
                     }
                 };
@@ -270,7 +270,7 @@ namespace Ixrodor.Designer.Data
                     bayLayoutOptions = new BayLayoutOptionsData()
                     {
                         runnerOptions = new HorizontalOptionsData { baySize = AppSettings.Default.RunnerSize, materialType = AppSettings.Default.RunnerType },
-                        bearerOptions = new HorizontalOptionsData { baySize = AppSettings.Default.BearerSize, materialType = AppSettings.Default.RunnerType },
+                        bearerOptions = new HorizontalOptionsData { baySize = AppSettings.Default.BearerSize, materialType = AppSettings.Default.BearerType },
                         bracketOptions = new HorizontalOptionsData { baySize = AppSettings.Default.BracketSize, materialType = HorizontalTypes.Bracket }
                     }
                 };
@@ -405,7 +405,7 @@ namespace Ixrodor.Designer.Data
                     bayLayoutOptions = new BayLayoutOptionsData()
                     {
                         runnerOptions = new HorizontalOptionsData { baySize = AppSettings.Default.RunnerSize, materialType = AppSettings.Default.RunnerType },
-                        bearerOptions = new HorizontalOptionsData { baySize = AppSettings.Default.BearerSize, materialType = AppSettings.Default.RunnerType },
+                        bearerOptions = new HorizontalOptionsData { baySize = AppSettings.Default.BearerSize, materialType = AppSettings.Default.BearerType },
                         bracketOptions = new HorizontalOptionsData { baySize = AppSettings.Default.BracketSize, materialType = HorizontalTypes.Bracket }
                     }
                 };
@@ -420,8 +420,8 @@ namespace Ixrodor.Designer.Data
                     nodeOptions = new NodeOptionsData
                     {
                         nodeDia = AppSettings.Default.RingNodeDia,
-                        baseOffset = AppSettings.Default.TopNodeDistance,
-                        topOffset = AppSettings.Default.BaseNodeDistance,
+                        baseOffset = AppSettings.Default.BaseNodeDistance,
+                        topOffset = AppSettings.Default.TopNodeDistance,
                         levelNodes = AppSettings.Default.NodesPerLevel,
                         nodeType = VerticalNodeTypes.Cup,
                         spacing = AppSettings.Default.NodeSpacing,

@@ -155,7 +155,7 @@ namespace Ixrodor.Designer.LegacyData
 		public string Manufacturer
 		{
 			get { return CustomOptions.Manufacturer; }
-			set { CustomOptions.Manufacturer = value; }
+			set { (CustomOptions ??= new MaterialOptions()).Manufacturer = value; }
 		}
 	}
 }

@@ -203,6 +203,7 @@ namespace Ixrodor.Designer.Library
 
             Entity.name = GetProperty(() => Name);
             Entity.description = GetProperty(() => Description);
+            Entity.manufacturer = Manufacturer;
 
             Entity.systemOptions = GetProperty(() => SystemOptions)?.MapAndGetEntity();
             Entity.metricUnitOptions = GetProperty(() => MetricUnitOptions)?.MapAndGetEntity();

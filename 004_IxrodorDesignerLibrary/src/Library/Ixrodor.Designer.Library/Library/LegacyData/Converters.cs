@@ -1092,9 +1092,12 @@ namespace Ixrodor.Designer.Library.LegacyData
             if (!xValue.HasValue)
                 return null;
 
-            return xValue == eScafSystemID.Ringlock ? SystemTypes.Ringlock :
-                xValue == eScafSystemID.Frame ? SystemTypes.Frame :
-                xValue == eScafSystemID.Cuplock ? SystemTypes.Cuplock : SystemTypes.Other;
+            // a material may serve several systems: map each flag, anything else is Other
+            var known = eScafSystemID.Ringlock | eScafSystemID.Frame | eScafSystemID.Cuplock;
+            var systems = (xValue.Value.HasFlag(eScafSystemID.Ringlock) ? SystemTypes.Ringlock : 0) |
+                (xValue.Value.HasFlag(eScafSystemID.Frame) ? SystemTypes.Frame : 0) |
+                (xValue.Value.HasFlag(eScafSystemID.Cuplock) ? SystemTypes.Cuplock : 0);
+            return (xValue.Value & ~known) != 0 || systems == 0 ? systems | SystemTypes.Other : systems;
         }
 
         public static SystemTypes? ConvertSystemType(this eScafSystem? xValue)
