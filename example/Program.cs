@@ -32,10 +32,17 @@ doc.SaveBomTable();
 model.Save();
 Console.WriteLine($"Added bay {bay.Number}; the assembly has {doc.Assembly.Parts.Count()} part(s)");
 
-// export the design for other programs, then save it into the drawing, as Visio's save does
+// the host's 3-D view leaves its thumbnail in the design: here a blank placeholder PNG
+DbContextManager.Default.GetRepository().UploadFile("Thumbnail3dImage.png", "Thumbnail3dImage.png",
+    new MemoryStream(Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAAAAAA6fptVAAAACklEQVR4nGP4DwABAQEAsTj2FAAAAABJRU5ErkJggg==")));
+
+// export the design for other programs and publish it to the viewer (the stand-in launcher beside this program prints
+// what it was handed), then save the design into the drawing, as Visio's save does
 var exchangeFile = DataExchange.CreateExchangeFile(Path.ChangeExtension(drawing, "scaffold"));
 Ixrodor.Exchange.Library.DbContextManager.Default.CloseDataFile();
-Console.WriteLine($"Exported {Path.GetFileName(exchangeFile)}");
+Console.WriteLine($"Exported {Path.GetFileName(exchangeFile)} ({new FileInfo(exchangeFile).Length} bytes)");
+var published = DataExchange.ExportToViewer(exchangeFile);
+Console.WriteLine($"Published to the viewer: {(published.Success ? "ok" : published.FlattenMessages())}; {Path.GetFileName(exchangeFile)} {(File.Exists(exchangeFile) ? "kept" : "removed")}");
 DesignerAddIn.SaveDrawing();
 DesignerAddIn.CloseDrawing();
 

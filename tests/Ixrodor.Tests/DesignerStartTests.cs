@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.IO.Compression;
 using System.IO.Packaging;
 using System.Linq;
 using System.Text;
@@ -12,6 +13,8 @@ using Ixrodor.Designer.Library;
 using Ixrodor.Designer.Library.Utility;
 using Ixrodor.Designer.Math3D;
 using Ixrodor.Exchange.Core;
+using Ixrodor.Exchange.Data;
+using Ixrodor.Exchange.Data.Viewer;
 using LiteDB;
 using Xunit;
 using ExchangeContext = Ixrodor.Exchange.Library.DbContextManager;
@@ -156,6 +159,29 @@ namespace Ixrodor.Tests
             {
                 exchange.CloseDataFile();
             }
+        }
+
+        [Fact]
+        public void ExchangeFileIsPublishedToTheViewer()
+        {
+            DesignerAddIn.OpenDrawing(MakeDrawing("publish.vsdx"));
+            var png = new byte[] { 137, 80, 78, 71 };
+            DbContextManager.Default.GetRepository().UploadFile(Constants.Thumbnail3dImageName, Constants.Thumbnail3dImageName, new MemoryStream(png));
+            var file = DataExchange.CreateExchangeFile(Path.Combine(dir, "publish.scaffold"));
+            ExchangeContext.Default.CloseDataFile();
+            var data = File.ReadAllBytes(file);
+
+            Assert.True(DataExchange.ExportToViewer(file).Success); // the launcher stand-in, rundll32.exe, was started
+            Assert.False(File.Exists(file));
+            var upload = File.ReadAllText(Path.Combine(DataExchange.ViewerExchangeFolder, "Upload.scaffoldvr")).Deserialize<VRModel>();
+            Assert.Equal("publish", upload.name);
+            Assert.Equal((ulong)data.Length, upload.dataSize);
+            Assert.Equal(png, upload.previewImage);
+            var unpacked = new MemoryStream();
+            new GZipStream(new MemoryStream(upload.scaffoldData), CompressionMode.Decompress).CopyTo(unpacked);
+            Assert.Equal(data, unpacked.ToArray());
+
+            Assert.Equal("File not found", Assert.Single(DataExchange.ExportToViewer(file).Warnings).Message);
         }
 
         [Theory]
