@@ -48,6 +48,9 @@ namespace Ixrodor.Tests
             var back = JsonConvert.DeserializeAnonymousType(json, new { fx = default(FxValue), point = default(ValueSet3<double>) }, settings);
             Assert.Equal(2000, back.fx.Result(0), 6);
             Assert.Equal(2500, back.point.AsVector3().Y, 6);
+            var unset = JsonConvert.DeserializeAnonymousType("{\"fx\":null,\"optional\":null}", new { fx = default(FxValue), optional = default(FxValue?) }, settings);
+            Assert.True(unset.fx.IsEmpty());
+            Assert.Null(unset.optional);
         }
 
         // job: side and corner algebra between the layout enums and the older eSide
@@ -66,6 +69,12 @@ namespace Ixrodor.Tests
             Assert.Equal("Left_Front", ((eContentAlignment)sides.ToOldEnum()).ToString());
             Assert.Equal(Directions3d.Front | Directions3d.Left, sides.ToDirection3d());
             Assert.Equal(sides, (Directions3d.Front | Directions3d.Left | Directions3d.Up).ToLayoutSides());
+
+            // flag lists give the single flags, whatever combined names (All, A, Left_Right) the enum also has
+            Assert.Equal(LayoutSides.Front | LayoutSides.Left | LayoutSides.Back | LayoutSides.Right, Directions3d.All.ToLayoutSides());
+            Assert.Equal(new[] { 1, 2, 4, 8, 16, 32 }, Directions3d.All.ToList().Select(x => (int)x));
+            Assert.Equal(new[] { eSide.Front, eSide.Left, eSide.Back, eSide.Right }, eSide.A.ToListString().Split(';').Select(x => x.EnumParse<eSide>()));
+            Assert.Equal("L,R", Ixrodor.Designer.LegacyData.Utils.xExtensions.ToLabelsString(eSide.Left_Right));
         }
 
         // job: a message from the UI hub lands in the log file

@@ -72,7 +72,9 @@ namespace Ixrodor.Tests
         {
             OpenNewFile();
             var catalogue = new MaterialCollection();
-            catalogue.AddItems(new[] { Ledger("L-257", 2.57), Ledger("L-307", 3.07) });
+            var withPriority = Ledger("L-307", 3.07);
+            withPriority.CustomOptions.AddItem(CustomProperty.Create("Priority", 3)); // a single option is written as one element, not a list
+            catalogue.AddItems(new[] { Ledger("L-257", 2.57), withPriority });
             catalogue.Save();
 
             var loaded = new MaterialCollection();
@@ -88,6 +90,7 @@ namespace Ixrodor.Tests
                 else { loaded.ExportToJson(path); imported.ImportFromJson(path); }
                 Assert.Equal(new[] { "L-257", "L-307" }, imported.Items.Select(x => x.PartNumber).OrderBy(x => x));
                 Assert.Equal(12.28, imported["L-307"].Weight.Value, 6);
+                Assert.Equal("3", imported["L-307"].CustomOptions.GetValue("Priority").ToString());
             }
 
             var match = MaterialFinder.Match(new Material { MaterialGroup = MaterialGroup.Ledgers, SystemType = SystemTypes.RING, Length = 2.6 });
@@ -101,7 +104,7 @@ namespace Ixrodor.Tests
             var ledger = Ledger("L-257", 2.57);
             ledger.Save();
 
-            var boiler = new CustomObject { ObjectType = CustomObjectTypes.Boiler, Length = 12 };
+            var boiler = new CustomObject { ObjectType = CustomObjectTypes.Boiler, Length = 12, Number = 7, WorkPhase = 2.5 };
             boiler.BoilerOptions = new BoilerOptionsData { height = 30, pendants = new List<BoilerPendantData> { new BoilerPendantData { width = 1.5 } } };
             boiler.Save();
 
@@ -116,6 +119,7 @@ namespace Ixrodor.Tests
             var bom = new BomCollection();
             bom.AddItems(new[] { new MaterialQuantity { Material = ledger, Quantity = 10 }, new MaterialQuantity { Material = ledger, Quantity = 2 } });
             bom.Save();
+            new MaterialQuantity { Material = Ledger("L-307", 3.07), Quantity = 3 }.Save(); // its material is not saved yet
 
             var metrics = new MetricsCollection();
             metrics.AddItem(new MetricsQuantity { MetricsType = MetricsQuantityType.Weight, UnitName = "TWT", UnitValue = 123.4 });
@@ -126,13 +130,16 @@ namespace Ixrodor.Tests
             Assert.Equal(HorizontalTypes.Ledger, back.CustomOptions.HorizontalType);
             Assert.Equal(2.57, back.EndPoint.Value.X);
             Assert.Equal(30, back.CustomObject.BoilerOptions.height);
-            Assert.Equal(1.5, CustomObjectCollection.FetchAll().Single().BoilerOptions.pendants.Single().width);
+            var boilerBack = CustomObjectCollection.FetchAll().Single();
+            Assert.Equal(1.5, boilerBack.BoilerOptions.pendants.Single().width);
+            Assert.Equal((7, 2.5), (boilerBack.Number, boilerBack.WorkPhase));
 
             var bomBack = new BomCollection();
             bomBack.Load();
-            Assert.Equal(12, bomBack.GetTotalQuantity());
-            Assert.Equal(12 * 4 * 2.57, bomBack.GetTotalWeight(), 6);
+            Assert.Equal(15, bomBack.GetTotalQuantity());
+            Assert.Equal(12 * 4 * 2.57 + 3 * 4 * 3.07, bomBack.GetTotalWeight(), 6);
             Assert.Equal(10, bomBack["L-257"].Quantity);
+            Assert.Equal(3, bomBack["L-307"].Quantity);
 
             var metric = MetricsCollection.FetchAll().Single();
             Assert.Equal(MetricsQuantityType.Weight, metric.MetricsType);
@@ -166,6 +173,20 @@ namespace Ixrodor.Tests
             var path = Path.Combine(_dir, fileName);
             Assert.Throws<ArgumentException>(() => Context.OpenDataFile(string.IsNullOrWhiteSpace(fileName) ? fileName : path));
             Assert.False(File.Exists(path));
+        }
+
+        [Fact]
+        public void DataFileMayBeABareFileNameButNotEmpty()
+        {
+            var folder = Directory.GetCurrentDirectory();
+            Directory.SetCurrentDirectory(_dir);
+            try { Context.OpenDataFile("bare.scaffold"); }
+            finally { Directory.SetCurrentDirectory(folder); }
+            Assert.True(File.Exists(Path.Combine(_dir, "bare.scaffold")));
+            Assert.NotNull(Context.ActiveDocument);
+
+            var error = Assert.Throws<ArgumentException>(() => Context.OpenDataFile(""));
+            Assert.StartsWith("The database file path is required", error.Message);
         }
 
         [Fact]

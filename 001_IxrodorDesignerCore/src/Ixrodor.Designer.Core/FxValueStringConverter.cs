@@ -19,7 +19,7 @@ namespace Ixrodor.Designer.Core
             var formula = reader.Value?.ToString();
 
             if (formula.IsNullOrWhiteSpace())
-                return objectType == typeof(FxValue) ? default(FxValue) : null;
+                return objectType == typeof(FxValue) ? default(FxValue) : (object)null;
 
             return (FxValue)formula;
         }

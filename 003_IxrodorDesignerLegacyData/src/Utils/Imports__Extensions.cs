@@ -125,7 +125,7 @@ namespace Ixrodor.Designer.LegacyData.Utils
         {
             return side == eSide.None
                 ? ""
-                : side.ToString().Replace(',', ';').Replace(" ", "");
+                : string.Join(";", side.GetFlags<eSide>());
         }
 
         public static string[] ToStringArray(this eSide side)

@@ -27,6 +27,8 @@ namespace Ixrodor.Exchange.Library
 
         public string DataFilePath { get; private set; }
 
+        private static string PathRequired => string.Format(Resources.DatabaseFilePathIsRequired, "The database file path");
+
         public Document ActiveDocument { get; set; }
 
         #endregion
@@ -41,7 +43,7 @@ namespace Ixrodor.Exchange.Library
                 return _dbRepository;
 
             if (string.IsNullOrWhiteSpace(DataFilePath))
-                throw new IxrodorException(Resources.DatabaseFilePathIsRequired);
+                throw new IxrodorException(PathRequired);
 
             _dbRepository = DbRepository.New(DataFilePath);
 
@@ -90,9 +92,9 @@ namespace Ixrodor.Exchange.Library
 
         private void CreateDataFile(string dbFilePath)
         {
-            Directory.CreateDirectory(Path.GetDirectoryName(dbFilePath));
+            Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(dbFilePath)));
             if (string.IsNullOrWhiteSpace(dbFilePath))
-                throw new ArgumentException(Resources.DatabaseFilePathIsRequired);
+                throw new ArgumentException(PathRequired);
             SetDatabaseFilePath(dbFilePath);
             var doc = new Document { FileInfo = new FileInfo() };
             doc.Save();
@@ -102,7 +104,7 @@ namespace Ixrodor.Exchange.Library
         public DbRepository OpenDataFile(string dbFilePath)
         {
             if (string.IsNullOrWhiteSpace(dbFilePath))
-                throw new ArgumentException(Resources.DatabaseFilePathIsRequired);
+                throw new ArgumentException(PathRequired);
             DisposeRepository();
 
             if (!File.Exists(dbFilePath))

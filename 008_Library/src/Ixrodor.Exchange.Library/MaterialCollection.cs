@@ -183,7 +183,7 @@ namespace Ixrodor.Exchange.Library
 
             var jsonStr = JsonConvert.SerializeObject(Items.Select(x => x.MapAndGetEntity()).ToList(), settings);
             jsonStr = "{ Material: " + jsonStr + " }";
-            XmlDocument xmlMaterials = JsonConvert.DeserializeXmlNode(jsonStr, "Materials");
+            XmlDocument xmlMaterials = JsonConvert.DeserializeXmlNode(jsonStr, "Materials", true); // json:Array marks a list of one
 
             xmlMaterials.Save(filePath);
           

@@ -109,9 +109,13 @@ namespace Ixrodor.Exchange.Library
 
         public override void Save()
         {
-            base.Save();
+            // the material first: a new one gets its id only when saved
             if (Ixrodor.Exchange.Library.Material.Fetch(x => x.id == MaterialId) == null)
+            {
                 Material.Save();
+                MaterialId = Material.Id;
+            }
+            base.Save();
         }
         public override string ToString()
         {

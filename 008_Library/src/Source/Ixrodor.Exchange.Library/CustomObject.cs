@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Globalization;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Runtime.CompilerServices;
@@ -313,6 +314,8 @@ namespace Ixrodor.Exchange.Library
 			Active = entity.active;
 			GroupTag = entity.groupTag;
 			LayerName = entity.layerName;
+			Number = entity.number;
+			WorkPhase = double.TryParse(entity.workPhase, NumberStyles.Float, CultureInfo.InvariantCulture, out var phase) ? phase : null;
 
 			Transform = Transform.CreateFrom(entity.transform);
 			MaterialInfo = Library.MaterialInfo.CreateFrom(entity.materialInfo);
@@ -366,6 +369,8 @@ namespace Ixrodor.Exchange.Library
 			Entity.active = Active;
 			Entity.groupTag = GroupTag;
 			Entity.layerName = LayerName;
+			Entity.number = Number;
+			Entity.workPhase = WorkPhase?.ToString(CultureInfo.InvariantCulture);
 
 			Entity.length = Length;
 			Entity.width = Width;

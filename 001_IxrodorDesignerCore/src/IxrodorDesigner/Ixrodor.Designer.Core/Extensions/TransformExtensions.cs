@@ -436,7 +436,7 @@ namespace Ixrodor.Designer.Core
             if (side == eSide.None)
                 return "";
 
-            return side.ToString().Replace(',', ';').Replace(" ", "");
+            return string.Join(";", side.GetFlags<eSide>());
         }
 
         public static string[] ToStringArray(this eSide side)

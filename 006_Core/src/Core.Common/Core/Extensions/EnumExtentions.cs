@@ -60,7 +60,12 @@ namespace Ixrodor.Exchange.Core
 
         public static IEnumerable<T> GetFlags<T>(this Enum input) where T : struct
         {
-            return input.ToString().Split(',').Select(x => x.Trim().EnumParse<T>());
+            // by bit, not by ToString(): the text may be a combined name (All, A) or any synonym
+            var value = Convert.ToInt64(input);
+            if (value == 0)
+                return new[] { (T)Enum.ToObject(typeof(T), 0) };
+
+            return Enumerable.Range(0, 64).Select(i => 1L << i).Where(x => (value & x) != 0).Select(x => (T)Enum.ToObject(typeof(T), x));
         }
 
         public static IEnumerable<Enum> GetFlags(this Enum e)
