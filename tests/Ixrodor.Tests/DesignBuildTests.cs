@@ -52,10 +52,10 @@ namespace Ixrodor.Tests
 
         List<string> errors = new List<string>();
 
-        Bay[] AddBays(int count)
+        Bay[] AddBays(int count, double elevation = 0)
         {
             var model = DbContextManager.Default.ActiveModel;
-            var bays = Enumerable.Range(0, count).Select(i => ModelFactory.CreateBay(new Vector3(i * 2438.4, 0, 0))).ToArray();
+            var bays = Enumerable.Range(0, count).Select(i => ModelFactory.CreateBay(new Vector3(i * 2438.4, 0, elevation))).ToArray();
             foreach (var bay in bays)
                 model.Bays.AddItem(bay);
             return bays;
@@ -85,6 +85,31 @@ namespace Ixrodor.Tests
                 Assert.Equal(runners, bom.GetItems().Single(x => x.Material.PartNumber == "RL080").Quantity);
             }
             finally { MessageEvents.ErrorMessageShowEvent -= OnError; }
+        }
+
+        // three adjoining 2438.4 x 1219.2 bays standing at 500 mm, levels 2000 mm apart, the back side working: the first
+        // two decked at 2500 with guardrails of 2 nodes (500 mm) above; the third has one more level (4500), not decked
+        [Fact]
+        public async Task MetricsComeFromTheBaysLimits()
+        {
+            var bays = AddBays(3, 500);
+            foreach (var bay in bays)
+                bay.WorkingSides = LayoutSides.Back;
+            ModelFactory.AddLevelToBays(new[] { bays[2] });
+            bays[2].Levels.TopLevel.IsPlanked = false;
+            var doc = DbContextManager.Default.ActiveDocument;
+            await doc.Assembly.Build();
+            doc.CalculateMetrics();
+            double Metric(string name) => doc.Metrics.Items.Single(x => x.UnitName == name && x.BayTopLimit != null).BaseValue.Value;
+
+            // 8 standards from the base level: 4 under the first two bays only, 4 carrying the third bay
+            Assert.Equal(4 * 2000 + 4 * 4000, Metric("LLL"), 3); // to the top level
+            Assert.Equal(4 * 3000 + 4 * 4000, Metric("LLTG"), 3); // to the top guardrail (none on the third bay)
+            Assert.Equal(8 * 2000, Metric("LLTL"), 3); // to the top deck
+            Assert.Equal(2438.4 * 1219.2 * (3000 + 3000 + 4000), Metric("VOL"), 3);
+            Assert.Equal(4500, Metric("MAXE"), 3);
+            Assert.Equal(500, Metric("MINE"), 3);
+            Assert.Equal(2438.4 * (1000 + 1000 + 2000), Metric("WSA"), 3); // from the first deck to the top guardrail
         }
 
         static string Messages(Result r) => string.Join(" / ", r.Reasons.Select(x => x.Message + (x as ExceptionalError)?.Exception))

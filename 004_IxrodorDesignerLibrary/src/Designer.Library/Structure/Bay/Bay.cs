@@ -2141,6 +2141,7 @@ namespace Ixrodor.Designer.Library
 			{
 				case MetricsAggregateFunction.Min:
 					return GetActiveBaseElevations(limit).DefaultIfEmpty().Min();
+				case MetricsAggregateFunction.Sum: // a bay's share of a total stands at its mean elevation
 				case MetricsAggregateFunction.Average:
 					return GetActiveBaseElevations(limit).DefaultIfEmpty().Average();
 				case MetricsAggregateFunction.Max:
@@ -2156,6 +2157,7 @@ namespace Ixrodor.Designer.Library
 			{
 				case MetricsAggregateFunction.Min:
 					return GetActiveTopElevations(limit).DefaultIfEmpty().Min();
+				case MetricsAggregateFunction.Sum: // a bay's share of a total stands at its mean elevation
 				case MetricsAggregateFunction.Average:
 					return GetActiveTopElevations(limit).DefaultIfEmpty().Average();
 				case MetricsAggregateFunction.Max:
