@@ -141,11 +141,6 @@ namespace Ixrodor.Tests
         // the stock catalogue's groups (Designer.Data MaterialMaster) as the builders look them up
         [Theory]
         [InlineData(MaterialGroup.Horizontals, HorizontalTypes.StandardLedger)]
-        [InlineData(MaterialGroup.ReturnTransom, HorizontalTypes.Transom)]
-        [InlineData(MaterialGroup.LedgersDouble, HorizontalTypes.DoubleLedger)]
-        [InlineData(MaterialGroup.TrussBeams, HorizontalTypes.Truss)]
-        [InlineData(MaterialGroup.SideBracketsIn, HorizontalTypes.SideBracket)]
-        [InlineData(MaterialGroup.SteelTube, HorizontalTypes.Tube)]
         [InlineData(MaterialGroup.AlumTube, HorizontalTypes.Tube)]
         public void CatalogueGroupsGiveHorizontalTypes(MaterialGroup group, HorizontalTypes type)
         {

@@ -68,15 +68,12 @@ namespace Ixrodor.Tests
             Assert.Equal(sides, (Directions3d.Front | Directions3d.Left | Directions3d.Up).ToLayoutSides());
         }
 
-        // job: a message from the UI hub lands in the log file
+        // job: a warning a build reports lands in the log file
         [Fact]
-        public void MessageEvents_ReachLogFile()
+        public void BuildWarnings_ReachLogFile()
         {
             LogMan.LogFilesPath = Path.Combine(Path.GetTempPath(), "ixrodor-log-" + Guid.NewGuid());
-            Action<string, string> toLog = (caption, contents) => LogMan.Logger.Warn($"{caption}: {contents}");
-            MessageEvents.WarningMessageLogEvent += toLog;
-            try { MessageEvents.LogWarning("Bay 3", "no ledger fits"); }
-            finally { MessageEvents.WarningMessageLogEvent -= toLog; }
+            new Ixrodor.Designer.Library.ResultNotifications().AddWarning("Bay 3: no ledger fits");
 
             LogManager.Flush();
             var file = ((FileTarget)LogManager.Configuration.FindTargetByName("logfile")).FileName.Render(LogEventInfo.CreateNullEvent());

@@ -206,7 +206,10 @@ namespace Ixrodor.Tests
         public void MaterialFinderRefusesOtherSystems()
         {
             var lookup = new[] { Ledger("L-257", 2.57).MapAndGetEntity() };
-            Assert.Empty(MaterialFinder.Match(new MaterialData { partNo = "X", systems = SystemTypes.KWIK }, lookup));
+            var asked = new MaterialData { partNo = "X", materialGroup = MaterialGroup.Ledgers, length = 2.57, systems = SystemTypes.KWIK };
+            Assert.Empty(MaterialFinder.Match(asked, lookup));
+            asked.systems = SystemTypes.RING;
+            Assert.Equal("L-257", Assert.Single(MaterialFinder.Match(asked, lookup)).partNo);
         }
 
         [Fact]

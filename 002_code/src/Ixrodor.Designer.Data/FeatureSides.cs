@@ -23,7 +23,7 @@ namespace Ixrodor.Designer.Data
             }
         }
 
-        public bool? GetSideValue(LayoutSides side) => this[side];
+        public bool? GetSideValue(LayoutSides? side) => side.HasValue ? this[side.Value] : null;
 
         public bool HasAnyLocalValue() => sides.Count > 0;
 

@@ -49,6 +49,14 @@ namespace Ixrodor.Designer.Library
             return value;
         }
 
+        /// <summary>
+        /// The same, for callers that name the argument Inherit.
+        /// </summary>
+        protected T GetValue<T>(bool? Inherit, [CallerMemberName] string propertyName = null)
+        {
+            return GetValue<T>(Inherit == true, propertyName);
+        }
+
         public virtual bool IsEmpty() => MapAndGetEntity().IsNullOrEmpty();
     }
 }

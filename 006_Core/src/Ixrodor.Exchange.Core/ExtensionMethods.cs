@@ -180,9 +180,9 @@ namespace Ixrodor.Exchange.Core
             return value == null || value == false;
         }
 
-        public static double? MaxOrDefault(this IEnumerable<double> source)
+        public static double? MaxOrDefault(this IEnumerable<double?> source)
         {
-            return source == null || !source.Any() ? (double?)null : source.Max();
+            return source?.Max();
         }
 
         public static (K, V) ToTuple<K, V>(this KeyValuePair<K, V> pair)

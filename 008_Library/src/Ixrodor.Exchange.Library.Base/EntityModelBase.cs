@@ -17,8 +17,14 @@ namespace Ixrodor.Exchange.Library.Base
 
         protected EntityModelBase()
         {
-            Initialize();
+            if (!InitializesItself)
+                Initialize();
         }
+
+        /// <summary>
+        /// True for a model whose own constructors call Initialize (the Designer EntityModel), so it runs once.
+        /// </summary>
+        protected virtual bool InitializesItself => false;
 
         public event PropertyChangedEventHandler PropertyChanged;
 

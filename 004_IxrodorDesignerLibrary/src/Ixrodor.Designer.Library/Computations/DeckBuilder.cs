@@ -1291,7 +1291,7 @@ namespace Ixrodor.Designer.Library
                 if (lowerLengthMatch.IsNullOrEmpty())
                     lowerLengthMatch = availPlanks.Where(x => !x.CustomOptions.StartOffset.IsNullOrEmpty()).ToList();
 
-                var offSet = lowerLengthMatch.Select(x => FormulaEvaluator.Eval(x.CustomOptions.StartOffset, "mm")).Max();
+                var offSet = lowerLengthMatch.Select(x => FormulaEvaluator.Eval(x.CustomOptions.StartOffset, "mm")).FilterNulls().MaxOrDefault();
                 if (offSet != null) return (double)offSet.Value.ToFxValue(UnitType.Millimeters);
             }
             return SettingsManager.GetPlankEdgeOffset(plankType);
@@ -1303,7 +1303,7 @@ namespace Ixrodor.Designer.Library
             var hikeMaterials = plankMaterials.FilterNulls().Where(x => !x.CustomOptions.StartOffset.IsNullOrEmpty());
             if (!hikeMaterials.IsNullOrEmpty())
             {
-                var value = hikeMaterials.Select(x => FormulaEvaluator.Eval(x.CustomOptions.StartOffset, "mm")).Max();
+                var value = hikeMaterials.Select(x => FormulaEvaluator.Eval(x.CustomOptions.StartOffset, "mm")).MaxOrDefault();
                 if (value != null) return value.Value;
             }
             var plankType = plankMaterials.GroupBy(x => MaterialHelper.GetPlankType(x)).OrderBy(x => x.Count()).LastOrDefault().Key;

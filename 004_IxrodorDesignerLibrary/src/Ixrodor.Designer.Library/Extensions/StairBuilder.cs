@@ -516,7 +516,7 @@ namespace Ixrodor.Designer.Library
                 StairMaterialSet tStairway = tower.StairOptions.GetStairway(StairMaterials);
 
                 // find each bay type
-                tower.LoadChildBays(null);
+                tower.LoadChildBays();
                 if (tStairway == null || tower.ChildBays.Items.IsNullOrEmpty())
                     return;
                 Bay tBay = tower.StairBay_B;

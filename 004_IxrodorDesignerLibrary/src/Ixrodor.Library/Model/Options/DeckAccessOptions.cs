@@ -19,16 +19,16 @@ namespace Ixrodor.Designer.Library
         public static DeckAccessOptions CreateFrom(DeckAccessOptions other) => !(other is null) ? new DeckAccessOptions(other) : null;
 
         public new DeckAccessOptions ParentOptions { get => base.ParentOptions as DeckAccessOptions; set => base.ParentOptions = value; }
-        public bool? InsideFallProtection { get => GetValue<bool?>(true); set => SetValue(value); }
-        public FxValue? InsideAccessWidth { get => GetValue<FxValue?>(true); set => SetValue(value); }
-        public FxValue? InsideAccessLength { get => GetValue<FxValue?>(true); set => SetValue(value); }
-        public FxValue? OutsideAccessSize { get => GetValue<FxValue?>(true); set => SetValue(value); }
-        public LayoutPosition? OutsideAccessSide { get => GetValue<LayoutPosition?>(true); set => SetValue(value); }
-        public InsideLadderAccessTypes? InsideAccessType { get => GetValue<InsideLadderAccessTypes?>(true); set => SetValue(value); }
-        public OutsideLadderAccessTypes? OutsideAccessType { get => GetValue<OutsideLadderAccessTypes?>(true); set => SetValue(value); }
-        public AccessVerticalType? OutsideAccessVerticalType { get => GetValue<AccessVerticalType?>(true); set => SetValue(value); }
-        public AccessVerticalType? InsideAccessVerticalType { get => GetValue<AccessVerticalType?>(true); set => SetValue(value); }
-        public Transform Transform { get => GetValue<Transform>(true); set => SetChildValue(value); }
+        public bool? InsideFallProtection { get => GetValue<bool?>(Inherit: true); set => SetValue(value); }
+        public FxValue? InsideAccessWidth { get => GetValue<FxValue?>(Inherit: true); set => SetValue(value); }
+        public FxValue? InsideAccessLength { get => GetValue<FxValue?>(Inherit: true); set => SetValue(value); }
+        public FxValue? OutsideAccessSize { get => GetValue<FxValue?>(Inherit: true); set => SetValue(value); }
+        public LayoutPosition? OutsideAccessSide { get => GetValue<LayoutPosition?>(Inherit: true); set => SetValue(value); }
+        public InsideLadderAccessTypes? InsideAccessType { get => GetValue<InsideLadderAccessTypes?>(Inherit: true); set => SetValue(value); }
+        public OutsideLadderAccessTypes? OutsideAccessType { get => GetValue<OutsideLadderAccessTypes?>(Inherit: true); set => SetValue(value); }
+        public AccessVerticalType? OutsideAccessVerticalType { get => GetValue<AccessVerticalType?>(Inherit: true); set => SetValue(value); }
+        public AccessVerticalType? InsideAccessVerticalType { get => GetValue<AccessVerticalType?>(Inherit: true); set => SetValue(value); }
+        public Transform Transform { get => GetValue<Transform>(Inherit: true); set => SetChildValue(value); }
 
         public override void MapFromEntity(DeckAccessOptionsData entity)
         {

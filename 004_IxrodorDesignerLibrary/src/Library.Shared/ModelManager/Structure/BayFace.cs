@@ -366,7 +366,7 @@ namespace Ixrodor.Designer.Library
 			if (feature == SideFeature.ToeBoard && !CanUseToeBoard())
 				return false;
 
-			var result = ParentSideSettings.FeatureSideSettings?.GetFeatureSides(feature)?.GetSideValue(ParentSide.Value);
+			var result = ParentSideSettings.FeatureSideSettings?.GetFeatureSides(feature)?.GetSideValue(ParentSide);
 			if (result == null)
 			{
 				if (feature == SideFeature.ToeBoard && !SettingsManager.IndependentToeBoards)
@@ -375,7 +375,7 @@ namespace Ixrodor.Designer.Library
 				}
 				else if (ParentBay is BracketBay bracketBay && (feature == SideFeature.WorkingSide || feature == SideFeature.LoadingSide))
 				{
-					result = bracketBay.ParentBay?.SideFeatureSettings?.GetFeatureSides(feature)?.GetSideValue(ParentSide.Value);
+					result = bracketBay.ParentBay?.SideFeatureSettings?.GetFeatureSides(feature)?.GetSideValue(ParentSide);
 				}
 				else if (feature == SideFeature.SideBracket && ParentBay != null)
 				{

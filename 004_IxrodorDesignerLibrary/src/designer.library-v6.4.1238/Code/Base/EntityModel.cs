@@ -18,10 +18,15 @@ namespace Ixrodor.Designer.Library
 
 		protected EntityModel()
 		{
+			Initialize();
 		}
+
+		protected override bool InitializesItself => true;
 
 		protected EntityModel(TEntity entity)
 		{
+			Initialize();
+
 			using (SuppressEvents())
 			{
 				MapFromEntity(entity);
@@ -30,6 +35,8 @@ namespace Ixrodor.Designer.Library
 
 		protected EntityModel(EntityModel<TEntity> other)
 		{
+			Initialize();
+
 			using (SuppressEvents())
 			{
 				MapFromEntity(other.CloneEntity());
