@@ -103,11 +103,11 @@ namespace Ixrodor.Designer.Core
         }
 
         /// <summary>
-        /// A distance (mm) with its formula in the display unit.
+        /// A distance (mm) as a formula in the display unit.
         /// </summary>
-        public static FxValue ToDistanceFx(double value)
+        public static string ToDistanceFx(double value)
         {
-            return FxValue.CreateDistance(ToFormula(value, UnitType.Distance), value).GetValueOrDefault();
+            return ToFormula(value, GetDisplayUnit(UnitType.Distance), 3);
         }
     }
 }

@@ -1621,7 +1621,7 @@ namespace Ixrodor.Designer.Library
 
 		public string ToDistFx(double dist)
 		{
-			return DisplayUnits.ToDistanceFx(dist).DisplayFormula();
+			return DisplayUnits.ToDistanceFx(dist);
 		}
 	}
 }

@@ -741,7 +741,7 @@ namespace Ixrodor.Designer.Library
         {
             get
             {
-                return DisplayUnits.ToDistanceFx(GetTotalHeight()).DisplayFormula();
+                return DisplayUnits.ToDistanceFx(GetTotalHeight());
             }
         }
 
