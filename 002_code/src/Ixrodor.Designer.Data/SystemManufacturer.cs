@@ -39,6 +39,8 @@ namespace Ixrodor.Designer.Data
 
         public override int GetHashCode() => ((int)SystemType * 397) ^ (Manufacturer ?? "").ToUpperInvariant().GetHashCode();
 
+        public string DisplayName() => ToString();
+
         public override string ToString() => Manufacturer.IsNullOrEmpty() ? SystemType.ToString() : $"{SystemType}: {Manufacturer}";
     }
 }

@@ -19,8 +19,6 @@ namespace Ixrodor.Designer.Math3D
 
         public static bool IsNullOrZero(this int? x) => x == null || x == 0;
 
-        public static bool IsNullOrZero(this double? x) => x == null || x == 0;
-
         #region Constants
 
         public const double Log10E = 0.4342945;

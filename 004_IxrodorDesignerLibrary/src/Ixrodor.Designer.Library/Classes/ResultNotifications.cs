@@ -102,7 +102,7 @@ namespace Ixrodor.Designer.Library
         system = null;
       }
 
-      var warning = Result.Warning("Unable to find any '" + materialName + "' in " + system?.ToString() + " materials.");
+      var warning = Result.Warning("Unable to find any '" + materialName + "' in " + system?.DisplayName() + " materials.");
 
       // Additional text to include in results if missing material.
       AddMaterialMissingWarning();

@@ -558,7 +558,7 @@ namespace Ixrodor.Designer.Library.LegacyData
                     xOptions._HidePendants.GetValueOrDefault() || xOptions._Hide3DView.GetValueOrDefault()
                         ? HideFlags.Selection | HideFlags.View | HideFlags.Output
                         : HideFlags.None,
-                addBullNose = !MathLib.IsNullOrZero(xOptions._NoseDepth),
+                addBullNose = !xOptions._NoseDepth.IsNullOrZero(),
                 cornerChamfer = FxValueExtensions.ToFxValue(xOptions._CornerChamfer),
                 flatBottom = xOptions._IsFlatBottom,
                 addThroatHeaders = xOptions._ThroatHeaderDecks,
@@ -1548,7 +1548,7 @@ namespace Ixrodor.Designer.Library.LegacyData
                             quantityMod = bom.dbAddQty
                         };
 
-                        if (MathLib.IsNullOrZero(bom.dbRunQty))
+                        if (bom.dbRunQty.IsNullOrZero())
                         {
                             record.userAdded = true;
                         }
