@@ -58,7 +58,7 @@ namespace Ixrodor.Tests
             Assert.Equal(loaded.Id, model.Bays.Items.Single().Id);
             Assert.Equal(bay.Number, loaded.Number);
             Assert.Equal(basePoint, loaded.BasePoint);
-            Assert.Equal(Math.PI, loaded.RotationZ, 6);
+            Assert.Equal(0, loaded.RotationZ, 6);
             Assert.Equal(2, loaded.Levels.Items.Count);
             Assert.All(loaded.Levels.TopLevel.SideSettings.Items, x => Assert.Equal(loaded.Levels.TopLevel.Id, x.ParentId));
             Assert.Equal(new Vector3(3500, 1250, 0), loaded.Verticals.Items[2].BasePoint);
@@ -81,7 +81,7 @@ namespace Ixrodor.Tests
             Assert.Equal(bay.Number + 1, twin.Number);
             twin.Rotate(Math.PI / 2, twin.BasePoint);
             twin.Translate(new Vector3(100, 0, 0));
-            Assert.Equal("(1350,7500,0)", P(twin.Verticals[LayoutCorners.BR].BasePoint));
+            Assert.Equal("(100,7500,0)", P(twin.Verticals[LayoutCorners.BR].BasePoint));
             Assert.Equal(2500, twin.GetSideLength(LayoutSides.Front), 3);
 
             ModelFactory.AddLevelToBays(new[] { bay });

@@ -54,7 +54,7 @@ namespace Ixrodor.Tests
             Assert.Equal(new[] { LayoutSides.Front, LayoutSides.Right }, sides.GetFlags<LayoutSides>());
             Assert.Equal(LayoutSides.Left | LayoutSides.Back, LayoutSides.None.SetFlags(new[] { LayoutSides.Left, LayoutSides.Back }, true));
             Assert.True(sides.Is(LayoutSides.T | LayoutSides.R));
-            Assert.Equal("T-side", LayoutSides.Top.GetDescription());
+            Assert.Equal("T-side", LayoutSides.Front.GetDescription());
             Assert.Equal("TL", LayoutCorners.TopLeft.ToString());
             Assert.Equal(LayoutSides.Back, "b".NullEnumParse<LayoutSides>(true));
             Assert.Null("Sideways".NullEnumParse<LayoutSides>());

@@ -25,8 +25,9 @@ namespace Ixrodor.Designer.Core
         // in the plan view the front is drawn at the top
         Top = Front,
         Bottom = Back,
-        North = Front,
-        South = Back,
+        // the compass names follow Directions3d: south is the front (Negative_Y), north the back
+        South = Front,
+        North = Back,
         East = Right,
         West = Left,
         Upper = Front,

@@ -58,8 +58,9 @@ namespace Ixrodor.Designer.Data
         EveryOther = 2,
         Level2,
         Level3,
-        OddLevelsOnly,
-        EveryOtherExcludeBase,
+        // the default of a structure: planks every other level from the top, as a wall scaffold plans EveryOther
+        OddLevelsOnly = EveryOther,
+        EveryOtherExcludeBase = 6,
         EveryOtherExcludeBelowTop,
         EveryOtherBelowTop,
         EveryOtherStagingBoardsHeight

@@ -80,11 +80,12 @@ namespace Ixrodor.Designer.Math3D
         public Segment3 Negate() => new Segment3(B, A);
 
         /// <summary>
-        /// Parallel segment moved in the XY plane by the distance to the left of A→B (to the right for a negative distance)
+        /// Parallel segment moved in the XY plane by the distance to the right of A→B (to the left for a negative distance):
+        /// a bay's sides run clockwise, so a bracket's Offset(-length) lies outside
         /// </summary>
         public Segment3 Offset(double? distance)
         {
-            var offset = new Vector3(0, 0, 0).PolarOffset(distance, XYAngle() + Math.PI / 2);
+            var offset = new Vector3(0, 0, 0).PolarOffset(distance, XYAngle() - Math.PI / 2);
             return new Segment3(A + offset, B + offset);
         }
 

@@ -1159,8 +1159,9 @@ namespace Ixrodor.Exchange.Core
         Left = L,
         Back = B,
         Right = R,
-        Top = T,
-        Bottom = B,
+        // the side of the top corners (TopLeft, TopRight) is the back
+        Top = Back,
+        Bottom = Front,
         [Description("T-side")]
         T = 1,
         [Description("L-side")]
@@ -1182,12 +1183,14 @@ namespace Ixrodor.Exchange.Core
         BackRight = TopRight,
         FrontLeft = BottomLeft,
         FrontRight = BottomRight,
-        NE = TopRight,
+        // a bay's base point (NW, One) is its bottom-left corner; SupportRight, SupportLeft, RearRight, RearLeft go round the
+        // bay in turn (BracketBay.UpdateTransform places them so)
+        NE = BottomRight,
         NONE = None,
-        NW = TopLeft,
-        One = TopLeft,
-        RearLeft = TopLeft,
-        RearRight = TopRight,
+        NW = BottomLeft,
+        One = BottomLeft,
+        RearRight = TopLeft,
+        RearLeft = TopRight,
         SupportLeft = BottomLeft,
         SupportRight = BottomRight,
         TopRight = TR,

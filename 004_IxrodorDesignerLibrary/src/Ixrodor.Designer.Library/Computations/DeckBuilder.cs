@@ -1246,7 +1246,7 @@ namespace Ixrodor.Designer.Library
         public IEnumerable<Part> AddPlankParts(Dictionary<double, Material> planks, BayLevel level, Segment3 placementLine, double? plankLength = null)
         {
             var partList = new List<Part>();
-            var angle = placementLine.XYAngle() - (Math.PI / 2);
+            var angle = placementLine.XYAngle() + (Math.PI / 2); // into the bay: its sides run clockwise, the placement line against them
 
             foreach (var plank in planks.Where(x => x.Value != null))
             {

@@ -11,7 +11,8 @@ namespace Ixrodor.Designer.Library
         /// </summary>
         public static Bay CreateBayAtSide(Bay sourceBay, LayoutSides side, Material material = null, FxValue? overrideLength = null)
         {
-            Bay newBay = DuplicateBay(sourceBay, GetNextBayBasePoint(sourceBay, side, overrideLength ?? material?.Length));
+            // a copy beside the side shares it; the new ledgers then stretch the far side, the shared one locked
+            Bay newBay = DuplicateBay(sourceBay, GetNextBayBasePoint(sourceBay, side));
 
             if (material != null || overrideLength != null)
             {

@@ -459,10 +459,10 @@ namespace Ixrodor.Designer.Library
                     point = bay.Verticals[LayoutCorners.BR].BasePoint;
                     break;
                 case LayoutSides.FRONT:
-                    point = bay.GetSideBaseSegment(LayoutSides.LEFT).ExtendBy(newSize.Result() ?? bay.GetSideLength(LayoutSides.LEFT)).B;
+                    point = bay.GetSideBaseSegment(LayoutSides.LEFT).Negate().ExtendBy(newSize.Result() ?? bay.GetSideLength(LayoutSides.LEFT)).B;
                     break;
                 case LayoutSides.LEFT:
-                    point = bay.GetSideBaseSegment(LayoutSides.FRONT).Negate().ExtendBy(newSize.Result() ?? bay.GetSideLength(LayoutSides.FRONT)).B;
+                    point = bay.GetSideBaseSegment(LayoutSides.FRONT).ExtendBy(newSize.Result() ?? bay.GetSideLength(LayoutSides.FRONT)).B;
                     break;
                 case LayoutSides.BACK:
                     point = bay.Verticals[LayoutCorners.TL].BasePoint;

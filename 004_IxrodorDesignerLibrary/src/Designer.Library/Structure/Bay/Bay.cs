@@ -1618,6 +1618,7 @@ namespace Ixrodor.Designer.Library
 				{
 					vert.Rotate(radians, centerPoint ?? BasePoint);
 				}
+				ResetTransforms(); // the side panels and RotationZ follow the verticals
 
 				this.BasePoint = Verticals[LayoutCorners.NW].BasePoint;
 				var verticalsCircle = Circle3.FromPoints(Verticals.GetBasePoints().Select(x => x.Value).Distinct().ToArray());
@@ -1697,7 +1698,7 @@ namespace Ixrodor.Designer.Library
 		{
 			var verticals = Verticals.GetSideVerticals(sideToMove);
 			var segment = GetSideBaseSegment(sideToMove); // for point order.
-			var direction = segment.RotateZ(-Math.PI/2, segment.A).ToVector();
+			var direction = segment.RotateZ(Math.PI/2, segment.A).ToVector(); // outwards: the sides run clockwise
 			var translation = direction.Along(amount);
 			verticals.Item1.Translate(translation);
 			verticals.Item2.Translate(translation);

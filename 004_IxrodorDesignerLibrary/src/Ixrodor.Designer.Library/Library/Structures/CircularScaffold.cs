@@ -482,9 +482,9 @@ namespace Ixrodor.Designer.Library {
 					} else {
 						Dictionary<LayoutCorners, Vector3> layout = new Dictionary<LayoutCorners, Vector3> {
 							[LayoutCorners.TopLeft]     = oLedger.StartPoint,
-							[LayoutCorners.BottomLeft]  = iLedger.StartPoint,
-							[LayoutCorners.TopRight]    = oLedger.EndPoint,
-							[LayoutCorners.BottomRight] = iLedger.EndPoint
+							[LayoutCorners.BottomLeft]  = oLedger.EndPoint, // the outer runner is the left side, the inner one runs back
+							[LayoutCorners.TopRight]    = iLedger.EndPoint,
+							[LayoutCorners.BottomRight] = iLedger.StartPoint
 						};
 						if (connectorBay == null) {
 							connectorBay = ModelFactory.CreateConnectorBay(layout);
@@ -548,9 +548,9 @@ namespace Ixrodor.Designer.Library {
 							MaterialLengthPair bracket = new MaterialLengthPair(BracketMaterial, BracketSize);
 							Dictionary<LayoutCorners, Vector3> layout = new Dictionary<LayoutCorners, Vector3>() {
 								[LayoutCorners.TopLeft] = oLedger.StartPoint,
-								[LayoutCorners.BottomLeft] = iLedger.StartPoint,
-								[LayoutCorners.TopRight] = oLedger.EndPoint,
-								[LayoutCorners.BottomRight] = iLedger.EndPoint
+								[LayoutCorners.BottomLeft] = oLedger.EndPoint,
+								[LayoutCorners.TopRight] = iLedger.EndPoint,
+								[LayoutCorners.BottomRight] = iLedger.StartPoint
 							};
 							if (connectorBay == null) {
 								connectorBay = ModelFactory.CreateConnectorBay(layout);

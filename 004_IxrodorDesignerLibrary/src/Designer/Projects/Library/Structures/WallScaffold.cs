@@ -412,7 +412,7 @@ namespace Ixrodor.Designer.Library
                                 lastBay = ModelFactory.DuplicateBay(linkBay, pos);
 
                                 lastBay.ChangeLedger(LayoutSides.Bottom, mats[j], LayoutSides.Left);
-                                lastBay.Rotate(inAngle.Result(0) - lastBay.GetSideAngle(LayoutSides.Bottom), null);
+                                lastBay.Rotate(inAngle.Result(0) - lastBay.GetSideAngle(LayoutSides.Top), null); // the top side runs along the bay, the bottom one back
 
                                 if (hasOutSideCornerIn | attachReturnTransom)
                                 {
@@ -886,7 +886,7 @@ namespace Ixrodor.Designer.Library
             bay.GroupTag = groupTag;
             bay.WorkingSides = WorkingSides;
             var jackPoints = bay.Verticals.GetBaseJackPoints();
-            double angle = bay.GetSideAngle(LayoutSides.Bottom);
+            double angle = bay.GetSideAngle(LayoutSides.Top);
             var wallLeft = Walls.GetWallsAt(jackPoints[LayoutCorners.TopRight]).GetFirstOrDefault(x =>
                                                         MathLib.Angles.AreEqual(x.WallFace.XYAngle(), angle, 0.5));
             var wallRight = Walls.GetWallsAt(jackPoints[LayoutCorners.BottomRight]).GetFirstOrDefault(x =>
