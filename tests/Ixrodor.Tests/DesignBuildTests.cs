@@ -90,18 +90,75 @@ namespace Ixrodor.Tests
         static string Messages(Result r) => string.Join(" / ", r.Reasons.Select(x => x.Message + (x as ExceptionalError)?.Exception))
             + string.Join(" / ", DbContextManager.Default.Notifications.Items.SelectMany(n => n.Reasons).Select(x => x.Message + (x as ExceptionalError)?.Exception));
 
+        static string P(Vector3 v) => $"({v.X:0.#},{v.Y:0.#})";
+
+        Part[] BuildModel(IEnumerable<Bay> bays)
+        {
+            foreach (var bay in bays)
+                DbContextManager.Default.ActiveModel.AddBayItem(bay);
+            DbContextManager.Default.ActiveDocument.Assembly.Build().Wait();
+            return DbContextManager.Default.ActiveDocument.Assembly.Parts.GetItems().ToArray();
+        }
+
+        [Fact]
+        public void BaysArePlacedBesideEachOtherAndBracketsStandOutwards()
+        {
+            var bay = ModelFactory.CreateBay(new Vector3(1000, 2000, 0)); // RL080 x RL040: 2438.4 x 1219.2
+            Assert.Equal("(1000,2000) 0", $"{P(bay.BasePoint)} {bay.RotationZ}");
+            Assert.Equal("(3438.4,3219.2)", P(bay.Verticals[LayoutCorners.TopRight].BasePoint));
+
+            // a bay made at a side shares exactly that side; 5 ft ledgers run away from it
+            var rl050 = DbContextManager.Default.MaterialLookup.FindHorizontal(1524, IntervalD.ExactFit, HorizontalTypes.StandardLedger);
+            foreach (var side in new[] { LayoutSides.Front, LayoutSides.Left, LayoutSides.Back, LayoutSides.Right })
+            {
+                var beside = ModelFactory.CreateBayAtSide(bay, side, rl050);
+                var (own, shared) = (bay.GetSideBaseSegment(side), beside.GetSideBaseSegment(side.OppositeSide()));
+                Assert.Equal(P(own.B) + P(own.A), P(shared.A) + P(shared.B));
+                Assert.Equal(1524, beside.GetSideLength(side.LeftSide()), 1);
+            }
+            var moved = ModelFactory.DuplicateBay(bay, bay.Verticals[LayoutCorners.BottomRight].BasePoint);
+            Assert.Equal("(3438.4,2000)", P(moved.BasePoint));
+            moved.MoveTo(new Vector3(0, 0, 0));
+            Assert.Equal("(2438.4,1219.2)", P(moved.Verticals[LayoutCorners.TopRight].BasePoint));
+
+            // an 880 mm RSS3B bracket on the back at 2 m stands out behind the bay
+            var bracket = ModelFactory.AddBracketBay(bay, 1, LayoutSides.Back);
+            Assert.Equal("(1000,3219.2) (3438.4,3219.2) (3438.4,4099.2) (1000,4099.2)",
+                string.Join(" ", new[] { LayoutCorners.BottomLeft, LayoutCorners.BottomRight, LayoutCorners.TopRight, LayoutCorners.TopLeft }.Select(x => P(bracket.Verticals[x].BasePoint))));
+            Assert.Equal("RSS3B RSS3B", $"{bracket.GetLedgerMaterial(LayoutSides.Left).PartNumber} {bracket.GetLedgerMaterial(LayoutSides.Right).PartNumber}");
+            var parts = BuildModel(new Bay[] { bay, bracket });
+            Assert.Equal(2, parts.Count(x => x.Material?.PartNumber == "RSS3B"));
+            var planks = parts.Where(x => x.Material?.GetPlankType() == PlankType.Steel).ToList();
+            Assert.Equal(3, planks.Count(x => x.StartPoint.Y > 3219.2)); // 4 in the bay, 3 on the bracket
+            Assert.All(planks, x => Assert.True(x.StartPoint.X.IsWithin(1000, 3438.4) && x.EndPoint.X.IsWithin(1000, 3438.4) && x.StartPoint.Y.IsWithin(2000, 4099.2)));
+        }
+
         [Fact]
         public void WallScaffoldIsBuiltAlongWalls()
         {
+            // an L turning right: by default the bays stand left of the walls, on the outer side, 1 ft off their 200 mm
             var walls = new WallList(new[]
             {
-                new WallObject { StartPoint = new Vector3(0, 0, 0), EndPoint = new Vector3(8000, 0, 0), Height = "6 m", Width = "200 mm" },
-                new WallObject { StartPoint = new Vector3(8000, 0, 0), EndPoint = new Vector3(8000, 6000, 0), Height = "6 m", Width = "200 mm" },
+                new WallObject { StartPoint = new Vector3(0, 0, 0), EndPoint = new Vector3(10000, 0, 0), Height = "6 m", Width = "200 mm" },
+                new WallObject { StartPoint = new Vector3(10000, 0, 0), EndPoint = new Vector3(10000, -5000, 0), Height = "6 m", Width = "200 mm" },
             });
             var wall = new WallScaffold { Walls = walls };
             var result = wall.Build();
             Assert.True(result.Success, Messages(result));
-            Assert.NotEmpty(wall.ChildBays.Items);
+            var bays = wall.ChildBays.Items.OrderBy(x => x.OrderX).ToList();
+            // 10504.8 mm: 4 x 8 ft + RL024 (730); 5504.8 mm: 2 x 8 ft + RL020 (2 ft)
+            Assert.Equal("2438.4 2438.4 2438.4 2438.4 730 2438.4 2438.4 609.6", string.Join(" ", bays.Select(x => x.GetSideLength(LayoutSides.Front).ToString("0.#"))));
+            Assert.All(bays, x => Assert.Equal(x.GetLedgerMaterial(LayoutSides.Back).Length.Result(0), x.GetSideLength(LayoutSides.Back), 1));
+            Assert.All(bays.Take(5), x => Assert.Equal("504.8 1724", $"{x.BasePoint.Y:0.#} {x.Verticals[LayoutCorners.TopLeft].BasePoint.Y:0.#}"));
+            Assert.All(bays.Skip(5), x => Assert.Equal("10504.8 11724", $"{x.BasePoint.X:0.#} {x.Verticals[LayoutCorners.TopLeft].BasePoint.X:0.#}"));
+
+            var parts = BuildModel(bays);
+            // ledgers at 3 levels, guardrails (ledgers too) twice on the outer side and on the 4 end frames, none on shared frames
+            var deck = bays[0].Levels.TopLevel.BaseElevation;
+            Assert.Equal(6 * 8, parts.Count(x => x.Material?.PartNumber == "RL080"));
+            Assert.Equal(10 * 3 + 4 * 2, parts.Count(x => x.Material?.PartNumber == "RL040"));
+            Assert.DoesNotContain(parts, x => x.StartPoint.Z > deck && x.StartPoint.X.Eq(x.EndPoint.X) && x.StartPoint.X.IsWithin(1000, 10000));
+            Assert.Equal(6 * 4, parts.Count(x => x.Material?.GetPlankType() == PlankType.Steel)); // 8 ft planks only
         }
 
         [Fact]
@@ -116,10 +173,15 @@ namespace Ixrodor.Tests
         [Fact]
         public void CircularScaffoldAndStairTowerAreBuilt()
         {
-            var circular = new CircularScaffold { TankObject = new TankObject { OuterRadius = "5 m", Height = "6 m" } };
+            // trapezoid bays between the work face ring (3 m + 1 ft) and the outer ring (+ 4 ft): the outer runners 8 ft
+            var circular = new CircularScaffold { TankObject = new TankObject { OuterRadius = "3 m", Height = "6 m" } };
             var result = circular.Build();
             Assert.True(result.Success, Messages(result));
-            Assert.NotEmpty(circular.ChildBays.Items);
+            var bays = circular.ChildBays.Items;
+            Assert.Equal(12, bays.Count(x => x is ConnectorBay && x.CanBeBuilt()));
+            double Radius(Bay bay, LayoutCorners corner) => bay.Verticals[corner].BasePoint.To2D().DistanceTo(new Vector2(0, 0));
+            Assert.All(bays, x => Assert.Equal("4524 4524 3304.8 3304.8", string.Join(" ", new[] { LayoutCorners.TopLeft, LayoutCorners.BottomLeft, LayoutCorners.TopRight, LayoutCorners.BottomRight }.Select(c => Radius(x, c).ToString("0.#")))));
+            Assert.Equal(24, BuildModel(bays).Count(x => x.Material?.MaterialGroup == MaterialGroup.Jack)); // 12 bearer lines, 2 legs each
 
             var tower = new StairTower();
             result = tower.Build();

@@ -80,6 +80,7 @@ namespace Ixrodor.Tests
             var twin = ModelFactory.DuplicateBay(bay, new Vector3(0, 5000, 0));
             Assert.Equal(bay.Number + 1, twin.Number);
             twin.Rotate(Math.PI / 2, twin.BasePoint);
+            Assert.Equal(Math.PI / 2, twin.RotationZ, 6);
             twin.Translate(new Vector3(100, 0, 0));
             Assert.Equal("(100,7500,0)", P(twin.Verticals[LayoutCorners.BR].BasePoint));
             Assert.Equal(2500, twin.GetSideLength(LayoutSides.Front), 3);
