@@ -373,7 +373,7 @@ namespace Ixrodor.Designer
         //zone: definitions
         public GuardrailType GuardrailType { get; set; } = GuardrailType.Rail;
         public int NumGuardrails { get; set; } = 2;
-        public ToeBoardType ToeBoardType { get; set; } = ToeBoardType.Wood;
+        public ToeBoardType ToeBoardType { get; set; } = ToeBoardType.Steel;
         public FxValue MinGuardrailGap { get; set; } = (FxValue)"1 ft";
         public FxValue FallProtectionMinHeight { get; set; } = (FxValue)"1m";
         public bool IndependentToeBoards { get; set; }

@@ -1065,7 +1065,7 @@ namespace Ixrodor.Designer.Library
                                                                    MaterialHelper.GetLadderBracket(ladRun.LadderMaterial, ladderBracketMaterials));
 									}
 
-									if (!ladRun.LadderMaterial.HasFlag(LadderMaterial.Au))
+									if (ladRun.LadderMaterial != LadderMaterial.Au)
 									{
 										if (ladRun.LadderOrientation == AlignDirection.Across ||
 											(ladRun.IsInside && !ladRun.IsInclined || ladRun.IsInclined && !ladRun.IsInside))

@@ -22,7 +22,7 @@ namespace Ixrodor.Exchange.Core
         HookOn = 8,
         Aluminum = Alum,
         Aluminum18 = 9,
-        Au = 10,
+        Au = Alum,
         Fiberglass = 11,
         GatorGuardrail = 12,
         Nested = 13,
