@@ -16,5 +16,14 @@ namespace Ixrodor.Exchange.Core
 
             return null;
         }
+
+        /// <summary>
+        /// The value of the key, or the default value when the dictionary is null or lacks the key
+        /// </summary>
+        public static V GetValueOrDefault<K, V>(this Dictionary<K, V> dictionary, K key, V defaultValue)
+        {
+            V value;
+            return dictionary != null && dictionary.TryGetValue(key, out value) ? value : defaultValue;
+        }
     }
 }
