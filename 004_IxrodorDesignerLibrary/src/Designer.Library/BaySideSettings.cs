@@ -23,11 +23,11 @@ namespace Ixrodor.Designer.Library
         }
         public BayFace this[LayoutSides side]
         {
-            get { return Items.FirstOrDefault(x => x.ParentSide == side); }
+            get { lock (Items) return Items.FirstOrDefault(x => x.ParentSide == side); }
             set 
             {
                 value.ParentSide = side;
-                Items.Add(value);
+                lock (Items) Items.Add(value);
             }
         }
         public Bay ParentBay { get; set; }
@@ -165,7 +165,7 @@ namespace Ixrodor.Designer.Library
         }
         public virtual BayFace GetOrCreateFace(LayoutSides side)
         {
-            return this[side] ?? (this[side] = new BayFace() { ParentSide = side, Index = side.GetItemIndex() });
+            lock (Items) return this[side] ?? (this[side] = new BayFace() { ParentSide = side, Index = side.GetItemIndex() });
         }
         protected internal bool? GetSideFeatureValue(SideFeature feature, LayoutSides side)
         {

@@ -139,7 +139,7 @@ namespace Ixrodor.Exchange.Library.Base
             foreach (var propertyName in propertyNames)
             {
                 if (!IsMetaProperty(propertyName))
-                    ChangedProperties.Add(propertyName);
+                    lock (ChangedProperties) ChangedProperties.Add(propertyName);
                 OnPropertyChanged(this, new PropertyChangedEventArgs(propertyName));
             }
         }
@@ -164,7 +164,7 @@ namespace Ixrodor.Exchange.Library.Base
         public void MarkClean(bool fullClean = true)
         {
             IsSelfDirty = false;
-            ChangedProperties.Clear();
+            lock (ChangedProperties) ChangedProperties.Clear();
             if (fullClean)
             {
                 foreach (var child in GetChildObjects())

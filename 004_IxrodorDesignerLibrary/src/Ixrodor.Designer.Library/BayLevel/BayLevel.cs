@@ -1135,8 +1135,12 @@ public partial class BayLevel : BayElement<BayLevelData>, IHasSideOptions
     /// <param name="resetLedgerType">Set to true to remove the <see cref="HorizontalTypes"/> for the present <paramref name="side"/></param>
     public void ResetSideMaterial(LayoutSides side, bool resetLedgerType = true, bool resetGuardType = false)
     {
-        SideSettings[side]?.LedgerOptions?.ResetMaterial(true,resetLedgerType);
-        SideSettings[side]?.GuardrailOptions?.ResetMaterial(true, resetGuardType);
+        // the options may be the bay's: not while another level of the bay gets its materials from them
+        lock ((object)ParentBay ?? this)
+        {
+            SideSettings[side]?.LedgerOptions?.ResetMaterial(true,resetLedgerType);
+            SideSettings[side]?.GuardrailOptions?.ResetMaterial(true, resetGuardType);
+        }
     }
 
     public (LayoutSides, LayoutSides) GetRunnerSides()

@@ -11,6 +11,7 @@ using System.ComponentModel;
 using System.Data.SqlTypes;
 using System.Linq;
 using System.Linq.Expressions;
+using System.Runtime.CompilerServices;
 using static Ixrodor.Designer.Math3D.MathLib;
 
 namespace Ixrodor.Designer.Library
@@ -788,6 +789,7 @@ namespace Ixrodor.Designer.Library
 			Levels.ForEach(x => x.ResetSideMaterial(side, true, false));
 		}
 
+		[MethodImpl(MethodImplOptions.Synchronized)] // the levels of the bay, built side by side, share its side options
 		public Material GetLedgerMaterial(LayoutSides side)
 		{
 			var horz = SideSettings.GetLedgerOptions(side);
@@ -840,6 +842,7 @@ namespace Ixrodor.Designer.Library
 			return MaterialLengthPair.Create(GetLedgerMaterial(side), GetSideLength(side));
 		}
 
+		[MethodImpl(MethodImplOptions.Synchronized)] // the levels of the bay, built side by side, share its side options
 		public Material GetGuardrailMaterial(LayoutSides side)
 		{
 			var sideLength = GetSideLength(side);

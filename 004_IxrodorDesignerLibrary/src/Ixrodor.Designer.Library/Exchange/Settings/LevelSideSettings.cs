@@ -21,11 +21,11 @@ namespace Ixrodor.Designer.Library
         /// </summary>
         public LevelFace this[LayoutSides side]
         {
-            get => (LevelFace)Items.FirstOrDefault(x => x.ParentSide == side);
+            get { lock (Items) return (LevelFace)Items.FirstOrDefault(x => x.ParentSide == side); }
             set
             {
                 value.ParentSide = side;
-                Items.Add(value);
+                lock (Items) Items.Add(value);
             }
         }
 
@@ -106,7 +106,7 @@ namespace Ixrodor.Designer.Library
 
         public override BayFace GetOrCreateFace(LayoutSides side)
         {
-            return this[side] ?? (this[side] = new LevelFace { ParentSide = side, Index = side.GetItemIndex()});
+            lock (Items) return this[side] ?? (this[side] = new LevelFace { ParentSide = side, Index = side.GetItemIndex()});
         }
 
         public override HorizontalOptions GetLedgerOptions(LayoutSides side) =>
