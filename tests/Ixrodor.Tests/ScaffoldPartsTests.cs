@@ -1,0 +1,158 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using Ixrodor.Designer;
+using Ixrodor.Designer.Core;
+using Ixrodor.Designer.Data;
+using Ixrodor.Designer.Library;
+using Ixrodor.Designer.Math3D;
+using Ixrodor.Exchange.Core;
+using Xunit;
+
+namespace Ixrodor.Tests
+{
+    // each scaffold kind built by Assembly.Build on a new Ringlock design in US units (the stock Ringlock catalogue's sizes)
+    [Collection("ExchangeDataFile")]
+    public class ScaffoldPartsTests : DesignerTestFolder
+    {
+        readonly bool metric = AppSettings.IsMetric;
+        DesignDocument doc;
+
+        public ScaffoldPartsTests()
+        {
+            AppSettings.Default.Load();
+            AppSettings.IsMetric = false;
+            MasterDbHelper.EnsureMasterDbExists();
+            OpenDrawing("Design");
+        }
+
+        public override void Dispose()
+        {
+            AppSettings.IsMetric = metric;
+            base.Dispose();
+        }
+
+        void OpenDrawing(string name)
+        {
+            DbContextManager.Default.OpenDataFile(Path.Combine(dir, name, LiteDbManager.DocumentDbFileName));
+            doc = DbContextManager.Default.ActiveDocument;
+            doc.ScaffoldSystem = ScaffoldSystem.Fetch(SystemTypes.Ringlock.GetDescription());
+            doc.UnitSystem = UnitSystem.US;
+        }
+
+        Bay AddBay(double x)
+        {
+            var bay = ModelFactory.CreateBay(new Vector3(x, 0, 0), "8ft", "4ft");
+            doc.ConceptModel.AddBayItem(bay);
+            return bay;
+        }
+
+        List<Part> Parts(PartGroups group) => doc.Assembly.Parts.GetItems().Where(x => x.PartClass == group).ToList();
+
+        int Count(string partNo) => doc.Assembly.Parts.GetItems().Count(x => x.Material?.PartNumber == partNo);
+
+        // the BOM's "WARNING Some materials missing or substituted" line
+        void AssertNoMissingMaterial()
+        {
+            doc.Assembly.Save();
+            doc.SaveBomTable();
+            var bom = new BomCollection();
+            bom.Load();
+            Assert.DoesNotContain(bom.GetItems(), x => x.Material?.PartNumber == "WARNING");
+        }
+
+        [Fact]
+        public async Task BaysGetGuardrailsToeboardsBaseJacksAndPlanks()
+        {
+            AddBay(0);
+            await doc.Assembly.Build();
+            // open on four sides: two California guardrails and a steel toeboard a side on the top level
+            Assert.Equal(4, Count("RCGR080"));
+            Assert.Equal(4, Count("RCGR040"));
+            Assert.Equal(2, Count("RST080"));
+            Assert.Equal(2, Count("RST040"));
+            Assert.Equal(4, Count("RSP080"));
+            Assert.Equal(Enumerable.Repeat("SJ24", 4), Parts(PartGroups.BaseJack).Select(x => x.Material.PartNumber));
+            AssertNoMissingMaterial();
+
+            AddBay(2438.4);
+            AddBay(4876.8);
+            await doc.Assembly.Build();
+            // three adjoining bays share 8 standards; front and back stay open along all three
+            // (which frames across get guardrails and toeboards follows the bays' shared sides)
+            Assert.Equal(12, Count("RCGR080"));
+            Assert.Equal(6, Count("RST080"));
+            Assert.Equal(12, Count("RSP080"));
+            Assert.Equal(Enumerable.Repeat("SJ24", 8), Parts(PartGroups.BaseJack).Select(x => x.Material.PartNumber));
+            AssertNoMissingMaterial();
+        }
+
+        [Fact]
+        public async Task InclinedLaddersAreBuiltOnAThreeLevelBay()
+        {
+            var bay = AddBay(0);
+            ModelFactory.AddLevelToBays(new[] { bay });
+            bay.InclinedLadders = true;
+            bay.AddLadders = true;
+            bay.LadderRuns.UpdateLadderRuns(true);
+            await doc.Assembly.Build();
+            // one aluminium ladder a run: levels 0-1 and 1-2
+            var ladders = Parts(PartGroups.Ladder);
+            Assert.Equal(2, ladders.Count);
+            Assert.All(ladders, x => Assert.Equal(MaterialGroup.LaddersSingleAlum, x.Material.MaterialGroup));
+        }
+
+        [Fact]
+        public async Task StairTowerGetsAStairwayALevel()
+        {
+            var ctx = DbContextManager.Default;
+            var tower = new StairTower { SystemOptions = SettingsManager.GetStairTowerSystemOptions(), NumLevels = 4, RunnerMaterial = ctx.DefaultRunner, BearerMaterial = ctx.DefaultBearer };
+            Assert.True(tower.Build().Success);
+            await doc.Assembly.Build();
+            // the Ringlock staircase unit of an 8 ft x 4 ft stair bay, one a flight
+            Assert.Equal(Enumerable.Repeat("RSCU08", 4), Parts(PartGroups.Stairway).Select(x => x.Material.PartNumber));
+            AssertNoMissingMaterial();
+        }
+
+        [Fact]
+        public async Task BoilerScaffoldGetsBaseBeamsAndSupportChairs()
+        {
+            var boiler = new BoilerScaffold { SystemOptions = SettingsManager.GetBoilerScaffoldSystemOptions(), BoilerObject = new BoilerObject { Length = "5 m", Width = "3 m", Height = "6 m" } };
+            doc.ConceptModel.AddCustomObject(boiler.BoilerObject);
+            doc.ConceptModel.AddStructure(boiler);
+            Assert.True(boiler.Build().Success);
+            await doc.Assembly.Build();
+            // a 79 in base beam along the throat under each row of bays across
+            var beams = Parts(PartGroups.BoilerBaseBeam);
+            Assert.Equal(2, beams.Count);
+            Assert.All(beams, x => Assert.Equal(2006.6, x.StartPoint.DistanceTo(x.EndPoint), 1));
+            // a support chair under each base jack on the hopper slopes, none in the throat
+            var throat = new IntervalD(beams[0].StartPoint.X, beams[0].EndPoint.X);
+            var chairs = Parts(PartGroups.BoilerSupportChair);
+            Assert.NotEmpty(chairs);
+            Assert.Equal(Parts(PartGroups.BaseJack).Count(x => !throat.Contains(x.StartPoint.X)), chairs.Count);
+        }
+
+        [Fact]
+        public async Task TwentyBuildsOnNewDrawingsGiveNoError()
+        {
+            var errors = new List<string>();
+            void OnError(System.Exception e, string msg, string caller) => errors.Add(msg + e);
+            MessageEvents.ErrorMessageShowEvent += OnError;
+            try
+            {
+                for (int i = 0; i < 20; i++)
+                {
+                    OpenDrawing("Drawing" + i);
+                    AddBay(0);
+                    await doc.Assembly.Build();
+                    errors.AddRange(DbContextManager.Default.Notifications.Errors.Select(x => x.FlattenMessages()));
+                    Assert.Equal(44, doc.Assembly.Parts.Count());
+                }
+            }
+            finally { MessageEvents.ErrorMessageShowEvent -= OnError; }
+            Assert.Empty(errors);
+        }
+    }
+}
