@@ -178,11 +178,11 @@ namespace Ixrodor.Tests
             Assert.All(bays.Skip(5), x => Assert.Equal("10504.8 11724", $"{x.BasePoint.X:0.#} {x.Verticals[LayoutCorners.TopLeft].BasePoint.X:0.#}"));
 
             var parts = BuildModel(bays);
-            // ledgers at 3 levels, guardrails (ledgers too) twice on the outer side and on the 4 end frames, none on shared frames
-            var deck = bays[0].Levels.TopLevel.BaseElevation;
-            Assert.Equal(6 * 8, parts.Count(x => x.Material?.PartNumber == "RL080"));
-            Assert.Equal(10 * 3 + 4 * 2, parts.Count(x => x.Material?.PartNumber == "RL040"));
-            Assert.DoesNotContain(parts, x => x.StartPoint.Z > deck && x.StartPoint.X.Eq(x.EndPoint.X) && x.StartPoint.X.IsWithin(1000, 10000));
+            // ledgers at 3 levels, guardrails twice on the outer side and on the 4 end frames, none on shared frames
+            Assert.Equal(6 * 6, parts.Count(x => x.Material?.PartNumber == "RL080"));
+            Assert.Equal(6 * 2, parts.Count(x => x.Material?.PartNumber == "RCGR080"));
+            Assert.Equal(10 * 3, parts.Count(x => x.Material?.PartNumber == "RL040"));
+            Assert.Equal(4 * 2, parts.Count(x => x.Material?.PartNumber == "RCGR040"));
             Assert.Equal(6 * 4, parts.Count(x => x.Material?.GetPlankType() == PlankType.Steel)); // 8 ft planks only
         }
 

@@ -78,11 +78,13 @@ namespace Ixrodor.Tests
 
             AddBay(2438.4);
             AddBay(4876.8);
+            ModelSearch.RejoinBays(doc.ConceptModel.Bays.Items); // as the host joins bays placed side by side
             await doc.Assembly.Build();
-            // three adjoining bays share 8 standards; front and back stay open along all three
-            // (which frames across get guardrails and toeboards follows the bays' shared sides)
+            // three adjoining bays share 8 standards; front, back and the two end frames stay open, shared frames get none
             Assert.Equal(12, Count("RCGR080"));
+            Assert.Equal(4, Count("RCGR040"));
             Assert.Equal(6, Count("RST080"));
+            Assert.Equal(2, Count("RST040"));
             Assert.Equal(12, Count("RSP080"));
             Assert.Equal(Enumerable.Repeat("SJ24", 8), Parts(PartGroups.BaseJack).Select(x => x.Material.PartNumber));
             AssertNoMissingMaterial();
