@@ -103,6 +103,12 @@ namespace Ixrodor.Tests
             var ladders = Parts(PartGroups.Ladder);
             Assert.Equal(2, ladders.Count);
             Assert.All(ladders, x => Assert.Equal(MaterialGroup.LaddersSingleAlum, x.Material.MaterialGroup));
+            // both at the middle of their side, 75 degrees steep, crossing the side 500 mm above the upper deck and reaching 111 mm
+            // over it at 914.4 mm above the deck: run 0-1 outside the left side (x 0) from the ground under the base jacks,
+            // 2864.8 / tan 75 + 37.5 = 805.1 mm out; run 1-2 inside the right side (x 2438.4) from level 1, 2500 / tan 75 + 37.5 = 707.4 mm in
+            string P(Vector3 v) => $"({v.X:0.#},{v.Y:0.#},{v.Z:0.#})";
+            Assert.Equal("(-805.1,609.6,-364.8) (1731,609.6,2000)", string.Join(" ", ladders.OrderBy(x => x.StartPoint.Z).Select(x => P(x.StartPoint))));
+            Assert.Equal("(111,609.6,2914.4) (2549.4,609.6,4914.4)", string.Join(" ", bay.LadderRuns.Items.Select(x => P(x.GetTopPoint()))));
         }
 
         [Fact]

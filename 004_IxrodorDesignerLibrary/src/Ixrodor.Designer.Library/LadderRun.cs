@@ -275,9 +275,10 @@ namespace Ixrodor.Designer.Library
                     return base.RotationZ;
                 }
 
-                var angle = ParentBay.GetSideAngle(ParentSide.Value) + GetRelativeAngle();
+                // the sides run clockwise: a ladder facing its side's frame turns a half turn when it stands outside
+                var angle = ParentBay.GetSideAngle(ParentSide.Value) - GetRelativeAngle();
 
-                if (IsInside)
+                if (!IsInside)
                 {
                     angle += Math.PI;
                 }
@@ -807,14 +808,14 @@ namespace Ixrodor.Designer.Library
                     height = hypotenuse;
                 }
 
-                if (IsInside)
+                if (IsInside || sideDir == 0) // at the middle of the side it runs across the side, outside ones outwards
                 {
                     if (sideDir != 0)
                     {
                         xVal = (halfWidth + legSize) * sideDir;
                     }
 
-                    yVal = height + legSize / 2;
+                    yVal = (height + legSize / 2) * placeDir;
                 }
                 else
                 {
@@ -872,9 +873,9 @@ namespace Ixrodor.Designer.Library
                     height = hypotenuse;
                 }
 
-                if (IsInside)
+                if (IsInside || ParentPosition == LayoutPosition.Center && LadderOrientation == AlignDirection.Left)
                 {
-                    result = result.SetY(IsHookOnLadder ? 0 : -(hypotenuse - height));
+                    result = result.SetY(IsHookOnLadder ? 0 : (hypotenuse - height) * (IsInside ? -1 : 1));
                 }
                 else
                 {
@@ -923,7 +924,7 @@ namespace Ixrodor.Designer.Library
             var offset = GetStartOffset();
 
             node = node.PolarOffset(offset.X, angle);
-            node = node.PolarOffset(offset.Y, angle + Math.PI / 2);
+            node = node.PolarOffset(offset.Y, angle - Math.PI / 2); // inside is to the right of the clockwise side
             node.Z = GetStartElevation();
 
             return node;
@@ -951,7 +952,7 @@ namespace Ixrodor.Designer.Library
             var offset = GetTopOffset();
 
             node = node.PolarOffset(offset.X, angle);
-            node = node.PolarOffset(offset.Y, angle + Math.PI / 2);
+            node = node.PolarOffset(offset.Y, angle - Math.PI / 2); // inside is to the right of the clockwise side
             node.Z = GetTopElevation();
 
             return node;

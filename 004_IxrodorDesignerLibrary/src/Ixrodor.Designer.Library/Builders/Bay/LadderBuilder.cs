@@ -276,7 +276,7 @@ namespace Ixrodor.Designer.Library
                 if (ladRun.OutsideInclinedLadderBracket)
                 {
                     var itInclinedLadderBracket = Part.CreateHorizontalPart(HorizontalTypes.InclinedBracket, bracketMaterial);
-                    var multiplier = (ladRun.ParentPosition == LayoutPosition.Side1) ? -1 : 1;
+                    var multiplier = (ladRun.ParentPosition == LayoutPosition.Side1) ? 1 : -1; // the ladder's rotation turns with the clockwise sides
                     var zRotation = ladRun.RotationZ;
                     itInclinedLadderBracket.StartPoint = ladRun.GetTopBaseNode();
                     itInclinedLadderBracket.EndPoint = itInclinedLadderBracket.StartPoint.PolarOffset(multiplier * bracketMaterial.Length.Result(),
@@ -532,8 +532,8 @@ namespace Ixrodor.Designer.Library
                                     var p1 = ladRun.ParentBay.GetBasePoints()[parentSide.GetLayoutCorners().Item1];
                                     var p2 = ladRun.ParentBay.GetBasePoints()[parentSide.GetLayoutCorners().Item2];
 
-                                    p2 = p2.PolarOffset(ladRun.LadderWidth.Result() / 2, zRotation).PolarOffset((double)AppSettings.Default.TubeDia, zRotation - (Math.PI / 2)); // offset normal from bay start corners
-                                    p1 = p1.PolarOffset((double)AppSettings.Default.TubeDia, zRotation - (Math.PI / 2)); // offset normal from bay start corners
+                                    p2 = p2.PolarOffset(ladRun.LadderWidth.Result() / 2, zRotation).PolarOffset((double)AppSettings.Default.TubeDia, zRotation + (Math.PI / 2)); // offset normal from bay start corners, outwards of the clockwise side
+                                    p1 = p1.PolarOffset((double)AppSettings.Default.TubeDia, zRotation + (Math.PI / 2)); // offset normal from bay start corners, outwards of the clockwise side
 
                                     // Add tubes for each bracket
                                     foreach (var itPart in hooksList)
