@@ -1082,8 +1082,8 @@ namespace Ixrodor.Exchange.Core
         BuiltIn = 4,
         BracketOnly = 8,
         Default = Vertical,
-        Either = 16,
-        Hook = 32,
+        Either = Inclined, // the flag that tells an inclined ladder from a vertical one (HasLadderType)
+        Hook = HookOn,
         None = 64,
     }
 
