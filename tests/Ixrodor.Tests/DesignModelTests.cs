@@ -129,8 +129,9 @@ namespace Ixrodor.Tests
             bay.LadderRuns.UpdateLadderRuns(true);
             Assert.Equal(new[] { (0, 1), (1, 2) }, bay.LadderRuns.Items.Select(x => (x.StartLevelIndex, x.TopLevelIndex)));
             var run = bay.LadderRuns.Items[1];
-            Assert.Equal(2000, run.GetStartPoint().Z);
-            Assert.True(run.GetTotalLength() > run.GetTotalHeight());
+            // vertical ladders (InclinedLadders is off): 6 in over the deck, straight up to 3 ft over the top deck (4000 + 914.4)
+            Assert.Equal(2152.4, run.GetStartPoint().Z, 3);
+            Assert.Equal(2762, run.GetTotalLength(), 3);
 
             ModelFactory.RemoveTopLevels(new[] { bay });
             bay.LadderRuns.UpdateLadderRuns();

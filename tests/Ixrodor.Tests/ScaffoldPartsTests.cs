@@ -112,6 +112,34 @@ namespace Ixrodor.Tests
         }
 
         [Fact]
+        public async Task VerticalLaddersAreBuiltOnAThreeLevelBay()
+        {
+            var bay = AddBay(0);
+            ModelFactory.AddLevelToBays(new[] { bay });
+            bay.InclinedLadders = false; // vertical ladders
+            bay.AddLadders = true;
+            bay.LadderRuns.UpdateLadderRuns(true);
+            await doc.Assembly.Build();
+            string P(Vector3 v) => $"({v.X:0.#},{v.Y:0.#},{v.Z:0.#})";
+            string Ends(PartGroups group) => string.Join(" ", Parts(group).OrderBy(x => x.StartPoint.Z).Select(x => P(x.StartPoint) + "-" + P(x.EndPoint)));
+            // one run 0-2 outside the left side (x 0), from 6 in over the ground under the base jacks (-364.8 + 152.4) to 3 ft over
+            // the top deck (4914.4): 5126.8 mm of steel ladders, 7 ft, 7 ft and 3 ft. Turned across the side (the outside default) it
+            // stands by the side's first corner, 100 mm along the side and 75 mm + half its 18 in width out; its brackets reach back
+            // 100 mm to the line of the corner standard: 1 ft over the foot, 1 ft under each joint, the top ladder's under the top deck
+            Assert.Equal(new[] { "SAL07", "SAL07", "SAL03" }, Parts(PartGroups.HoistableLadder).OrderBy(x => x.StartPoint.Z).Select(x => x.Material.PartNumber));
+            Assert.All(Parts(PartGroups.HoistableLadder), x => Assert.Equal(MaterialGroup.Ladders, x.Material.MaterialGroup));
+            Assert.Equal("(-303.6,100,-212.4)-(-303.6,100,1921.2) (-303.6,100,1921.2)-(-303.6,100,4054.8) (-303.6,100,4054.8)-(-303.6,100,4969.2)", Ends(PartGroups.HoistableLadder));
+            Assert.Equal("(-303.6,100,92.4)-(-303.6,0,92.4) (-303.6,100,1616.4)-(-303.6,0,1616.4) (-303.6,100,3750)-(-303.6,0,3750) (-303.6,100,3750)-(-303.6,0,3750)", Ends(PartGroups.LadderHooks));
+
+            // along the side (the bay's ladder direction Left) it stands at the middle of the side 100 mm out, its brackets reaching the frame
+            bay.LadderOptions.Direction = AlignDirection.Left;
+            bay.LadderRuns.UpdateLadderRuns(true);
+            await doc.Assembly.Build();
+            Assert.Equal("(-100,609.6,-212.4)-(-100,609.6,1921.2) (-100,609.6,1921.2)-(-100,609.6,4054.8) (-100,609.6,4054.8)-(-100,609.6,4969.2)", Ends(PartGroups.HoistableLadder));
+            Assert.Equal("(-100,609.6,92.4)-(0,609.6,92.4) (-100,609.6,1616.4)-(0,609.6,1616.4) (-100,609.6,3750)-(0,609.6,3750) (-100,609.6,3750)-(0,609.6,3750)", Ends(PartGroups.LadderHooks));
+        }
+
+        [Fact]
         public async Task StairTowerGetsAStairwayALevel()
         {
             var ctx = DbContextManager.Default;

@@ -15,11 +15,11 @@ namespace Ixrodor.Exchange.Core
         Parallel = 0,
         [Description("Perpendicular")]
         Perpendicular,
-        Horizontal = 2,
-        Left = 3,
+        Horizontal = Perpendicular, // a ladder turned across its side (its horizontal support tubes); as a plank direction, Width
+        Left = Parallel, // a ladder along its side, facing the frame
         NEGATIVE = 4,
         POSITIVE = 5,
-        Right = 6,
-        Vertical = 7,
+        Right = Perpendicular, // a ladder turned a quarter turn from its side (LadderRun.GetRelativeAngle)
+        Vertical = Parallel, // a ladder along its side, its hooks across to the frame; as a plank direction, Length
     }
 }

@@ -44,7 +44,7 @@ namespace Ixrodor.Exchange.Core
         Ledger = 16,
         NoLimit = 17,
         PokeTop = VerticalTop,
-        StandardDeck = 19,
+        StandardDeck = TopDeckLevel, // the top planked deck, under which the ladder hooks stay
         TOP_OF_GUARDRAIL_STAGE_MAX = TopHorizontal,
         TOP_OF_SCAFFOLD = HeaderTop,
         TOP_OF_TOP_EDGE_CURB_STAGE = TopDeckLevel,

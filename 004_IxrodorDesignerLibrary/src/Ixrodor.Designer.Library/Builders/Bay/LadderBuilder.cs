@@ -140,6 +140,7 @@ namespace Ixrodor.Designer.Library
                             {
                                 // add hook end
                                 itEndHook.StartPoint = itEndHook.StartPoint.OffsetZ(-304.8);
+                                itEndHook.EndPoint = itEndHook.EndPoint.OffsetZ(-304.8); // the bracket stays level
                             }
 
                             itEndHook.ParentId = itLadder.Id;
