@@ -189,10 +189,13 @@ namespace Ixrodor.Tests
         [Fact]
         public void BoilerScaffoldIsBuilt()
         {
-            var boiler = new BoilerScaffold { SystemOptions = SettingsManager.GetBoilerScaffoldSystemOptions(), BoilerObject = new BoilerObject { Length = "6 m", Width = "4 m", Height = "8 m" } };
+            var boiler = new BoilerScaffold { SystemOptions = SystemOptions.CreateFrom(SettingsManager.GetBoilerScaffoldSystemOptions()), BoilerObject = new BoilerObject { Length = "6 m", Width = "4 m", Height = "8 m" } };
             var result = boiler.Build();
             Assert.True(result.Success, Messages(result));
-            Assert.NotEmpty(boiler.ChildBays.Items);
+            // 4 ft, 8 ft, 4 ft along (6 m less 16 ft, halved: 561.6 off the side walls); 4 ft, 3 ft, 4 ft across (323.6 off the front and back walls)
+            var corners = boiler.ChildBays.Items.SelectMany(x => x.Verticals.Items).Select(x => x.BasePoint).ToList();
+            Assert.Equal(9, boiler.ChildBays.Items.Count);
+            Assert.Equal((561.6, 5438.4, 323.6, 3676.4), (Math.Round(corners.Min(x => x.X), 1), Math.Round(corners.Max(x => x.X), 1), Math.Round(corners.Min(x => x.Y), 1), Math.Round(corners.Max(x => x.Y), 1)));
         }
 
         [Fact]

@@ -120,20 +120,31 @@ namespace Ixrodor.Tests
         [Fact]
         public async Task BoilerScaffoldGetsBaseBeamsAndSupportChairs()
         {
-            var boiler = new BoilerScaffold { SystemOptions = SettingsManager.GetBoilerScaffoldSystemOptions(), BoilerObject = new BoilerObject { Length = "5 m", Width = "3 m", Height = "6 m" } };
+            var boiler = new BoilerScaffold { SystemOptions = SystemOptions.CreateFrom(SettingsManager.GetBoilerScaffoldSystemOptions()), BoilerObject = new BoilerObject { Length = "7 m", Width = "3 m", Height = "9 m" } };
             doc.ConceptModel.AddCustomObject(boiler.BoilerObject);
             doc.ConceptModel.AddStructure(boiler);
             Assert.True(boiler.Build().Success);
             await doc.Assembly.Build();
-            // a 79 in base beam along the throat under each row of bays across
+            double R(double v) => System.Math.Round(v, 1);
+            // bays 4 ft, 5 ft (1.5136 m left over), 8 ft, 4 ft from 1 ft off the left wall; two 4 ft rows, (3 m - 8 ft) / 2 off the front and back walls
+            var lines = new[] { 280.8, 1500, 2719.2 };
+            var jacks = Parts(PartGroups.BaseJack);
+            Assert.Equal(15, jacks.Count);
+            Assert.Equal(lines, jacks.Select(x => R(x.StartPoint.Y)).Distinct().OrderBy(y => y));
+            // jacks stand on the 55° hopper slopes (4127.9 high at the walls, tan 55° = 1.4281) on support chairs (20 in, half of it
+            // under the jack), and on the base beams in the throat (562.3, where the slopes meet the 79 in beams): 304.8 -> 3692.6 + 254,
+            // 1524 -> 1951.4 + 254, 3048 on a beam, 5486.4 (1513.6 from the right wall) -> 1966.3 + 254, 6705.6 -> 3707.5 + 254
+            Assert.Equal(new[] { (304.8, 3946.6), (1524, 2205.4), (3048, 562.3), (5486.4, 2220.3), (6705.6, 3961.5) },
+                jacks.Select(x => (R(x.StartPoint.X), R(x.StartPoint.Z))).Distinct().OrderBy(x => x.Item1));
+            Assert.All(jacks, x => Assert.InRange(x.EndPoint.Z - x.StartPoint.Z, 76.2, 1000)); // within the jack's 3 in - 1 m
+            // a 79 in base beam across the throat under each line of standards
             var beams = Parts(PartGroups.BoilerBaseBeam);
-            Assert.Equal(2, beams.Count);
-            Assert.All(beams, x => Assert.Equal(2006.6, x.StartPoint.DistanceTo(x.EndPoint), 1));
-            // a support chair under each base jack on the hopper slopes, none in the throat
-            var throat = new IntervalD(beams[0].StartPoint.X, beams[0].EndPoint.X);
+            Assert.Equal(lines, beams.Select(x => R(x.StartPoint.Y)).OrderBy(y => y));
+            Assert.All(beams, x => Assert.Equal((2496.7, 4503.3, 562.3), (R(x.StartPoint.X), R(x.EndPoint.X), R(x.StartPoint.Z))));
+            // a support chair under each base jack on the slopes, none in the throat
             var chairs = Parts(PartGroups.BoilerSupportChair);
-            Assert.NotEmpty(chairs);
-            Assert.Equal(Parts(PartGroups.BaseJack).Count(x => !throat.Contains(x.StartPoint.X)), chairs.Count);
+            Assert.Equal(12, chairs.Count);
+            Assert.All(chairs, c => Assert.Contains(jacks, j => R(j.StartPoint.X) == R(c.StartPoint.X) && R(j.StartPoint.Y) == R(c.StartPoint.Y) && R(j.StartPoint.Z - 254) == R(c.StartPoint.Z)));
         }
 
         [Fact]

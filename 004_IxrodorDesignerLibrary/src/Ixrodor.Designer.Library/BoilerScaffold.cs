@@ -1233,6 +1233,11 @@ namespace Ixrodor.Designer.Library
 				}
 				added += option.Length.Result(0);
 			}
+			if (LayoutOptions.HorizontalsAcross.GetLast()?.MaterialType != HorizontalTypes.SideBracket)
+			{
+				// the back line of standards
+				points.Add((baseLine.A.PolarOffset(added, BoilerObject.WidthAngle), baseLine.B.PolarOffset(added, BoilerObject.WidthAngle)));
+			}
 
 			return points;
 		}
@@ -1264,8 +1269,9 @@ namespace Ixrodor.Designer.Library
 			return points;
 		}
 		/// <summary>
-		/// Sets the bounding path along the boiler length from its outline: the base follows the hopper slopes
-		/// (over the base beams when set), the top runs the top offset below the roof and the nose.
+		/// Sets the bounding path along the boiler length from its outline, on the scaffold's front edge (the front offset from
+		/// the front wall): the base follows the hopper slopes (over the base beams when set), the top runs the top offset
+		/// below the roof and the nose.
 		/// </summary>
 		private void CalculateBoundingPath()
 		{
@@ -1273,7 +1279,7 @@ namespace Ixrodor.Designer.Library
 			{
 				return;
 			}
-			var outline = BoilerObject.GetOutlinePoints(!BoilerObject.SkipFoundingSystem);
+			var outline = BoilerObject.GetOutlinePoints(!BoilerObject.SkipFoundingSystem).ToDictionary(x => x.Key, x => x.Value.PolarOffset(ActualFrontOffset.Result(0), BoilerObject.WidthAngle));
 			var path = LayoutOptions.BoundingPathAlong ?? (LayoutOptions.BoundingPathAlong = new BoundingPathOptions());
 			path.BasePathPoints = outline.Where(x => x.Key <= 1.0).Select(x => x.Value).ToList();
 			path.TopPathPoints = outline.Where(x => x.Key > 1.0).Reverse().Select(x => x.Value.OffsetZ(-TopOffset.Result(0))).ToList();

@@ -40,7 +40,8 @@ namespace Ixrodor.Exchange.Core
         GRADE = BaseLevel,
         GroundModuleTop = 13,
         GuardRailLevel = FirstDeckLevel,
-        Ledger = FirstNode,
+        // the structures' default base offset target: Bay.SetBaseElevations sets the base jack bottoms on the targets
+        Ledger = BaseJack,
         LegMember = VerticalBottom,
         NoLimit = 17,
         NominalFacadePlane = BaseLevel,
