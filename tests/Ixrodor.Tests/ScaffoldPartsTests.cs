@@ -117,10 +117,14 @@ namespace Ixrodor.Tests
             AssertNoMissingMaterial();
         }
 
-        [Fact]
-        public async Task BoilerScaffoldGetsBaseBeamsAndSupportChairs()
+        // the wall bays' first node is 4311.4 (1 ft jack and 60 over the 3946.6 chair top); under the roof less the 3 ft top offset and
+        // 2 guardrail nodes, 9 m leaves 2774.2 over it, one 2 m level; 8 m leaves 1774.2: the wall bays are one deck, the others reach down
+        [Theory]
+        [InlineData(9, 6311.4, 7751.4)]
+        [InlineData(8, 4311.4, 5751.4)]
+        public async Task BoilerScaffoldGetsBaseBeamsAndSupportChairs(int height, double deck, double top)
         {
-            var boiler = new BoilerScaffold { SystemOptions = SystemOptions.CreateFrom(SettingsManager.GetBoilerScaffoldSystemOptions()), BoilerObject = new BoilerObject { Length = "7 m", Width = "3 m", Height = "9 m" } };
+            var boiler = new BoilerScaffold { SystemOptions = SystemOptions.CreateFrom(SettingsManager.GetBoilerScaffoldSystemOptions()), BoilerObject = new BoilerObject { Length = "7 m", Width = "3 m", Height = $"{height} m" } };
             doc.ConceptModel.AddCustomObject(boiler.BoilerObject);
             doc.ConceptModel.AddStructure(boiler);
             Assert.True(boiler.Build().Success);
@@ -145,6 +149,10 @@ namespace Ixrodor.Tests
             var chairs = Parts(PartGroups.BoilerSupportChair);
             Assert.Equal(12, chairs.Count);
             Assert.All(chairs, c => Assert.Contains(jacks, j => R(j.StartPoint.X) == R(c.StartPoint.X) && R(j.StartPoint.Y) == R(c.StartPoint.Y) && R(j.StartPoint.Z - 254) == R(c.StartPoint.Z)));
+            // one deck; the standards stack from the collars (4251.4 at the walls) in 0.5 m steps past the top node + 100, under the roof less 3 ft
+            Assert.Equal(new[] { deck }, Parts(PartGroups.Plank).Select(x => R(x.StartPoint.Z)).Distinct());
+            Assert.Equal(top, R(Parts(PartGroups.VerticalPost).Max(x => x.EndPoint.Z)));
+            Assert.True(top < height * 1000 - 914.4);
         }
 
         [Fact]

@@ -1029,6 +1029,8 @@ namespace Ixrodor.Designer.Library
 		}
 		protected void FixBayElevations(Bay bay)
 		{
+			// a bay made beside another carries its corners' node and jack settings: each corner starts from the bay's base
+			bay.Verticals.ForEach(x => { x.VerticalOptions?.BaseExtraNodes = null; x.VerticalOptions?.BaseJackHeight = null; });
 			var basePointMap = bay.Verticals.GetBaseJackPoints();
 			var leftHeight = LayoutOptions.BoundingPathAlong.GetBasePointAt(basePointMap[LayoutCorners.FrontLeft]).Z;
 			var rightHeight = LayoutOptions.BoundingPathAlong.GetBasePointAt(basePointMap[LayoutCorners.FrontRight]).Z;

@@ -1944,8 +1944,9 @@ namespace Ixrodor.Designer.Library
 						diff = (Math.Floor(diff / NodeSpacing_v) + 1) * NodeSpacing_v;
 					}
 
+					// a lone level is the top one, its height over the deck: growing it top-anchored would lower the deck
 					var usedBaseLevel = this.Levels.BaseLevel;
-					if (usedBaseLevel.GetHeight() < maxLevelHeight)
+					if (usedBaseLevel.GetHeight() < maxLevelHeight && this.Levels.Count() > 1)
 					{
 						diff -= usedBaseLevel.SetHeight(Math.Min(maxLevelHeight, usedBaseLevel.GetHeight() + diff), true);
 					}
