@@ -190,6 +190,37 @@ namespace Ixrodor.Tests
         }
 
         [Fact]
+        public async Task BoilerScaffoldGetsSideBracketBays()
+        {
+            var boiler = new BoilerScaffold { SystemOptions = SystemOptions.CreateFrom(SettingsManager.GetBoilerScaffoldSystemOptions()), BoilerObject = new BoilerObject { Length = "7 m", Width = "5 m", Height = "9 m" } };
+            doc.ConceptModel.AddCustomObject(boiler.BoilerObject);
+            doc.ConceptModel.AddStructure(boiler);
+            boiler.BracketSides = LayoutSides.Left | LayoutSides.Front;
+            Assert.True(boiler.Build().Success);
+            await doc.Assembly.Build();
+            double R(double v) => System.Math.Round(v, 1);
+            // 3 x 2 bays, an 880 mm bracket in from the 1 ft left offset and from the (5 m - 880 - 8 ft - 4 ft) / 2 front offset
+            var bays = boiler.ChildBays.Items.Where(x => !x.IsConnectorBay).ToList();
+            Assert.Equal(6, bays.Count);
+            var corners = bays.SelectMany(x => x.Verticals.Items).Select(x => x.BasePoint).ToList();
+            Assert.Equal((1184.8, 1111.2), (R(corners.Min(x => x.X)), R(corners.Min(x => x.Y))));
+            // a bracket bay at each of the three deck levels of the two left and three front bays, reaching out to the offsets
+            var brackets = bays.SelectMany(x => x.BracketBays).ToList();
+            Assert.Equal(new[] { (LayoutSides.Front, 9), (LayoutSides.Left, 6) }, brackets.GroupBy(x => x.ParentSide.Value).Select(x => (x.Key, x.Count())).OrderBy(x => x.Key));
+            Assert.Equal(new[] { 4311.4, 6311.4, 8311.4 }, brackets.Select(x => R(x.BasePoint.Z)).Distinct().OrderBy(z => z));
+            Assert.All(brackets.Where(x => x.ParentSide == LayoutSides.Left).SelectMany(x => x.Verticals.Items), v => Assert.InRange(R(v.BasePoint.X), 304.8, 1184.8));
+            Assert.All(brackets.Where(x => x.ParentSide == LayoutSides.Front).SelectMany(x => x.Verticals.Items), v => Assert.InRange(R(v.BasePoint.Y), 231.2, 1111.2));
+            Assert.All(brackets, x => Assert.Equal("RSS3B", x.GetBracketMaterial().PartNumber));
+            // the corner between them is a connector bay from the front bracket's end to the left one's
+            var corner = boiler.ChildBays.Items.Single(x => x.IsConnectorBay).Verticals.Items.Select(x => x.BasePoint).ToList();
+            Assert.Equal((304.8, 231.2), (R(corner.Min(x => x.X)), R(corner.Min(x => x.Y))));
+            // one side bracket a bracket line and deck (4 front, 3 left), no 2'11" ledger bays, no jack under a bracket: 3 x 4 standards
+            Assert.Equal(21, Count("RSS3B"));
+            Assert.Equal(0, Count("RL211"));
+            Assert.Equal(12, Parts(PartGroups.BaseJack).Count);
+        }
+
+        [Fact]
         public async Task TwentyBuildsOnNewDrawingsGiveNoError()
         {
             var errors = new List<string>();

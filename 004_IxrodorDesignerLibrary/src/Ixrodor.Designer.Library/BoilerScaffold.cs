@@ -538,7 +538,7 @@ namespace Ixrodor.Designer.Library
 					foreach (var corner in TransformLayout.AllLayoutCorners.ToList())
 					{
 						
-						var sides = corner.ToString().ToArray().Select(x => x.ToString().EnumParse<LayoutSides>()).ToList();
+						var sides = corner.GetLayoutSides().ToList();
 						var side = sides.ToLayoutSidesEnum();
 
 						Bay newBay = GetCornerBay(corner);
@@ -578,6 +578,7 @@ namespace Ixrodor.Designer.Library
 							
 							var connectorBay = ModelFactory.ConvertToConnectorBay(newBay);
 							ChildBays.RemoveItem(newBay);
+							ConceptModel.RemoveBay(newBay);
 							AddChildBay(connectorBay);
 							connectorBay.Transform.Order = newBay.Transform.Order;
 							connectorBay.Verticals.ForEach(v => v.Skip = true);
@@ -906,7 +907,7 @@ namespace Ixrodor.Designer.Library
 						var bay = GetCornerBay(corner);
 						if (LayoutOptions.CornerType == StructureCornerType.FullReach)
 						{
-							var cornerSides = corner.ToString().ToArray().Select(x => x.ToString().EnumParse<LayoutSides>()).ToList();
+							var cornerSides = corner.GetLayoutSides().ToList();
 							var adjSides = cornerSides.Select(x => x.OppositeSide()).ToList();
 							var adjSide = adjSides[1];
 							var cornerLevels = bay.Levels.Where(x => x.IsPlanked).Select(x => x.AdjoiningLevels?.GetValueOrDefault(adjSide, null)?.FirstOrDefault()?.Level).FilterNulls().ToList();
@@ -944,6 +945,7 @@ namespace Ixrodor.Designer.Library
 						if (bay != null)
 						{
 							ChildBays.RemoveItem(bay);
+							ConceptModel.RemoveBay(bay);
 						}
 					}
 				}
@@ -981,6 +983,7 @@ namespace Ixrodor.Designer.Library
 				}
 
 				bracketBays = ChildBays.Items.SelectMany(x => x.BracketBays).ToList();
+				bracketBays.ForEach(ConceptModel.AddBayItem);
 
 				ModelSearch.RejoinBays(ChildBays.Items.Union(bracketBays).ToList(), true, false);
 

@@ -235,6 +235,7 @@ namespace Ixrodor.Designer.Library
             }
 
             qSmartBay.BaseJackSides = LayoutCorners.NONE;
+            qSmartBay.Verticals.ForEach(x => x.SetParentBay(qSmartBay)); // the verticals inherit the bracket's own options now
             qSmartBay.PlankDirection = qSmartBay.SideBracketSides.Contains(LayoutSides.LEFT) ? AlignDirection.NEGATIVE : AlignDirection.POSITIVE;
 
             return qSmartBay;

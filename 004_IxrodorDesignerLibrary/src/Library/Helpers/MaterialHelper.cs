@@ -238,7 +238,7 @@ namespace Ixrodor.Designer.Library
 
         public static bool IsSideBracket(MaterialGroup group)
         {
-            return (group == MaterialGroup.TubeSideBracket) || (group == MaterialGroup.DoubleSideBracket);
+            return (group == MaterialGroup.TubeSideBracket) || (group == MaterialGroup.DoubleSideBracket) || (group == MaterialGroup.SideBracket);
         }
 
         /// <summary>

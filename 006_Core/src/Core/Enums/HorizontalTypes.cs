@@ -20,6 +20,7 @@ namespace Ixrodor.Exchange.Core
         TubeAndClamp = TubeClamp,
         Undefined = Unknown,
         Bracket = SideBracket,
+        PlatformBracket = SideBracket,
         [Description("Unknown")]
         Unknown = -1,
         [Description("Ledger")]
@@ -68,7 +69,6 @@ namespace Ixrodor.Exchange.Core
         LedgerPlankRect = 1L << 31,
         Midrail = 1L << 32,
         PipeFencing = 1L << 33,
-        PlatformBracket = 1L << 34,
         PrefabPost = 1L << 35,
         RtLeg = 1L << 36,
         SawBar = 1L << 37,

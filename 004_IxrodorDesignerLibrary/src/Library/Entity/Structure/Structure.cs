@@ -669,7 +669,7 @@ namespace Ixrodor.Designer.Library
             var bay = GetBaysAt(0, 0, null).FirstOrDefault(x => x.IsConnectorBay == false && x.IsBracketBay == false);
             if (bay == null)
             {
-                bay = GetSideBays(LayoutSides.Back).FirstOrDefault(x => x.IsConnectorBay == false && x.IsBracketBay == false);
+                bay = GetSideBays(LayoutSides.Front).FirstOrDefault(x => x.IsConnectorBay == false && x.IsBracketBay == false);
 
             }
             if (bay == null)
@@ -754,9 +754,9 @@ namespace Ixrodor.Designer.Library
 
             switch (side)
             {
-                case LayoutSides.Front: list = ChildBays.Where(x => x.Transform.Order.Value.Y.Eq(maxY, 0.0001)).ToList(); break;
+                case LayoutSides.Front: list = ChildBays.Where(x => x.Transform.Order.Value.Y.Eq(minY, 0.0001)).ToList(); break;
                 case LayoutSides.Left: list = ChildBays.Where(x => x.Transform.Order.Value.X.Eq(minX, 0.0001)).ToList(); break;
-                case LayoutSides.Back: list = ChildBays.Where(x => x.Transform.Order.Value.Y.Eq(minY, 0.0001)).ToList(); break;
+                case LayoutSides.Back: list = ChildBays.Where(x => x.Transform.Order.Value.Y.Eq(maxY, 0.0001)).ToList(); break;
                 case LayoutSides.Right: list = ChildBays.Where(x => x.Transform.Order.Value.X.Eq(maxX, 0.0001)).ToList(); break;
                 default: list = GetInternalBays(fullBaysOnly).ToList(); break;
             }
@@ -799,10 +799,10 @@ namespace Ixrodor.Designer.Library
             var minY = GetMinOrderY(fullBaysOnly);
             switch (corner)
             {
-                case LayoutCorners.FrontRight: return ChildBays.GetFirst(x => x.Transform.Order.Value.X.Eq(maxX, 0.0001) && x.Transform.Order.Value.Y.Eq(maxY, 0.0001));
-                case LayoutCorners.FrontLeft: return ChildBays.GetFirst(x => x.Transform.Order.Value.X.Eq(minX, 0.0001) && x.Transform.Order.Value.Y.Eq(maxY, 0.0001));
-                case LayoutCorners.BackLeft: return ChildBays.GetFirst(x => x.Transform.Order.Value.X.Eq(minX, 0.0001) && x.Transform.Order.Value.Y.Eq(minY, 0.0001));
-                case LayoutCorners.BackRight: return ChildBays.GetFirst(x => x.Transform.Order.Value.X.Eq(maxX, 0.0001) && x.Transform.Order.Value.Y.Eq(minY, 0.0001));
+                case LayoutCorners.FrontRight: return ChildBays.GetFirst(x => x.Transform.Order.Value.X.Eq(maxX, 0.0001) && x.Transform.Order.Value.Y.Eq(minY, 0.0001));
+                case LayoutCorners.FrontLeft: return ChildBays.GetFirst(x => x.Transform.Order.Value.X.Eq(minX, 0.0001) && x.Transform.Order.Value.Y.Eq(minY, 0.0001));
+                case LayoutCorners.BackLeft: return ChildBays.GetFirst(x => x.Transform.Order.Value.X.Eq(minX, 0.0001) && x.Transform.Order.Value.Y.Eq(maxY, 0.0001));
+                case LayoutCorners.BackRight: return ChildBays.GetFirst(x => x.Transform.Order.Value.X.Eq(maxX, 0.0001) && x.Transform.Order.Value.Y.Eq(maxY, 0.0001));
             }
             return null;
         }
@@ -851,11 +851,11 @@ namespace Ixrodor.Designer.Library
             }
             if (LayoutOptions.HorizontalsAcross.GetFirst().MaterialType == HorizontalTypes.PlatformBracket)
             {
-                sides = sides.AddSides(LayoutSides.Back);
+                sides = sides.AddSides(LayoutSides.Front);
             }
             if (LayoutOptions.HorizontalsAcross.GetLast().MaterialType == HorizontalTypes.PlatformBracket)
             {
-                sides = sides.AddSides(LayoutSides.Front);
+                sides = sides.AddSides(LayoutSides.Back);
             }
 
             return sides;
