@@ -211,6 +211,19 @@ namespace Ixrodor.Tests
             Assert.All(bays, x => Assert.Equal("4524 4524 3304.8 3304.8", string.Join(" ", new[] { LayoutCorners.TopLeft, LayoutCorners.BottomLeft, LayoutCorners.TopRight, LayoutCorners.BottomRight }.Select(c => Radius(x, c).ToString("0.#")))));
             Assert.Equal(24, BuildModel(bays).Count(x => x.Material?.MaterialGroup == MaterialGroup.Jack)); // 12 bearer lines, 2 legs each
 
+            // the rectangle layout around a 6 m tank: straight bays 8 ft along the ring and 4 ft across, their inner corners on the
+            // work face ring (6 m + 1 ft), the outer ones on the ring through the chord 4 ft further out; connector bays between them
+            var rect = new CircularScaffold { SystemOptions = SystemOptions.CreateFrom(SettingsManager.GetCircularScaffoldSystemOptions()), TankObject = new TankObject { OuterRadius = "6 m", Height = "5 m" } };
+            rect.LayoutOptions.CircularLayoutOptions.LayoutType = CircularLayoutType.Rectangle;
+            result = rect.Build();
+            Assert.True(result.Success, Messages(result));
+            var straight = rect.ChildBays.Items.Where(x => x is not ConnectorBay).ToList();
+            Assert.Equal(10, straight.Count);
+            Assert.All(straight, x => Assert.Equal("2438.4 2438.4 1219.2 1219.2 7504.7 7504.7 6304.8 6304.8", string.Join(" ",
+                new[] { LayoutSides.Left, LayoutSides.Right, LayoutSides.Front, LayoutSides.Back }.Select(s => x.GetSideLength(s).ToString("0.#"))
+                .Concat(new[] { LayoutCorners.TopLeft, LayoutCorners.BottomLeft, LayoutCorners.TopRight, LayoutCorners.BottomRight }.Select(c => Radius(x, c).ToString("0.#"))))));
+            Assert.Equal(10, rect.ChildBays.Items.Count(x => x is ConnectorBay && x.CanBeBuilt()));
+
             var tower = new StairTower();
             result = tower.Build();
             Assert.True(result.Success, Messages(result));

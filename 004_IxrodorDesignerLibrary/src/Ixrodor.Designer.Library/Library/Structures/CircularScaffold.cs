@@ -448,7 +448,8 @@ namespace Ixrodor.Designer.Library {
 
 					if (oLedger.StraightBay) {
 						if (bayP == null) {
-							bayP = ModelFactory.CreateBay(outLedger, vertical, oLedger.StartPoint);
+							bayP = ModelFactory.CreateBay(vertical, outLedger, oLedger.EndPoint); // the outer runner is the left side, as in the connector bays
+							bayP.PlankDirection = AlignDirection.Length; // the planks run along the runners
 							bayP.Levels.Items.Clear();
 							bayP.BracketMaterial = BracketMaterial;
 							foreach (BayLevelOptions level in LayoutOptions.LayoutLevels.Items) {
@@ -460,9 +461,9 @@ namespace Ixrodor.Designer.Library {
 							}
 							bayP.ResetTransforms();
 						} else {
-							bayP = ModelFactory.DuplicateBay(bayP, oLedger.StartPoint);
+							bayP = ModelFactory.DuplicateBay(bayP, oLedger.EndPoint);
 							if (bayP.GetLedgerMaterialLengthPair(LayoutSides.Left) != outLedger) {
-								bayP.ChangeLedger(LayoutSides.Left, outLedger, LayoutSides.Top);
+								bayP.ChangeLedger(LayoutSides.Left, outLedger, LayoutSides.Bottom);
 							}
 						}
 						AddChildBay(bayP);
@@ -477,7 +478,7 @@ namespace Ixrodor.Designer.Library {
 								bayP.ResetBracketBays();
 							}
 						}
-						bayP.Rotate(oLedger.Angle - bayP.RotationZ, oLedger.StartPoint);
+						bayP.Rotate(oLedger.Angle + Math.PI / 2 - bayP.RotationZ, oLedger.EndPoint);
 						bayP.ResetTransforms();
 					} else {
 						Dictionary<LayoutCorners, Vector3> layout = new Dictionary<LayoutCorners, Vector3> {
