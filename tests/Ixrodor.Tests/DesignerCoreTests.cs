@@ -41,6 +41,7 @@ namespace Ixrodor.Tests
             var sum = length + new FxValue("500 mm");
             Assert.Equal(2000, sum.Result(0), 6);
             Assert.True(sum > length && length == new FxValue("1500 mm"));
+            Assert.Equal(11000, new FxValue("1.0000 m + 10000 mm").Result(0), 6);
 
             var settings = new JsonSerializerSettings { Converters = { new FxValueStringConverter(), new ValueSet3MetricConverter() } };
             var json = JsonConvert.SerializeObject(new { fx = sum, point = new Vector3(1000, 2500, 0).AsValueSet3D() }, settings);

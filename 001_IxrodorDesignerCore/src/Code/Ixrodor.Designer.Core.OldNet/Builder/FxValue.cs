@@ -84,7 +84,7 @@ namespace Ixrodor.Designer.Core
                     if (fx == "0.0000")
                         fx = "0";
                     else
-                        fx = System.Text.RegularExpressions.Regex.Replace(fx, @"(.[0]{4} )", " ");
+                        fx = System.Text.RegularExpressions.Regex.Replace(fx, @"(\.[0]{4} )", " ");
                 }
             }
 
@@ -329,7 +329,7 @@ namespace Ixrodor.Designer.Core
         /// </summary>
         public string DisplayIn(string unit)
         {
-            return string.Format("{0} unit", ResultIn(unit));
+            return string.Format("{0} {1}", ResultIn(unit), unit);
         }
 
         public double? Result()
