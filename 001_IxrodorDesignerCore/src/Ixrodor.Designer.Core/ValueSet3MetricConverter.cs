@@ -13,6 +13,8 @@ namespace Ixrodor.Designer.Core
 
         public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
         {
+            if (reader.TokenType == JsonToken.Null)
+                return null;
             var valueSet = JsonConvert.DeserializeObject<ValueSet3<double>>(serializer.Deserialize(reader).ToString());
             return new ValueSet3<double>(Factor(valueSet.x, (1000d)),
                                      Factor(valueSet.y, (1000d)),
