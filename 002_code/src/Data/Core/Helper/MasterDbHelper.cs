@@ -36,6 +36,9 @@ namespace Ixrodor.Designer.Data
 
             if (!result || seedData)
             {
+                if (result)
+                    File.Delete(LiteDbManager.MasterDbFilePath);
+
                 AddStockMaterials();
 
                 AddDefaultScaffoldSystem();
