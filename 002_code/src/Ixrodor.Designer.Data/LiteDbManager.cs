@@ -199,7 +199,7 @@ namespace Ixrodor.Designer.Data
                 {
                     return new FxValue?(new FxValue());
                 }
-                return new FxValue?(new FxValue((string)doc["F"], (double)doc["V"], (string)doc["U"]));
+                return new FxValue?(new FxValue((string)doc["F"], doc["V"].IsNull ? (double?)null : doc["V"].AsDouble, (string)doc["U"]));
             }
             return null;
         }
