@@ -34,6 +34,7 @@ namespace Ixrodor.Tests
             Assert.Contains(mats, x => x.partNo == MaterialMaster.WarningPartNo && x.isInternal == true);
             foreach (var system in new[] { SystemTypes.CupLock, SystemTypes.Ringlock, SystemTypes.CwHd48 })
                 Assert.Contains(mats, x => x.systems == system);
+            Assert.Equal(914.4 - 48.26, mats.First(x => x.partNo == "RL030").actualLength.Value.Result(0), 3); // 3 ft less 1.9 in
 
             Assert.Equal("Default Application System Settings", MasterDbHelper.GetDefaultScaffoldSystem().description);
             Assert.Equal(SystemTypes.Ringlock.GetDescription(), MasterDbHelper.GetScaffoldSystem(new SystemManufacturer(SystemTypes.Ringlock, null)).name);

@@ -131,7 +131,7 @@ namespace Ixrodor.Designer.Data
 			});
 			mats.Add(new MaterialData()
 			{
-				oldId = "~RL091", partNo = "RL030", description = "Ledger 3'0\" (0.91m)", length = "3ft", actualLength = "2ft - 1.9in",
+				oldId = "~RL091", partNo = "RL030", description = "Ledger 3'0\" (0.91m)", length = "3ft", actualLength = "3ft - 1.9in",
 				weight = "9.0lb",  width = TubeSize, materialGroup = MaterialGroup.LedgerStandard, systems = sys
 			});
 			mats.Add(new MaterialData()
@@ -241,7 +241,7 @@ namespace Ixrodor.Designer.Data
 			});
 			mats.Add(new MaterialData()
 			{
-				oldId = "~RCGR091", partNo = "RCGR030", description = "California Guardrail 3'0\" (0.91m)", length = "3ft", actualLength = "2ft - 1.9in",
+				oldId = "~RCGR091", partNo = "RCGR030", description = "California Guardrail 3'0\" (0.91m)", length = "3ft", actualLength = "3ft - 1.9in",
 				weight = "9.0lb", width = TubeSize, materialGroup = MaterialGroup.GuardrailsCalifornia, systems = sys
 			});
 			mats.Add(new MaterialData()
@@ -552,7 +552,7 @@ namespace Ixrodor.Designer.Data
 			});
 			mats.Add(new MaterialData()
 			{
-				partNo = "RFB086", description = "Vertical Brace 8'6\" (2.57m)", length = "8.5ft", actualLength = GetHypotenuse("8.0ft", "2m"),
+				partNo = "RFB086", description = "Vertical Brace 8'6\" (2.57m)", length = "8.5ft", actualLength = GetHypotenuse("8.5ft", "2m"),
 				height = "2m", width = "8.5ft", weight = "13.4kg", materialGroup = MaterialGroup.AccessoriesBracing, systems = sys
 			});
 			mats.Add(new MaterialData()
@@ -592,7 +592,7 @@ namespace Ixrodor.Designer.Data
 			});
 			mats.Add(new MaterialData()
 			{
-				oldId = "~RSP091", partNo = "RSP030", description = "Steel Plank 3'0\" (0.91m)", length = "3ft", actualLength = "2ft - 1.9in", weight = "14.85lb",
+				oldId = "~RSP091", partNo = "RSP030", description = "Steel Plank 3'0\" (0.91m)", length = "3ft", actualLength = "3ft - 1.9in", weight = "14.85lb",
 				width = "9.5in", materialGroup = MaterialGroup.Planks, systems = sys, customOptions = new MaterialOptionsData{ StartOffset = "1.5in", Priority = 1 },
 			});
 			mats.Add(new MaterialData()
@@ -647,7 +647,7 @@ namespace Ixrodor.Designer.Data
 			});
 			mats.Add(new MaterialData()
 			{
-				partNo = "RSPW030", description = "Steel Plank 3'0\" (0.91m) 12.5\"W", length = "3ft", actualLength = "2ft - 1.9in", weight = "21lb",
+				partNo = "RSPW030", description = "Steel Plank 3'0\" (0.91m) 12.5\"W", length = "3ft", actualLength = "3ft - 1.9in", weight = "21lb",
 				width = "12.5in", materialGroup = MaterialGroup.Planks, systems = sys, version = "6.3", customOptions = new MaterialOptionsData { StartOffset = "1.5in", Priority = 2 },
 			});
 			mats.Add(new MaterialData()
@@ -697,7 +697,7 @@ namespace Ixrodor.Designer.Data
 			});
 			mats.Add(new MaterialData()
 			{
-				partNo = "RAAD030", description = "Alum Deck 3'0\" (0.91m)", length = "3ft", actualLength = "2ft - 1.9in", weight = "3.75kg",
+				partNo = "RAAD030", description = "Alum Deck 3'0\" (0.91m)", length = "3ft", actualLength = "3ft - 1.9in", weight = "3.75kg",
 				width = "12.5in", materialGroup = MaterialGroup.AluminumWoodDecks, systems = sys, customOptions = new MaterialOptionsData { StartOffset = "1.5in", Priority = 2 },
 			});
 			mats.Add(new MaterialData()
@@ -742,7 +742,7 @@ namespace Ixrodor.Designer.Data
 			});
 			mats.Add(new MaterialData()
 			{
-				partNo = "RAAWD030", description = "Alum Deck 3'0\" (0.91m)", length = "3ft", actualLength = "2ft - 1.9in", weight = "6.9kg",
+				partNo = "RAAWD030", description = "Alum Deck 3'0\" (0.91m)", length = "3ft", actualLength = "3ft - 1.9in", weight = "6.9kg",
 				width = "19in", materialGroup = MaterialGroup.AluminumWoodDecks, systems = sys, customOptions = new MaterialOptionsData { StartOffset = "1.5in", Priority = 1 },
 			});
 			mats.Add(new MaterialData()
@@ -828,12 +828,12 @@ namespace Ixrodor.Designer.Data
 			mats.Add(new MaterialData()
 			{
 				oldId = "~RIST091", partNo = "RST030", description = "Interlocking Steel Toeboard 3'0\" (0.91m)", length = "3ft",
-				actualLength = "2ft - 1.9in", weight = "6.18lb", width = TubeSize, height = "10cm", materialGroup = MaterialGroup.ToeboardStandard, systems = sys
+				actualLength = "3ft - 1.9in", weight = "6.18lb", width = TubeSize, height = "10cm", materialGroup = MaterialGroup.ToeboardStandard, systems = sys
 			});
 			mats.Add(new MaterialData()
 			{
 				oldId = "~RIST107", partNo = "RST036", description = "Interlocking Steel Toeboard 3'6\" (1.07m)", length = "3.5ft",
-				actualLength = "3ft - 1.9in", weight = "7.13lb", width = TubeSize, height = "10cm", materialGroup = MaterialGroup.ToeboardStandard, systems = sys
+				actualLength = "3.5ft - 1.9in", weight = "7.13lb", width = TubeSize, height = "10cm", materialGroup = MaterialGroup.ToeboardStandard, systems = sys
 			});
 			mats.Add(new MaterialData()
 			{
