@@ -235,7 +235,7 @@ namespace Ixrodor.Designer.Data {
                 description = "Steel Tube 9'",
                 length = "8ft",
                 actualLength = "9ft",
-                weight = "8 * 1.14kg",
+                weight = "9 * 1.14kg",
                 width = TubeSize,
                 materialGroup = MaterialGroup.SteelTubeNonFabricated,
                 systems = starSystems,
