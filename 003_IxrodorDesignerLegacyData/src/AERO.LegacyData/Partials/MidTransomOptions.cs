@@ -8,6 +8,7 @@ namespace Ixrodor.Designer.LegacyData
     /// <summary>
     /// Transom options for helping to satisfy NCT compliance.
     /// </summary>
+    [DataContract]
     public class MidTransomOptions : BaseOptions
     {
         #region Fields
