@@ -154,7 +154,7 @@ namespace Ixrodor.Designer.LegacyData
 
 		public string Manufacturer
 		{
-			get { return CustomOptions.Manufacturer; }
+			get { return CustomOptions?.Manufacturer; }
 			set { (CustomOptions ??= new MaterialOptions()).Manufacturer = value; }
 		}
 	}
