@@ -53,7 +53,12 @@ namespace Ixrodor.Designer.LegacyData
                 }
                 else
                 {
-                    this.GetCurrentOptions().ToList().ForEach(x => x.Value.ParentOptions = null);
+                    CommonOptions.ParentOptions = null;
+                    this.GetCurrentOptions().ToList().ForEach(x =>
+                    {
+                        x.Value.ParentOptions = null;
+                        x.Value.AddParentOptions(CommonOptions);
+                    });
                 }
             }
         }
