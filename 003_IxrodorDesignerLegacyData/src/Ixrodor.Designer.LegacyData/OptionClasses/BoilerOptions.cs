@@ -326,7 +326,7 @@ namespace Ixrodor.Designer.LegacyData
             {
                 SlopeAngle = value.IsZero() || BoilerDepth.IsNullOrZero()
                     ? 0.0 
-                    : Math.Sign(SlopeAngle ?? 0) * Math.Atan2(value, SlopeDepth);
+                    : (SlopeAngle < 0 ? -1 : 1) * Math.Atan2(value, SlopeDepth);
             }
         }
         public double SlopeDepth
