@@ -181,7 +181,7 @@ namespace Ixrodor.Designer.LegacyData {
 
 
         private NodeOptions GetNodeOptions() {
-            return NodeOptions ?? (NodeOptions = new NodeOptions());
+            return _NodeOptions ?? (_NodeOptions = new NodeOptions());
         }
 
 
