@@ -472,14 +472,14 @@ namespace Ixrodor.Designer.LegacyData
         {
             get
             {
-                if (_Options?.DeckingOptions?.OverlapPlanks != null)
-                    return _Options.DeckingOptions.OverlapPlanks.Value;
+                if (Options?.DeckingOptions?.OverlapPlanks != null)
+                    return Options.DeckingOptions.OverlapPlanks.Value;
                 else
                     return OverlappedPlanks || !IsStraight();
             }
             set
             {
-                _Options.GetDeckingOptions().OverlapPlanks = value;
+                Options.GetDeckingOptions().OverlapPlanks = value;
             }
         }
 
@@ -1094,7 +1094,7 @@ namespace Ixrodor.Designer.LegacyData
             }
             set
             {
-                dbUnitLiveLoad = value;
+                Options.GetLoadingOptions().UnitLiveLoad = value;
             }
         }
 
