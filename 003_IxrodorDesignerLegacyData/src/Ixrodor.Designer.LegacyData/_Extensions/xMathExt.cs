@@ -145,7 +145,7 @@ namespace Ixrodor.Designer.LegacyData.Utils
         {
             var aDecimal = a.ToDecimal();
             var bDecimal = b.ToDecimal();
-            if (aDecimal != null && bDecimal != null)
+            if (aDecimal != null && bDecimal != null && bDecimal != 0)
                 return ToDouble((decimal)aDecimal / (decimal)bDecimal).Fix(dec);
             return (a / b).Fix(dec);
         }
