@@ -973,6 +973,8 @@ namespace Ixrodor.Designer.LegacyData
             _Options.GetTieSupportOptions().TieType = TieType;
             _Options.GetTieSupportOptions().VerticalSpacing = TieVerticalSpacing;
             _Options.GetDeckingOptions().PlankedLevelsConfig = PlankedLevelsConfig;
+            if (dbHeaderType != null) { _Options.VerticalOptions.HeaderType = (eHeaderType)dbHeaderType; }
+            if (dbHorizontalBraceConfig != null) { _Options.GetPlanBracingOptions().PlanBraceConfig = (eHorizontalBraceConfig)dbHorizontalBraceConfig; }
 
             SaveOptions();
             //Nullify Legacy Properties
