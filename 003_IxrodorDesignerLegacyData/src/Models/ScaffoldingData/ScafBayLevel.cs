@@ -500,7 +500,7 @@ namespace Ixrodor.Designer.LegacyData
                     else
                         TieSides = eSide.A;
                 }
-                else
+                else if (!value)
                     TieSides = eSide.None;
             }
         }
@@ -759,7 +759,7 @@ namespace Ixrodor.Designer.LegacyData
             return direction;
         }
         public eBraceType GetBraceType(eSide side) => GetPanelOptions(side)?.BraceType ?? BraceType;
-        public int GetBaseNodeOffset(eSide side) => (DeckNodeOffset + GetPanelOptions(side)?.BaseNodeOffset) ?? default;
+        public int GetBaseNodeOffset(eSide side) => DeckNodeOffset + (GetPanelOptions(side)?.BaseNodeOffset ?? default);
         public int GetLedgerNodeOffset(eSide side) => (GetPanelOptions(side)?.LedgerNodeOffset ?? default) + GetBaseNodeOffset(side);
         public BitArray GetGuardrailConfig(eSide side)
         {
