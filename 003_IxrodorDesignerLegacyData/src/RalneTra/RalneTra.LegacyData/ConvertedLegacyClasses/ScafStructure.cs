@@ -530,7 +530,7 @@ namespace Ixrodor.Designer.LegacyData
 		}
 		public bool FaceBraceInside
 		{
-			get { return Options?.FaceBraceOptions?.BraceInternalBays ?? dbVerticalBraceInside ?? ParentStructure?.FaceBraceInside ?? Model?.VerticalBraceAtEnd ?? Settings.Default.VerticalBracetInside; }
+			get { return Options?.FaceBraceOptions?.BraceInternalBays ?? dbVerticalBraceInside ?? ParentStructure?.FaceBraceInside ?? Model?.VerticalBraceInside ?? Settings.Default.VerticalBracetInside; }
 			set { Options.GetFaceBracingOptions().BraceInternalBays = value; }
 		}
 		public bool TransBraceInside
