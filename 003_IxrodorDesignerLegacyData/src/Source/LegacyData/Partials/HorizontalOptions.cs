@@ -132,6 +132,7 @@ namespace Ixrodor.Designer.LegacyData
                 if (SplitOptions != null)
                 {
                     SplitOptions.SplitSide = value;
+                    _SplitSide = value;
                     return;
                 }
 
