@@ -446,7 +446,7 @@ namespace Ixrodor.Designer.LegacyData.Utils
 
         public static int ToCornerIndex(this eCorner corner)
         {
-            switch (corner.ToSides())
+            switch (CornerToSideStart(corner))
             {
                 case eSide.Back: return 1;
                 case eSide.Right: return 2;
