@@ -499,7 +499,7 @@ namespace Ixrodor.Designer.LegacyData
                         }
                     }
                 }
-                else
+                else if (value == false)
                 {
                     StairOutHandrailType = eStairHandrailType.None;
                 }
@@ -546,7 +546,7 @@ namespace Ixrodor.Designer.LegacyData
                         }
                     }
                 }
-                else
+                else if (value == false)
                 {
                     StairInHandrailType = eStairHandrailType.None;
                 }
