@@ -136,8 +136,7 @@ namespace Ixrodor.Designer.Library
 				   .When(x => !x.Width.IsNullOrEmpty());
 
 				RuleFor(x => x.Height)
-				   .MustBeInRangeAndNotEmpty("10cm", "1000m")
-				   .When(x => !x.Height.IsNullOrEmpty());
+				   .MustBeInRangeAndNotEmpty("10cm", "1000m");
 
 				RuleFor(x => x.Thickness)
 				   .MustBeInRange("1in", "500m", "Wall Thickness")
