@@ -258,7 +258,7 @@ namespace Ixrodor.Designer.Library
         public int? VerticalBraceNodes
         {
             get => SideOptions?.BracingOptions?.NumNodesHigh ?? ParentModel?.BracingOptions?.NumNodesHigh;
-            set => SideOptions.BraceNumNodes = value;
+            set => GetSideOptions().BraceNumNodes = value;
         }
         #endregion
 

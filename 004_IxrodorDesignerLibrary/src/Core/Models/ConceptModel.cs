@@ -141,11 +141,11 @@ namespace Ixrodor.Designer.Library {
 		}
 		public SystemTypes SystemType {
 			get => SystemOptions?.SystemType ?? SettingsManager.SystemType;
-			set => SystemOptions.SystemType = value;
+			set => GetSystemOptions().SystemType = value;
 		}
 		public string Manufacturer {
 			get => SystemOptions?.Manufacturer ?? SettingsManager.Manufacturer;
-			set => SystemOptions.Manufacturer = value;
+			set => GetSystemOptions().Manufacturer = value;
 		}
 
 		public SystemManufacturer System => new SystemManufacturer(SystemType, Manufacturer);
@@ -260,9 +260,7 @@ namespace Ixrodor.Designer.Library {
 			Entity.active = GetProperty(() => Active);
 			Entity.visibility = GetProperty(() => Visibility);
 			Entity.groupTag = GetProperty(() => GroupTag);
-			if (!GetProperty(() => ExcludedMetrics).IsNullOrEmpty()) {
-				Entity.excludedMetrics = GetProperty(() => ExcludedMetrics).ToList();
-			}
+			Entity.excludedMetrics = GetProperty(() => ExcludedMetrics)?.ToList();
 			Entity.partMods = PartMods.Items.IsNullOrEmpty() ? null : PartMods.GetEntityModels(true)?.ToList();
 			Entity.transform = GetProperty(() => Transform)?.MapAndGetEntity();
 			Entity.systemOptions = GetProperty(() => SystemOptions)?.MapAndGetEntity();
