@@ -784,7 +784,7 @@ namespace Ixrodor.Designer.Library
 
 		public virtual void ResetSideMaterial(LayoutSides side, bool resetLedgerType = true, bool resetGuardType = false)
 		{
-			SideSettings[side].LedgerOptions?.ResetMaterial(false, resetLedgerType);
+			SideSettings[side]?.LedgerOptions?.ResetMaterial(false, resetLedgerType);
 			SideSettings[side]?.GuardrailOptions?.ResetMaterial(true, resetGuardType);
 			Levels.ForEach(x => x.ResetSideMaterial(side, true, false));
 		}
@@ -1052,16 +1052,16 @@ namespace Ixrodor.Designer.Library
 		{
 			get
 			{
-				return this.LadderOptions.MaterialType ?? ((this.LadderOptions?.Inclined ?? false) ? SettingsManager.InclinedLadderMaterial : SettingsManager.VerticalLadderMaterial);
+				return this.LadderOptions?.MaterialType ?? ((this.LadderOptions?.Inclined ?? false) ? SettingsManager.InclinedLadderMaterial : SettingsManager.VerticalLadderMaterial);
 			}
-			set { this.LadderOptions.MaterialType = value; }
+			set { GetLadderOptions().MaterialType = value; }
 		}
 
 		public LadderConfig LadderRunConfig
 		{
 			get
 			{
-				return this.LadderOptions.LadderRunConfig ?? ((this.LadderOptions?.Inclined ?? false) ? SettingsManager.InclinedLadderConfig : SettingsManager.VerticalLadderConfig);
+				return this.LadderOptions?.LadderRunConfig ?? ((this.LadderOptions?.Inclined ?? false) ? SettingsManager.InclinedLadderConfig : SettingsManager.VerticalLadderConfig);
 			}
 			set { GetLadderOptions().LadderRunConfig = value; }
 		}
@@ -1572,7 +1572,7 @@ namespace Ixrodor.Designer.Library
 		public Plane? GetBasePlane()
 		{
 			var verts = Verticals.GetUniqueBasePoints().ToArray();
-			return Plane.CreateFromVertices(verts[0], verts[1], verts[3]);
+			return Plane.CreateFromVertices(verts[0], verts[1], verts[verts.Length - 1]);
 		}
 
 		public Dictionary<LayoutCorners, Vector3> GetBasePoints()
