@@ -93,6 +93,7 @@ namespace Ixrodor.Tests
             Assert.Equal(4, bay.Levels.Items.Count);
             bay.Levels.RemoveLevel(0, true);
             Assert.Equal(2000, (double)bay.BaseElevation);
+            Assert.Equal(2000, bay.Levels.GetOrderedLevels().First().BasePoint.Z, 3);
 
             var bracket = ModelFactory.AddBracketBay(bay, 1, LayoutSides.Front, Material.CreateFrom(new MaterialData { id = ObjectId.NewObjectId(), partNo = "B", length = "0.75 m", materialGroup = MaterialGroup.SideBrackets }));
             Assert.Same(bracket, bay.Levels.GetLevelByIndex(1).GetBracketBay(LayoutSides.Front));

@@ -179,7 +179,7 @@ namespace Ixrodor.Designer.Library
 
 		public void ResetTransforms()
 		{
-			var baseElevation = BaseElevation;
+			var baseElevation = 0.0;
 			foreach (var level in GetOrderedLevels())
 			{
 				level.BasePoint = BasePoint.OffsetZ(baseElevation);
