@@ -87,7 +87,7 @@ namespace Ixrodor.Designer.Library
             {
                 return LedgerOptions?.MaterialType
                        ?? ParentBayFace?.LedgerOptions?.MaterialType
-                       ?? ParentStructure?.SideOptions.GetPropertyValue(() => LedgerType)
+                       ?? ParentStructure?.SideOptions?.GetPropertyValue(() => LedgerType)
                        ?? ParentBay?.LedgerType;
             }
             set
@@ -258,7 +258,7 @@ namespace Ixrodor.Designer.Library
             {
                 return SideOptions?.BracingOptions?.VerticalBraceDirection
                        ?? ParentBayFace?.SideOptions?.BracingOptions?.GetPropertyValue(() => BraceDirection)
-                       ?? ParentStructure?.SideOptions.GetPropertyValue(() => BraceDirection)
+                       ?? ParentStructure?.SideOptions?.GetPropertyValue(() => BraceDirection)
                        ?? ParentBay?.VerticalBraceDirection;
             }
             set
