@@ -271,8 +271,8 @@ namespace Ixrodor.Designer.Library
                     bool buildConnectorBayEnd = nextSegment != null && (outExAngle < "90deg" || cornerOut != StructureCornerType.OutDbl);
 
                     //Adjust start/end offsets
-                    double baySegStartOffset = StartOffset;
-                    double baySegEndOffset = EndOffset;
+                    double baySegStartOffset = placementLine.IsClosed() ? StartOffset.Result(0) : 0;
+                    double baySegEndOffset = placementLine.IsClosed() ? EndOffset.Result(0) : 0;
 
                     IntervalD backCoverage = IntervalD.From(
                         buildConnectorBayEnd ? 25 : uprightGap);
@@ -414,7 +414,7 @@ namespace Ixrodor.Designer.Library
                                 lastBay.ChangeLedger(LayoutSides.Bottom, mats[j], LayoutSides.Left);
                                 lastBay.Rotate(inAngle.Result(0) - lastBay.GetSideAngle(LayoutSides.Top), null); // the top side runs along the bay, the bottom one back
 
-                                if (hasOutSideCornerIn | attachReturnTransom)
+                                if ((hasOutSideCornerIn | attachReturnTransom) && ChildBays.Items.Any(x => x.GroupTag == (i - 1).ToString()))
                                 {
                                     ConnectorBay cbay = ModelFactory.ConvertToConnectorBay(ModelFactory.DuplicateBay(lastBay));
                                     Bay prevBay = ChildBays.Items
