@@ -129,7 +129,7 @@ namespace Ixrodor.Designer.Library
 					AddItem(clamp.CreatePart());
 				}
 
-				if(!isGuardrail)
+				if(!isGuardrail && !MaterialHelper.IsSideBracket(partInfo.material) && !MaterialHelper.IsBridgingBeam(partInfo.material))
 					part.CustomOptions.HorizontalType = MaterialHelper.GetHorizontalType(partInfo.material);
 
 				return part;
