@@ -80,7 +80,7 @@ namespace Ixrodor.Designer.Library
             foreach (var corner in TransformLayout.AllLayoutCorners.ToList())
 			{
                 var hasFeature = corners.HasFlag(corner);
-				if (GetFeatureValue(corner, feature).GetValueOrDefault() != hasFeature)
+				if (GetFeatureSides(feature).HasFlag(corner) != hasFeature)
 				{
 					if (this[corner] == null)
 					{
