@@ -161,7 +161,7 @@ namespace Ixrodor.Designer.Library
             if (GetTopVerticals().Where(x => x.ParentBay != null)
                 .Select(x => x.ParentBay.Levels.Items
                     .GetFirst(b => MathLib.Eq(b.GetBaseElevation(), topElevation, .0001)))
-                .All(x => x.IsPlanked))
+                .All(x => x?.IsPlanked == true))
             {
                 return true;
             }
@@ -177,7 +177,7 @@ namespace Ixrodor.Designer.Library
             }
 
             var check = TopVertical.VerticalOptions?.UseSpigotLessTop ??
-                        SettingsManager.SystemOptions?.VerticalOptions?.UseDeckAdapter ?? false;
+                        SettingsManager.SystemOptions?.VerticalOptions?.UseSpigotLessTop ?? false;
 
 
             return check && CanUseDeckAdapter();
@@ -192,9 +192,9 @@ namespace Ixrodor.Designer.Library
             var starterSize = Items.Max(x => x.StartVerticalSize.Result());
             var defaultSize = Items.Max(x => x.DefaultVerticalSize.Result());
 
-            var firstMat = availableMaterials.OrderBy(x => x.MaterialType == (int) MaterialTypes.Bottom)
+            var firstMat = availableMaterials.OrderBy(x => x.MaterialType != (int) MaterialTypes.Bottom)
                 .FirstOrDefault();
-            var lastMat = availableMaterials.OrderBy(x => x.MaterialType != (int) MaterialTypes.Bottom)
+            var lastMat = availableMaterials.OrderBy(x => x.MaterialType == (int) MaterialTypes.Bottom)
                 .FirstOrDefault();
 
             var remainder = height;
