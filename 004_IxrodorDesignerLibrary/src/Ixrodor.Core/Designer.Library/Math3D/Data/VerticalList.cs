@@ -59,10 +59,10 @@ namespace Ixrodor.Designer.Library
                     result = GetBaseElevations(limit).Average();
                     break;
                 case MetricsAggregateFunction.First:
-                    result = GetBaseElevations(limit).Average();
+                    result = GetBaseElevations(limit).First();
                     break;
                 case MetricsAggregateFunction.Last:
-                    result = GetBaseElevations(limit).Average();
+                    result = GetBaseElevations(limit).Last();
                     break;
                 default:
                     result = 0;
