@@ -157,7 +157,7 @@ namespace Ixrodor.Designer.Library
             #region Ladder Swing Gates
 
             List<Material> ladderSwingGates = new List<Material>();
-            Material swingGate = null;
+            Material defaultSwingGate = null;
 
             if (activeBays.Any(x => x.HasExternalLadders() && x.DeckAccessOptions != null && x.DeckAccessOptions.OutsideAccessType.ToString().HasString("Gate", true)))
             {
@@ -167,7 +167,7 @@ namespace Ixrodor.Designer.Library
                     Notifications.AddMaterialWarning("swing gate");
                 }
 
-                swingGate = ladderSwingGates.FirstOrDefault();
+                defaultSwingGate = ladderSwingGates.FirstOrDefault();
             }
 
             #endregion
@@ -205,6 +205,7 @@ namespace Ixrodor.Designer.Library
                             var outsideAccessSize = (bay.DeckAccessOptions?.OutsideAccessSize ?? SettingsManager.OutsideLadderAccessSize).Result(0d);
                             var skipLedgerSides = LayoutSides.None;
                             var skipGuardrailSides = LayoutSides.None;
+                            Material swingGate = defaultSwingGate;
 
                             // Bracket Edge Ledger
                             if (bay is BracketBay bracketBay && level.IsBracketLevel())
@@ -393,7 +394,7 @@ namespace Ixrodor.Designer.Library
                                     }
 
                                     // Split Ledgers
-                                    if (face.LedgerSplitSide.GetValueOrDefault() != LayoutPosition.None)
+                                    if (isSplitLedger)
                                     {
                                         if (mat2 == null || !MathLib.Eq(mat2.Length.Result(0d), splitLedgerLength, MaterialHelper.IsTube(mat2) ? 304.8 : 25d))
                                         {
@@ -489,7 +490,7 @@ namespace Ixrodor.Designer.Library
                                         var guardLength = (face?.GuardrailSplitOptions?.BaySize?.Result()).GetValueOrDefault(sideLength);
                                         if (face.GuardrailSplitOptions != null && face.GuardrailSplitSide.GetValueOrDefault() != LayoutPosition.None)
                                         {
-                                            if (face.GuardrailSplitOptions.BaySize == null)
+                                            if (face.GuardrailSplitOptions.BaySize == null && face.LedgerSplitOptions?.BaySize != null)
                                             {
                                                 face.GuardrailSplitOptions.BaySize = face.LedgerSplitOptions.BaySize;
                                                 guardLength = face.GuardrailSplitOptions.BaySize.Result(0d);
