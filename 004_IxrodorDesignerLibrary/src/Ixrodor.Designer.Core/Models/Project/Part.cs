@@ -544,7 +544,7 @@ namespace Ixrodor.Designer.Library
                 return Enumerable.Empty<Bay>();
 
             var objIds = RelatedItems.Where(x => x.bayId != null).Select(x => x.bayId);
-            return DbContextManager.Default.ActiveModel.GetOrLoadBays(objIds.ToArray());
+            return DbContextManager.Default.ActiveModel?.GetOrLoadBays(objIds.ToArray()) ?? Enumerable.Empty<Bay>();
         }
 
         public IEnumerable<BayLevel> GetRelatedBayLevels()
@@ -724,7 +724,7 @@ namespace Ixrodor.Designer.Library
             var rnd = new Segment3(this.StartPoint.RoundBy(roundBy), this.EndPoint.RoundBy(roundBy));
             var hash1 = Exchange.Core.HashCode.Combine(rnd.A.GetHashCode(), rnd.B.GetHashCode());
             var hash2 = Exchange.Core.HashCode.Combine(rnd.B.GetHashCode(), rnd.A.GetHashCode());
-            return Exchange.Core.HashCode.Combine(hash1, hash2);
+            return Exchange.Core.HashCode.Combine(Math.Min(hash1, hash2), Math.Max(hash1, hash2));
         }
         public bool BasePointsEqual(Part other, double tol = 1)
         {
