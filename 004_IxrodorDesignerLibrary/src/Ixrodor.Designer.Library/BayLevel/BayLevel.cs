@@ -1660,7 +1660,7 @@ public partial class BayLevel : BayElement<BayLevelData>, IHasSideOptions
             // this copies behavior from CloseSides() (we only need this if main and current are adjacent in the structure)
             if (main.Level.ParentBay.VerticalBraceSides.HasFlag(main.Side) && !main.Level.VerticalBraceSides.HasFlag(main.Side))
             {
-                SetVerticalBraces(main.Side, true);
+                main.Level.SetVerticalBraces(main.Side, true);
             }
         }
     }
