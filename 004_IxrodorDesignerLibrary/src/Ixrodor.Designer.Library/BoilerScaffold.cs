@@ -1205,9 +1205,9 @@ namespace Ixrodor.Designer.Library
 					Directions3d.Bottom => null,
 					Directions3d.Top => null,
 					Directions3d.Left => LayoutOptions.HorizontalsAlong.GetFirst(),
-					Directions3d.Front => LayoutOptions.HorizontalsAlong.GetLast(),
+					Directions3d.Front => LayoutOptions.HorizontalsAcross.GetFirst(),
 					Directions3d.Right => LayoutOptions.HorizontalsAlong.GetLast(),
-					Directions3d.Back => LayoutOptions.HorizontalsAcross.GetFirst(),
+					Directions3d.Back => LayoutOptions.HorizontalsAcross.GetLast(),
 					_ => null,
 				};
 
