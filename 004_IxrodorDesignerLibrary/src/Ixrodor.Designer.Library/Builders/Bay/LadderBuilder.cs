@@ -391,7 +391,7 @@ namespace Ixrodor.Designer.Library
                         {
                             for (int i = 0; i < 2; i++)
                             {
-                                AddClamp(tube.StartPoint.PolarOffset(i * mat.ActualLength.Result() / 2, zRotation), clampMaterial, tube, ladRun);
+                                AddClamp(tube.StartPoint.PolarOffset(-i * mat.ActualLength.Result() / 2, zRotation), clampMaterial, tube, ladRun);
                             }
                         }
                     }
