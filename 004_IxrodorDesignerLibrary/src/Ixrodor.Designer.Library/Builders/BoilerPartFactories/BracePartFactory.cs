@@ -123,7 +123,7 @@ namespace Ixrodor.Designer.Library
                                     if(endVt != null)
                                     {
                                         maxDist = (endVt.TopNode.Z - level.BaseElevation).Divide(level.NodeSpacing_v).RoundToInt();
-                                        endDist = Math.Min(maxDist, numNodes);
+                                        endDist = Math.Min(maxDist, offsetDist + numNodes);
                                     }
                                 }
                                 numNodes = endDist - offsetDist;
