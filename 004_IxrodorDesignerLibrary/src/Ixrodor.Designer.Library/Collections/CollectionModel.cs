@@ -163,6 +163,7 @@ namespace Ixrodor.Designer.Library
                 {
                     Items.RemoveAt(index);
                     Items.Insert(index, item);
+                    RemovedItems.Remove(item);
                 }
             }
             else
@@ -196,6 +197,7 @@ namespace Ixrodor.Designer.Library
                 {
                     Items.RemoveAt(index);
                     Items.Insert(index, u);
+                    RemovedItems.Remove(u);
                 }
             }
         }
