@@ -192,7 +192,7 @@ namespace Ixrodor.Designer.Library
                 ?? ParentModel?.SideOptions?.GuardrailsConfig
                 ?? SettingsManager.SystemOptions?.SideOptions?.GuardrailsConfig
                 ?? Enumerable.Range(1, NumGuardrails).ToStringList();
-            set => SideOptions.GuardrailsConfig = value;
+            set => GetSideOptions().GuardrailsConfig = value;
         }
 
         [Category("Deck Options")]
@@ -225,7 +225,7 @@ namespace Ixrodor.Designer.Library
         public int? LevelBaseNodeOffset
         {
             get => SideOptions?.BaseNodeOffset ?? ParentModel?.SideOptions?.BaseNodeOffset;
-            set => SideOptions.BaseNodeOffset = value;
+            set => GetSideOptions().BaseNodeOffset = value;
         }
 
         public FxValue? LevelBaseOffset
@@ -234,7 +234,7 @@ namespace Ixrodor.Designer.Library
                 ?? ((SideOptions?.BaseNodeOffset.HasValue ?? false) 
                     ? LevelBaseNodeOffset.Value * NodeSpacing
                     : ParentModel?.SideOptions?.BaseOffset);
-            set => SideOptions.BaseOffset = value;
+            set => GetSideOptions().BaseOffset = value;
         }
 
         #region Bracing Options
@@ -583,19 +583,19 @@ namespace Ixrodor.Designer.Library
         public VerticalNodeTypes NodeType
         {
             get => VerticalOptions?.NodeType ?? ParentModel?.VerticalOptions?.NodeType ?? SettingsManager.NodeType;
-            set => VerticalOptions.NodeType = value;
+            set => GetVerticalOptions().NodeType = value;
         }
 
         public FxValue TopNodeDistance
         {
             get => VerticalOptions?.TopNodeDistance ?? SettingsManager.TopNodeDistance;
-            set => VerticalOptions.TopNodeDistance = value;
+            set => GetVerticalOptions().TopNodeDistance = value;
         }
 
         public FxValue BaseNodeDistance
         {
             get => VerticalOptions?.BaseNodeDistance ?? SettingsManager.SystemOptions?.VerticalOptions?.BaseNodeDistance ?? FirstNodeDistance;
-            set => VerticalOptions.BaseNodeDistance = value;
+            set => GetVerticalOptions().BaseNodeDistance = value;
         }
         public FxValue FirstNodeDistance => NodeSpacing - TopNodeDistance;
 
