@@ -179,13 +179,13 @@ namespace Ixrodor.Designer.Library
 				BomTable.Load();
 				var materialQuantities = BomTable.GetItems().Where(x => x.Material != null && x.PartMod != true)
 					.Where(x => x.UserAdded == true || (x.QuantityMod ?? 0) != 0).ToList();
-				BomTable.DeleteAll();
-				BomTable.Load();
 				if (Assembly == null)
 				{
 					results.AddError("Assembly is null");
 					return results;
 				}
+				BomTable.DeleteAll();
+				BomTable.Load();
 				if (!Assembly.Parts.Any() && materialQuantities.IsNullOrEmpty())
 				{
 					results.AddWarning("Unable to find any parts in this drawing");
