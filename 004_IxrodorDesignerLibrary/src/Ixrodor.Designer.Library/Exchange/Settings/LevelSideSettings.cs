@@ -248,7 +248,7 @@ namespace Ixrodor.Designer.Library
         public int GetNumGuardrails(LayoutSides side)
         {
             if ((this[side]?.Skip ?? false) ||
-                ParentLevel?.GuardrailSides == 0 || (!ParentLevel.GuardrailSides.HasFlag(side) && !ParentLevel.GuardrailSides.HasFlag(side.LeftSide())
+                ParentLevel == null || ParentLevel.GuardrailSides == 0 || (!ParentLevel.GuardrailSides.HasFlag(side) && !ParentLevel.GuardrailSides.HasFlag(side.LeftSide())
                                                          && !ParentLevel.GuardrailSides.HasFlag(side.RightSide())))
             {
                 return 0;
@@ -273,7 +273,7 @@ namespace Ixrodor.Designer.Library
         public int GetNumGuardrails(LayoutCorners corner)
         {
             var (left, right) = corner.GetLayoutSides();
-            if (ParentLevel?.GuardrailSides == 0 || (!ParentLevel.GuardrailSides.HasFlag(left) && !ParentLevel.GuardrailSides.HasFlag(right)))
+            if (ParentLevel == null || ParentLevel.GuardrailSides == 0 || (!ParentLevel.GuardrailSides.HasFlag(left) && !ParentLevel.GuardrailSides.HasFlag(right)))
             {
                 return 0;
             }
