@@ -251,7 +251,7 @@ namespace Ixrodor.Designer.Library
                                             AddHorizontal(leftSeg.A.OffsetZ((i + 1) * stringerSpacing),
                                                           loc, handrailLedger, bayLevel, bayLevel.StairLeftHandSide);
                                             if (midLedger != null)
-                                                AddHorizontal(loc, innerSeg.A.OffsetZ(i * stringerSpacing), midLedger, bayLevel, bayLevel.StairBottomSide);
+                                                AddHorizontal(loc, innerSeg.A.OffsetZ((i + 1) * stringerSpacing), midLedger, bayLevel, bayLevel.StairBottomSide);
                                         }
 
                                         loc = outerSeg.B.OffsetZ((i + 1) * stringerSpacing);
@@ -260,7 +260,7 @@ namespace Ixrodor.Designer.Library
                                             AddHorizontal(leftSeg.B.OffsetZ((i + 1) * stringerSpacing),
                                                           loc, handrailLedger, bayLevel, bayLevel.StairLeftHandSide);
                                             if (midLedger != null)
-                                                AddHorizontal(loc, innerSeg.B.OffsetZ(i * stringerSpacing), midLedger, bayLevel, bayLevel.StairTopSide);
+                                                AddHorizontal(loc, innerSeg.B.OffsetZ((i + 1) * stringerSpacing), midLedger, bayLevel, bayLevel.StairTopSide);
                                         }
                                     }
                                 }
@@ -333,6 +333,7 @@ namespace Ixrodor.Designer.Library
                     }
 
                     // add guard outer rail next
+                    bool innerGuardrailAdded = false;
                     if (bayLevel.StairOutHandrailType.HasFlag(StairHandrailType.Guardrail) ||
                         bayLevel.StairOutHandrailType == StairHandrailType.ChildSafe)
                     {
@@ -361,9 +362,10 @@ namespace Ixrodor.Designer.Library
                             if (!bay.HasCompactStairs && towerLegs != 4 && (bayLevel.StairInHandrailType == StairHandrailType.Guardrail || bayLevel.StairInHandrailType == StairHandrailType.ChildSafe))
                             {
                                 outerHandrail = stairway.InnerHandrail ?? outerHandrail; // insert a fallback to outerHandrail if innerHandrail is not found
-                                if (bayLevel.StairInHandrailType == StairHandrailType.ChildSafe && outerHandrail.HasOptionValue("ChildSafe"))
+                                if (bayLevel.StairInHandrailType == StairHandrailType.ChildSafe)
                                 {
-                                    outerHandrail = stairway.ChildSafeGuardrail ?? outerHandrail;
+                                    if (!outerHandrail.HasOptionValue("ChildSafe"))
+                                        outerHandrail = stairway.ChildSafeGuardrail ?? outerHandrail;
                                 }
                                 else if (bayLevel.Index == bayLevel.ParentBay.Levels.TopLevel.Index - 1 && stairway.ExtendedTopHandrail != null)
                                 {
@@ -379,6 +381,7 @@ namespace Ixrodor.Designer.Library
                                 outerRail.CustomOptions.StartOffset = startRestDeck.ToFxDistance();
                                 outerRail.CustomOptions.EndOffset = endRestDeck.ToFxDistance();
                                 outerRail.CustomOptions.Length = leftSeg.To2D().Length.ToFxDistance();
+                                innerGuardrailAdded = true;
                             }
                         }
                         else
@@ -388,7 +391,7 @@ namespace Ixrodor.Designer.Library
                     }
 
                     // add the compact stair handrail for the inner stair OR a standard inner stair handrail
-                    if (bayLevel.StairInHandrailType == StairHandrailType.Guardrail)
+                    if (bayLevel.StairInHandrailType == StairHandrailType.Guardrail && !innerGuardrailAdded)
                     {
                         Material outerHandrail = stairway.InnerHandrail;
                         
@@ -533,6 +536,9 @@ namespace Ixrodor.Designer.Library
                     // for the stacked stairs, plank the area above the lower stairs to give a landing
                     var area = new PlankArea(tStairway.StairLength.Result(0), tBay.GetSideLength(bayLevel.GetBearerSide()) - tStairway.StairWidth.Result(0), bayLevel.PlankType);
                     var dict = DeckBuilder.CalculatePlanks(area, tBay, true);
+                    var bayDict = dict;
+                    var bayPlankLength = area.PlankLength;
+                    var baySpan = area.Span;
                     if (!dict.IsNullOrEmpty())
                     {
                         foreach (var level in tBay.Levels.Items.Skip(1).Where(x => x.AddStairs || (x.IsTopLevel() && x.GetNextLevel(-1).AddStairs)))
@@ -559,6 +565,12 @@ namespace Ixrodor.Designer.Library
                                     dict = DeckBuilder.CalculatePlanks(area, level, true);
                                     if (dict.IsNullOrEmpty())
                                         continue;
+                                }
+                                else
+                                {
+                                    dict = bayDict;
+                                    area.PlankLength = bayPlankLength;
+                                    area.Span = baySpan;
                                 }
 
                                 // one stairway length from the edge
