@@ -81,7 +81,7 @@ namespace Ixrodor.Designer.Library
 		/// <param name="recalculate">if set to <c>true</c> [recalculate].</param>
 		public void UpdateLadderRuns(bool recalculate = false)
 		{
-			if (!ParentBay.AddLadders && !ParentBay.LadderRuns.Items.IsNullOrEmpty())
+			if (!ParentBay.AddLadders)
 			{
 				Items.Clear();
 				if (recalculate)
@@ -100,7 +100,7 @@ namespace Ixrodor.Designer.Library
 				DbContextManager.Default.Notifications.AddError($"{ToString()} is too small for adding internal ladders",
 					null);
 				RemoveAll(x => x.IsInside);
-				return;
+				if (!ParentBay.HasExternalLadders()) return;
 			}
 			if (recalculate || Items.IsNullOrEmpty())
 			{
