@@ -427,7 +427,7 @@ namespace Ixrodor.Designer.Library
             get => LadderOptions.LadderCageType.GetValueOrDefault() != LadderCageType.None && !IsInside;
             set
             {
-                if (value && LadderOptions.LadderCageType == LadderCageType.None)
+                if (value && LadderOptions.LadderCageType.GetValueOrDefault() == LadderCageType.None)
                 {
                     LadderOptions.LadderCageType = LadderCageType.Middle;
                 }
@@ -885,7 +885,7 @@ namespace Ixrodor.Designer.Library
                         result.X = LadderWidth * sideDir;
                     }
 
-                    result = result.SetX(IsHookOnLadder ? 0 : (hypotenuse - height) * sideDir);
+                    result = result.SetX(result.X + (IsHookOnLadder ? 0 : (hypotenuse - height) * sideDir));
                 }
             }
 
