@@ -180,7 +180,7 @@ namespace Ixrodor.Designer.Library
 
         public FxValue? CornerChamfer
         {
-            get => BoilerOptions.CornerChamfer;
+            get => BoilerOptions?.CornerChamfer;
             set => GetBoilerOptions().CornerChamfer = value;
         }
 
@@ -188,31 +188,31 @@ namespace Ixrodor.Designer.Library
 
         public bool AddBullNose
         {
-            get => BoilerOptions.AddBullNose ?? !NoseDepth.IsEmptyOrZero();
-            set => BoilerOptions.AddBullNose = value;
+            get => BoilerOptions?.AddBullNose ?? !NoseDepth.IsEmptyOrZero();
+            set => GetBoilerOptions().AddBullNose = value;
         }
 
         public FxValue NoseStartHeight
         {
-            get => BoilerOptions.NoseStartHeight ?? SettingsManager.BoilerNoseStartHeight;
+            get => BoilerOptions?.NoseStartHeight ?? SettingsManager.BoilerNoseStartHeight;
             set => GetBoilerOptions().NoseStartHeight = value;
         }
 
         public FxValue NoseTipHeight
         {
-            get => BoilerOptions.NoseTipHeight ?? NoseStartHeight + (SettingsManager.IsMetric ? "2m" : @"5ft");
+            get => BoilerOptions?.NoseTipHeight ?? NoseStartHeight + (SettingsManager.IsMetric ? "2m" : @"5ft");
             set => GetBoilerOptions().NoseTipHeight = value;
         }
 
         public FxValue NoseTopAngle
         {
-            get => BoilerOptions.NoseTopAngle ?? SettingsManager.BoilerNoseTopAngle;
+            get => BoilerOptions?.NoseTopAngle ?? SettingsManager.BoilerNoseTopAngle;
             set => GetBoilerOptions().NoseTopAngle = value;
         }
 
         public FxValue NoseDepth
         {
-            get => BoilerOptions.NoseDepth ?? SettingsManager.BoilerNoseDepth;
+            get => BoilerOptions?.NoseDepth ?? SettingsManager.BoilerNoseDepth;
             set => GetBoilerOptions().NoseDepth = value;
         }
 
@@ -404,6 +404,13 @@ namespace Ixrodor.Designer.Library
             base.Width = null;
             base.Height = null;
             base.StartElevation = null;
+            if (BoilerOptions != null)
+            {
+                BoilerOptions.Length = null;
+                BoilerOptions.Width = null;
+                BoilerOptions.Height = null;
+                BoilerOptions.BaseElevation = null;
+            }
         }
 
         public Vector3 LengthDirection() => StartPoint.Direction(LengthAngle).Round();
