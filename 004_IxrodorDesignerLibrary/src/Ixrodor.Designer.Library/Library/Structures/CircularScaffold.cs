@@ -1159,7 +1159,7 @@ namespace Ixrodor.Designer.Library {
 					o.material = DbContextManager.Default.MaterialLookup.FindLedgerOrTube(ExteriorCircle.ChordLength(o.angle.ToFxValue("deg")), IntervalD.ExactFit, IntervalD._1ft);
 				}
 				if (iL.material == null && o.angle > 0) {
-					iL.material = DbContextManager.Default.MaterialLookup.FindLedgerOrTube(ExteriorCircle.ChordLength(iL.angle.ToFxValue("deg")), IntervalD.ExactFit, IntervalD._1ft);
+					iL.material = DbContextManager.Default.MaterialLookup.FindLedgerOrTube(WorkFaceCircle.ChordLength(iL.angle.ToFxValue("deg")), IntervalD.ExactFit, IntervalD._1ft);
 				}
 
 				LayoutHorizontal outerLedger = new LayoutHorizontal { Material = o.material, StraightBay = o.straight, BayNo = bayNo };
