@@ -346,7 +346,7 @@ namespace Ixrodor.Designer.Library
             double min = Math.Max((minOverhang ?? SettingsManager.WoodPlankMinOverhang).Result(0), bayLength * .05);
             double max = (maxOverhang ?? SettingsManager.WoodPlankMaxOverhang).Result(0);
 
-            return Planks[PlankType.Wood].Where(x => x.ActualOrLength.Result() - bayLength < 2 * min).Where(x => (x.ActualOrLength.Result() - bayLength) / 2 <= max).OrderBy(x => x.ActivePriority).ThenByDescending(x => x.Width.Result());
+            return Planks[PlankType.Wood].Where(x => x.ActualOrLength.Result() - bayLength >= 2 * min).Where(x => (x.ActualOrLength.Result() - bayLength) / 2 <= max).OrderBy(x => x.ActivePriority).ThenByDescending(x => x.Width.Result());
         }
         public IEnumerable<Material> GetSteelBattens(double bayLength, FX? minOverhang = null, FX? maxOverhang = null)
         {
@@ -358,7 +358,7 @@ namespace Ixrodor.Designer.Library
             double min = Math.Max((minOverhang ?? SettingsManager.WoodPlankMinOverhang).Result(0), bayLength * .05);
             double max = (maxOverhang ?? SettingsManager.WoodPlankMaxOverhang).Result(0);
 
-            return Planks[PlankType.WebValve].Where(x => x.ActualOrLength.Result() - bayLength < 2 * min).Where(x => (x.ActualOrLength.Result() - bayLength) / 2 <= max).OrderBy(x => x.ActivePriority).ThenByDescending(x => x.Width.Result());
+            return Planks[PlankType.WebValve].Where(x => x.ActualOrLength.Result() - bayLength >= 2 * min).Where(x => (x.ActualOrLength.Result() - bayLength) / 2 <= max).OrderBy(x => x.ActivePriority).ThenByDescending(x => x.Width.Result());
         }        
         
         public Material GetAccessDeck(double length, PlankType plankType, IntervalD tol, bool withBuiltinLadder = false)
