@@ -316,9 +316,9 @@ namespace Ixrodor.Designer.Library
                 case MetricsQuantityType.OverallWidth:
                     return Exchange.Core.UnitType.Undefined;
                 case MetricsQuantityType.OverallDepth:
-                    return Exchange.Core.UnitType.Kilogram;
+                    return Exchange.Core.UnitType.Meter;
                 case MetricsQuantityType.OverallHeight:
-                    return Exchange.Core.UnitType.Cubicmeter;
+                    return Exchange.Core.UnitType.Meter;
                 case MetricsQuantityType.TotalHeight:
                     return Exchange.Core.UnitType.Meter;
                 case MetricsQuantityType.TotalFloorArea:
