@@ -610,9 +610,9 @@ namespace Ixrodor.Designer.Library
 					{
 						try
 						{
-							Material swivelClamp = MaterialLookup.RightAngleClamps.GetFirst() ?? MaterialLookup.SwivelClamps.GetFirst() ??
+							Material rightAngleClamp = MaterialLookup.RightAngleClamps.GetFirst() ?? MaterialLookup.SwivelClamps.GetFirst() ??
                                                    MaterialLookup.Clamps.GetFirst();
-							Material rightAngleClamp = MaterialLookup.SwivelClamps.GetFirst() ?? MaterialLookup.Clamps.GetFirst();
+							Material swivelClamp = MaterialLookup.SwivelClamps.GetFirst() ?? MaterialLookup.Clamps.GetFirst();
 
 							List<BracketBay> braceSupportBays = ConceptModel
 								.GetActiveBays(x => x.IsBracketBay)
@@ -666,7 +666,7 @@ namespace Ixrodor.Designer.Library
 											if (material == null)
 											{
 												Notifications.AddMaterialWarning("support brace", dist, bay);
-												break;
+												continue;
 											}
 										}
 
@@ -783,7 +783,7 @@ namespace Ixrodor.Designer.Library
 											if (material == null)
 											{
 												Notifications.AddMaterialWarning("support brace", dist, bay);
-												break;
+												continue;
 											}
 										}
 
