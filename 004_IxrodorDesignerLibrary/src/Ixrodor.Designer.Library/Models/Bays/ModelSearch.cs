@@ -257,7 +257,7 @@ namespace Ixrodor.Designer.Library
         {
             foreach (var targetBay in bays)
             {
-                FindAndSetAdjoiningBayLevels(targetBay, bays);
+                FindAndSetAdjoiningBayLevels(targetBay, bays, minOvarlapRatio, equalSize, elevationTol);
             }
         }
 
@@ -318,7 +318,7 @@ namespace Ixrodor.Designer.Library
             {
                 return;
             }
-            ModelSearch.FindAndSetAdjoiningBayLevels(targetBays.Union(nearByBays), minOvarlapRatio, equalSize);
+            ModelSearch.FindAndSetAdjoiningBayLevels(targetBays.Union(nearByBays), minOvarlapRatio, equalSize, elevationTol);
             DbContextManager.Default.ActiveModel.Bays.AddItems(targetBays.SelectMany((x) => x.GetAdjoiningBays()));
         }
 
