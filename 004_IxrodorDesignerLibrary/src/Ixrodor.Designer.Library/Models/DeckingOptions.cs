@@ -242,7 +242,8 @@ namespace Ixrodor.Designer.Library
                 {
                     foreach (var pair in other.EdgeOffsets)
                     {
-                        EdgeOffsets[pair.Key] = pair.Value;
+                        if (!EdgeOffsets.ContainsKey(pair.Key))
+                            EdgeOffsets[pair.Key] = pair.Value;
                     }
                 }
             }
