@@ -135,6 +135,7 @@ namespace Ixrodor.Designer.Library
             {
                 _redoStack.Push(TakeSnapshot());
                 item = EntityBase.FromBinary<TEntity>(_undoStack.Pop());
+                MapFromEntity(item);
             }
             MapFromEntity(item);
         }
