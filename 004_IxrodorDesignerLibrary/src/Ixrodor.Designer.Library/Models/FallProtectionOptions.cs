@@ -176,6 +176,7 @@ namespace Ixrodor.Designer.Library
             GuardrailType = GuardrailType ?? other.GuardrailType;
             ToeBoardType = ToeBoardType ?? other.ToeBoardType;
             IndependentToeBoards = IndependentToeBoards ?? other.IndependentToeBoards;
+            NoToeBoardsWithNetting = NoToeBoardsWithNetting ?? other.NoToeBoardsWithNetting;
             GuardGroundLevel = GuardGroundLevel ?? other.GuardGroundLevel;
             GuardOpenLevels = GuardOpenLevels ?? other.GuardOpenLevels;
             PlankGroundLevel = PlankGroundLevel ?? other.PlankGroundLevel;
