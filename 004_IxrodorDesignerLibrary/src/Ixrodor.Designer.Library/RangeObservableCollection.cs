@@ -35,7 +35,7 @@ namespace Ixrodor.Designer.Library
 
         public void RemoveRange(IEnumerable<T> items)
         {
-            var removed = items.Where(x => Items.Remove(x)).ToList();
+            var removed = items.ToList().Where(x => Items.Remove(x)).ToList();
             if (removed.Count > 0)
                 RaiseChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, removed));
         }
