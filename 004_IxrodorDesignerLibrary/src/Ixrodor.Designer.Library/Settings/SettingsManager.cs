@@ -351,7 +351,8 @@ public static class SettingsManager
             if (options.SideOptions == null)
                 options.SideOptions = SideOptions.DefaultOptions();
 
-            systemsDict[system].WallScaffoldSystemOptions = options;
+            if (systemsDict[system] != null)
+                systemsDict[system].WallScaffoldSystemOptions = options;
         }
 
         return options;
@@ -399,12 +400,13 @@ public static class SettingsManager
         if (options == null)
         {
             options = SystemOptions.CreateFrom(SystemOptions);
-            options.BayLayoutOptions = BayLayoutOptions.DefaultCircularScaffoldLayoutOptions(SystemOptions.SystemType);
+            options.BayLayoutOptions = BayLayoutOptions.DefaultCircularScaffoldLayoutOptions(system.SystemType);
 
             if (options.SideOptions == null)
                 options.SideOptions = SideOptions.DefaultOptions();
 
-            systemsDict[system].CircularScaffoldSystemOptions = options;
+            if (systemsDict[system] != null)
+                systemsDict[system].CircularScaffoldSystemOptions = options;
         }
 
         options.GetBayLayoutOptions().GetCircularLayoutOptions();
@@ -480,7 +482,7 @@ public static class SettingsManager
     public static SystemOptions GetStairTowerSystemOptions(SystemManufacturer system)
     {
         var systemData = GetScaffoldSystem(system);
-        var options = systemsDict.GetValueOrDefault(system)?.StairTowerSystemOptions;
+        var options = systemData?.StairTowerSystemOptions;
         if (options == null)
         {
             options = SystemOptions.CreateFrom(SystemOptions);
@@ -541,7 +543,7 @@ public static class SettingsManager
         if (options == null)
         {
             options = SystemOptions.CreateFrom(SystemOptions);
-            options.BayLayoutOptions = BayLayoutOptions.DefaultBoilerScaffoldLayoutOptions(SystemOptions.SystemType);
+            options.BayLayoutOptions = BayLayoutOptions.DefaultBoilerScaffoldLayoutOptions(system.SystemType);
 
             if (options.SideOptions == null)
                 options.SideOptions = SideOptions.DefaultOptions();
@@ -549,7 +551,8 @@ public static class SettingsManager
             if (options.TieOptions == null)
                 options.TieOptions = TieOptions.DefaultBoilerTieOptions();
 
-            systemsDict[system].BoilerScaffoldSystemOptions = options;
+            if (systemsDict[system] != null)
+                systemsDict[system].BoilerScaffoldSystemOptions = options;
         }
 
         options.GetBayLayoutOptions().GetBoilerOptions();
