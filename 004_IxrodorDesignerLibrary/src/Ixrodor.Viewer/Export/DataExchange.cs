@@ -454,7 +454,7 @@ namespace Ixrodor.Designer.Library
 				SystemType = part.SystemType,
 				Manufacturer = part.GetManufacturer(),
 				WorkPhase = part.WorkPhase,
-				Transform = ConvertTransform(part.Transform?.MapAndGetEntity()),
+				Transform = part.Transform != null ? ConvertTransform(part.Transform.MapAndGetEntity()) : null,
 				CustomObjectType = part.CustomObjectType,
 				GroupTag = part.GroupTag,
 				ParentPartId = part.ParentId,
