@@ -111,7 +111,7 @@ namespace Ixrodor.Designer.Library
                            BaseJackType != JackType.ArcJack;
                 }
 
-                return pbay.BaseJackSides.HasFlag(ParentCorner.Value);
+                return ParentCorner != null && pbay.BaseJackSides.HasFlag(ParentCorner.Value);
             }
             set { GetVerticalOptions().HasBaseJack = value; }
         }
@@ -164,7 +164,7 @@ namespace Ixrodor.Designer.Library
                     return 0;
                 }
 
-                return VerticalOptions.SillBoards ?? 1;
+                return VerticalOptions?.SillBoards ?? 1;
             }
             set { GetVerticalOptions().SillBoards = value; } 
         }
@@ -369,7 +369,7 @@ namespace Ixrodor.Designer.Library
 
         public int NumTotalNodes
         {
-            get {return GetBayLevelsNumNodes() + BaseNodeOffset;}
+            get {return GetBayLevelsNumNodes() - BaseNodeOffset;}
         }
 
         public Vector3 BottomNode
@@ -462,7 +462,7 @@ namespace Ixrodor.Designer.Library
                        ParentBay?.ParentModel?.VerticalOptions?.NodesPerLevel ??
                        SettingsManager.NodesPerLevel;
             }
-            set { VerticalOptions.NodesPerLevel = value; }
+            set { GetVerticalOptions().NodesPerLevel = value; }
         }
 
         public VerticalNodeTypes NodeType
@@ -475,7 +475,7 @@ namespace Ixrodor.Designer.Library
                        ParentBay?.ParentModel?.VerticalOptions?.NodeType ??
                        SettingsManager.NodeType;
             }
-            set { VerticalOptions.NodeType = value; }
+            set { GetVerticalOptions().NodeType = value; }
         }
 
         public FxValue NodeSpacing
@@ -487,7 +487,7 @@ namespace Ixrodor.Designer.Library
                        ParentBay?.ParentModel?.VerticalOptions?.NodeSpacing ??
                        SettingsManager.NodeSpacing;
             }
-            set { VerticalOptions.NodeSpacing = value; }
+            set { GetVerticalOptions().NodeSpacing = value; }
         }
 
         public FxValue TopNodeDistance
@@ -499,7 +499,7 @@ namespace Ixrodor.Designer.Library
                        ParentBay?.ParentModel?.VerticalOptions?.TopNodeDistance ??
                        SettingsManager.TopNodeDistance;
             }
-            set { VerticalOptions.TopNodeDistance = value; }
+            set { GetVerticalOptions().TopNodeDistance = value; }
         }
 
         public FxValue BaseNodeDistance
@@ -512,7 +512,7 @@ namespace Ixrodor.Designer.Library
                        SettingsManager.SystemOptions?.VerticalOptions?.BaseNodeDistance ??
                        FirstNodeDistance;
             }
-            set { VerticalOptions.BaseNodeDistance = value; }
+            set { GetVerticalOptions().BaseNodeDistance = value; }
         }
 
         public FxValue FirstNodeDistance
@@ -530,7 +530,7 @@ namespace Ixrodor.Designer.Library
                        SettingsManager.SystemOptions?.VerticalOptions?.DoubleNodeDistance ??
                        "0";
             }
-            set { VerticalOptions.DoubleNodeDistance = value; }
+            set { GetVerticalOptions().DoubleNodeDistance = value; }
         }
 
         public FxValue NodeDiameter
@@ -542,7 +542,7 @@ namespace Ixrodor.Designer.Library
                        ParentBay?.ParentModel?.VerticalOptions?.NodeDiameter ??
                        SettingsManager.NodeDia;
             }
-            set { VerticalOptions.NodeDiameter = value; }
+            set { GetVerticalOptions().NodeDiameter = value; }
         }
 
         public FxValue RightAngleTolerance
@@ -555,7 +555,7 @@ namespace Ixrodor.Designer.Library
                        SettingsManager.SystemOptions?.VerticalOptions?.RightAngleTolerance ??
                        FxValue.CreateAngle(0);
             }
-            set { VerticalOptions.RightAngleTolerance = value; }
+            set { GetVerticalOptions().RightAngleTolerance = value; }
         }
 
         public FxValue MidAngleTolerance
@@ -568,7 +568,7 @@ namespace Ixrodor.Designer.Library
                        SettingsManager.SystemOptions?.VerticalOptions?.MidAngleTolerance ??
                        FxValue.CreateAngle(0);
             }
-            set { VerticalOptions.MidAngleTolerance = value; }
+            set { GetVerticalOptions().MidAngleTolerance = value; }
         }
 
         public FxValue MinInnerAngle
@@ -581,7 +581,7 @@ namespace Ixrodor.Designer.Library
                        SettingsManager.SystemOptions?.VerticalOptions?.MinInnerAngle ??
                        FxValue.CreateAngle(0);
             }
-            set { VerticalOptions.MinInnerAngle = value; }
+            set { GetVerticalOptions().MinInnerAngle = value; }
         }
         #endregion
 
