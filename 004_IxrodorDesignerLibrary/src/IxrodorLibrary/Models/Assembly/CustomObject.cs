@@ -312,6 +312,7 @@ public class CustomObject : DbEntityModel<CustomObject, CustomObjectData>, ICust
             {
                 foreach (var item in entity.customOptions) { CustomOptions.Items.Add(CustomProperty.CreateFrom(item)); }                
             }
+            RelatedItems.Clear();
             if (entity.relatedItems != null)
             {
                 foreach (var item in entity.relatedItems)
