@@ -507,7 +507,7 @@ namespace Ixrodor.Designer.Library
                 {
                     foreach (var childBay in ChildBays.Items.ToList())
                     {
-                        childBay.ChildBays.RemoveItem(childBay);
+                        ConceptModel.Bays.RemoveItem(childBay);
                         var dbEntity = db.Bays.Where(x => x.id == childBay.Id).FirstOrDefault();
                         if (dbEntity != null)
                         {
@@ -820,7 +820,7 @@ namespace Ixrodor.Designer.Library
         }
         public double GetBaseElevation(MetricsQuantity quantity, MetricsAggregateFunction aggFunc = MetricsAggregateFunction.None)
         {
-            return ConceptModel.Bays.GetBaseElevation(quantity?.GetBayFilter(), quantity?.BayBaseLimit ?? BayBaseTarget.TransomTie, aggFunc);
+            return ChildBays.GetBaseElevation(quantity?.GetBayFilter(), quantity?.BayBaseLimit ?? BayBaseTarget.TransomTie, aggFunc);
         }
         public double GetTopElevation(MetricsQuantity quantity, MetricsAggregateFunction aggFunc = MetricsAggregateFunction.None)
         {
