@@ -198,7 +198,7 @@ namespace Ixrodor.Designer.Library
             if (Width.IsNullOrEmptyOrZero() || Spacing.IsNullOrEmptyOrZero())
                 return 0;
 
-            return MathLib.Floor((boilerWidth - (SideOffset.Result(0) * 2) - Width.Result(0)) / Spacing.Result(0));
+            return MathLib.Floor((boilerWidth - (SideOffset.Result(0) * 2) - Width.Result(0)) / Spacing.Result(0)) + 1;
         }
 
         #region BoilerPendantsValidator
