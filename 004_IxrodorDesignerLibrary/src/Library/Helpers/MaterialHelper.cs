@@ -492,6 +492,11 @@ namespace Ixrodor.Designer.Library
                 {
                     list.AddRange(result);
                 }
+
+                if (allowSingle && first.Length.Result(0).Eq(targetTotalLength, tol))
+                {
+                    list.Add(new Tuple<Material, Material>(first, null));
+                }
             }
             else if (allowSingle && (first.Length.Result(0) <= (targetTotalLength + tol.Max)))
             {
