@@ -1267,6 +1267,8 @@ namespace Ixrodor.Designer.Library.LegacyData
 
             ParentIdMapping.Clear();
 
+            MaterialIdMapping.Clear();
+
             LiteDbManager.ConfigDatabase();
 
             using (var db = new DbRepository(dbFilePath))
@@ -1299,13 +1301,6 @@ namespace Ixrodor.Designer.Library.LegacyData
                 };
 
                 var xModel = oldData.ModelDataList.FirstOrDefault().GetEntity<ScafModel>();
-
-                data.conceptModel = ConvertModel(xModel);
-
-                data.scaffoldSystem = new ScaffoldSystemData
-                {
-                    systemOptions = (SystemOptionsData) data.conceptModel.systemOptions.Clone()
-                };
 
                 // Convert MetricsGroup/MetricsQuantityData
                 if (xScaffold.Options != null)
@@ -1377,6 +1372,16 @@ namespace Ixrodor.Designer.Library.LegacyData
                     }
                 }
 
+                // 2. Save bom to db collection
+                ConvertBom(oldData.BomDataList.ToList(), db);
+
+                data.conceptModel = ConvertModel(xModel);
+
+                data.scaffoldSystem = new ScaffoldSystemData
+                {
+                    systemOptions = (SystemOptionsData) data.conceptModel.systemOptions.Clone()
+                };
+
                 // Convert Unit Options
                 var xData = data.scaffoldSystem.systemOptions;
 
@@ -1411,9 +1416,6 @@ namespace Ixrodor.Designer.Library.LegacyData
 
                 db.Insert(data);
 
-                // 2. Save bom to db collection
-                ConvertBom(oldData.BomDataList.ToList(), db);
-
                 // 3. Save structures ( remove all children from collection )
 
                 var xData2 = oldData.ElementDataList
@@ -1421,7 +1423,7 @@ namespace Ixrodor.Designer.Library.LegacyData
 
                 while (!xData2.IsNullOrEmpty())
                 {
-                    var parent = xData2.GetFirstOrDefault(x => x.ParentID.HasValue);
+                    var parent = xData2.GetFirstOrDefault(x => x.ParentID.HasValue) ?? xData2.GetFirst();
 
                     var stru = ConvertStructure(parent);
 
