@@ -301,8 +301,8 @@ namespace Ixrodor.Designer.Library
             LandingSides = LandingSides ?? other.LandingSides;
             LeftLandingType = LeftLandingType ?? other.LeftLandingType;
             RightLandingType = RightLandingType ?? other.RightLandingType;
-            LeftRestDeck = LeftRestDeck ?? other.LeftRestDeck;
             RightRestDeck = RightRestDeck ?? other.RightRestDeck;
+            LeftRestDeck = LeftRestDeck ?? other.LeftRestDeck;
             StairHeight = StairHeight ?? other.StairHeight;
             StairWidth = StairWidth ?? other.StairWidth;
             NumStairGuardrails = NumStairGuardrails ?? other.NumStairGuardrails;
