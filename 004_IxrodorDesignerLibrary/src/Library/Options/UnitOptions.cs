@@ -185,7 +185,13 @@ namespace Ixrodor.Designer.Library
         public MeasurementUnit this[UnitType unitType]
         {
             get => Units.Items.GetFirst(x => x.UnitType == unitType);
-            set => Units.Items.Add(value);
+            set
+            {
+                MeasurementUnit existing;
+                while ((existing = Units.Items.GetFirst(x => x.UnitType == unitType)) != null)
+                    Units.Items.Remove(existing);
+                Units.Items.Add(value);
+            }
         }
 
         #endregion Indexers
