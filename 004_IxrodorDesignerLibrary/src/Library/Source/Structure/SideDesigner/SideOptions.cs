@@ -433,7 +433,7 @@ namespace Ixrodor.Designer.Library
 
         public void SetLedgerOptions(FxValue baySize, HorizontalTypes? materialType = null)
         {
-            if (LedgerOptions == null)
+            if (GetProperty(() => LedgerOptions) == null)
                 LedgerOptions = new HorizontalOptions();
 
             LedgerOptions.ParentOptions = ParentOptions?.LedgerOptions;
@@ -443,7 +443,7 @@ namespace Ixrodor.Designer.Library
 
         public void SetBracketOptions(Material bracketMaterial)
         {
-            if (BracketOptions == null)
+            if (GetProperty(() => BracketOptions) == null)
                 BracketOptions = new HorizontalOptions() { MaterialType = HorizontalTypes.VerticalBracket };
 
             BracketOptions.SetParentOptions(ParentOptions?.BracketOptions);
