@@ -186,7 +186,7 @@ namespace Ixrodor.Designer.Library
 			set
 			{
 				base.RunnerMaterial = value;
-				this.StairOptions.GetStairBayRunner().SetMaterial(value, null, false);
+				this.GetStairOptions().GetStairBayRunner().SetMaterial(value, null, false);
 			}
 		}
 
@@ -199,7 +199,7 @@ namespace Ixrodor.Designer.Library
 			set
 			{
 				base.BearerMaterial = value;
-				this.StairOptions.GetStairBayBearer().SetMaterial(value, null, false);
+				this.GetStairOptions().GetStairBayBearer().SetMaterial(value, null, false);
 			}
 		}
 
@@ -211,7 +211,7 @@ namespace Ixrodor.Designer.Library
 			}
 			set
 			{
-				this.StairOptions.GetLeftRestBayOptions().SetMaterial(value, null, false);
+				this.GetStairOptions().GetLeftRestBayOptions().SetMaterial(value, null, false);
 			}
 		}
 
@@ -223,7 +223,7 @@ namespace Ixrodor.Designer.Library
 			}
 			set
 			{
-				this.StairOptions.GetRightRestBayOptions().SetMaterial(value, null, false);
+				this.GetStairOptions().GetRightRestBayOptions().SetMaterial(value, null, false);
 			}
 		}
 
@@ -235,7 +235,7 @@ namespace Ixrodor.Designer.Library
 			}
 			set
 			{
-				this.StairOptions.GetMidBayOptions().SetMaterial(value, null, false);
+				this.GetStairOptions().GetMidBayOptions().SetMaterial(value, null, false);
 			}
 		}
 
@@ -906,7 +906,7 @@ namespace Ixrodor.Designer.Library
 							}
 						}
 						double? materialLength = (material != null) ? material.Length.Result() : (double?)null;
-						midBaySize = materialLength.GetValueOrDefault();
+						midBaySize = materialLength ?? midBaySize;
 						totalLandingLength += midBaySize;
 						if (this.SingleLandingBay)
 						{
