@@ -218,7 +218,7 @@ namespace Ixrodor.Designer.Library
             for (var i = startIndex; i < Items.Count; i++)
             {
                 var item = Items[i];
-                if (!item.StartJointInfo.Collinear)
+                if (item.StartJointInfo?.Collinear != true)
                 {
                     break;
                 }
@@ -255,6 +255,11 @@ namespace Ixrodor.Designer.Library
 
             foreach (var mainWall in sourceWalls.ToList())
             {
+                if (!resultWall.Contains(mainWall))
+                {
+                    continue;
+                }
+
                 foreach (var otherWall in queue.Except(new List<WallObject>() { mainWall }).ToList())
                 {
                     if (mainWall.BaseLine.To2D().Contains(otherWall.BaseLine.To2D(), .01))
