@@ -433,7 +433,7 @@ namespace Ixrodor.Designer.Library
                 path = path.Translate(mov.To3D());
             }
 
-            var projectedPoint = path.ClosestPointTo(point);
+            var projectedPoint = path.VerticalProject(point);
 
             if (offset == 0)
             {
