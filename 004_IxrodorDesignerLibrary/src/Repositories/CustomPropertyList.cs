@@ -63,7 +63,7 @@ namespace Ixrodor.Designer.Library
             var type = Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T);
             var baseType = customProperty.Value.GetType().BaseType;
 
-            if (baseType.IsEnum)
+            if (type.IsEnum && customProperty.Value is T)
                 return ((T)customProperty.Value);
             if (type.IsEnum)
                 throw new InvalidEnumArgumentException("Use GetCustomPropertyEnumValue method instead");
@@ -132,7 +132,7 @@ namespace Ixrodor.Designer.Library
 
         public bool HasCustomPropertyKeyValue(string key, string value)
         {
-            return HasCustomPropertyKey(key) && HasCustomPropertyValue(value);
+            return !value.IsNullOrEmpty() && GetCustomProperty(key)?.Value?.ToString()?.HasString(value) == true;
         }
     }
 }

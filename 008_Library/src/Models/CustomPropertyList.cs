@@ -114,7 +114,7 @@ namespace Ixrodor.Exchange.Library
                 return default(T);
             var t = Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T);
             Type v = prop.Value.GetType().BaseType;
-            if (v.IsEnum)
+            if (t.IsEnum && prop.Value is T)
                 return (T)prop.Value;
             if (t.IsEnum)
                 throw new InvalidEnumArgumentException("Use GetCustomPropertyEnumValue method instead");
