@@ -161,6 +161,7 @@ namespace Ixrodor.Designer.Library
             VerticalSpacing = VerticalSpacing ?? other.VerticalSpacing;
             MinVerticalSpacing = MinVerticalSpacing ?? other.MinVerticalSpacing;
             HeightToBaseRatio = HeightToBaseRatio ?? other.HeightToBaseRatio;
+            AddTieToEnd = AddTieToEnd ?? other.AddTieToEnd;
         }
 
         public static TieOptions DefaultBoilerTieOptions()
