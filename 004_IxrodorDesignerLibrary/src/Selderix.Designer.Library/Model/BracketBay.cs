@@ -324,7 +324,7 @@ namespace Ixrodor.Designer.Library
             int NextIndex(int index) => (index + 1) % 4;
 
             var seg = ParentBayLevel.SideSettings.GetBaseSegment(OverhangSide);
-            var oseg = seg.Offset(-GetBracketMaterial().Length.Result());
+            var oseg = seg.Offset(-(GetBracketMaterial()?.Length.Result() ?? 0));
             var posOrder = new[] {seg.A, oseg.A, oseg.B, seg.B};
             int posOrderIndex = OverhangSide switch
             {
