@@ -369,6 +369,9 @@ namespace Ixrodor.Designer.Library.Utility
         public void SetSolutionXml(string solutionName, XDocument solutionXDoc)
         {
             var solutionsPart = GetPackagePart(GetDocument(), VisioPackage.RelIdSolutions);
+            if (solutionsPart == null)
+                return;
+
             var solutionEle = GetXElementsByAttribute(GetXMLFromPart(solutionsPart).Descendants(), "Name", solutionName).FirstOrDefault();
             PackagePart solutionPart = null;
             if (solutionEle != null)
