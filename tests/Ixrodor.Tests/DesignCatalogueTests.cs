@@ -216,7 +216,7 @@ namespace Ixrodor.Tests
 
             var page = PageOptions.CreateFrom(PageOptions.GetDefault(true).MapAndGetEntity());
             Assert.Equal(PaperKind.A4, page.PaperKind);
-            Assert.Equal(42000, page.Width.Result(0), 6);
+            Assert.Equal(29700, page.Width.Result(0), 6);
         }
 
         [Theory]

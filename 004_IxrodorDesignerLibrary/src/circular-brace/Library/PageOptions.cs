@@ -252,8 +252,8 @@ namespace Ixrodor.Designer.Library
             {
                 options = new PageOptions
                 {
-                    Width = (FxValue)"42m",
-                    Height = (FxValue)"29.7m",
+                    Width = (FxValue)"29.7m",
+                    Height = (FxValue)"21m",
                     PaperKind = Library.PaperKind.A4,
                     Margins = new ThicknessFx((FxValue)"1.5cm"),
                     PageScale = (FxValue)"1 cm",
