@@ -15,6 +15,11 @@ namespace Ixrodor.Tests
             Assert.True(path.PointAtDistance(5500).IsEqual(new Vector3(3000, 2000, 1500)));
             Assert.True(path.PointAtProjectedDistance(5000).IsEqual(new Vector3(3000, 2000, 1500)));
 
+            // the same path turned back along Y = 4000 before it rises: heights count along the plan path
+            var bent = new PolyLine3(new Vector3(0, 0, 0), new Vector3(3000, 0, 0), new Vector3(3000, 4000, 0), new Vector3(0, 4000, 3000));
+            Assert.True(bent.PointAtProjectedDistance(8500).IsEqual(new Vector3(1500, 4000, 1500)));
+            Assert.Equal(4, new PolyLine3(bent.Segments).Points.Count);
+
             var seg = path.Segments[1];
             Assert.Equal(5000, seg.Length, 6);
             Assert.Equal(Math.Atan2(3, 4), seg.AngleFromXY(), 9);

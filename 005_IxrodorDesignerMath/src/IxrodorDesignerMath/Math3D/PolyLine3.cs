@@ -44,7 +44,8 @@ namespace Ixrodor.Designer.Math3D
             Points = new List<Vector3>();
             foreach (var s in segments)
             {
-                Points.Add(s.A);
+                if (Points.Count == 0 || !Points[Points.Count - 1].IsEqual(s.A))
+                    Points.Add(s.A);
                 Points.Add(s.B);
             }
             Segments = segments.ToList();
@@ -62,12 +63,14 @@ namespace Ixrodor.Designer.Math3D
 
         public static bool operator ==(PolyLine3 left, PolyLine3 right)
         {
-            return left?.Equals(right) == true;
+            if (ReferenceEquals(left, null))
+                return ReferenceEquals(right, null);
+            return left.Equals(right);
         }
 
         public static bool operator !=(PolyLine3 left, PolyLine3 right)
         {
-            return left?.Equals(right) != true;
+            return !(left == right);
         }
 
         public bool IsEqual(PolyLine3 other, double tolerance = 0.0001)
@@ -179,7 +182,7 @@ namespace Ixrodor.Designer.Math3D
             if (MathLib.Angles.IsZero(seg.AngleFromXY(), 0.5))
                 return pointOnXY.To3D(seg.A.Z);
 
-            var h = distance - seg.To2D().A.DistanceTo(line.Points[0]);
+            var h = distance - Segments.TakeWhile(x => !ReferenceEquals(x, seg)).Sum(x => x.To2D().Length);
             var z = seg.A.Z + Math.Tan(seg.AngleFromXY()) * h;
 
             return pointOnXY.To3D(z);
