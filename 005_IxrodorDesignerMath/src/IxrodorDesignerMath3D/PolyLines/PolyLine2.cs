@@ -91,8 +91,8 @@ namespace Ixrodor.Designer.Math3D
         #endregion
         
         #region Operators
-        public static bool operator ==(PolyLine2 left, PolyLine2 right) => left?.Equals(right) ?? false;
-        public static bool operator !=(PolyLine2 left, PolyLine2 right) => left?.Equals(right) != true;
+        public static bool operator ==(PolyLine2 left, PolyLine2 right) => left?.Equals(right) ?? object.ReferenceEquals(right, null);
+        public static bool operator !=(PolyLine2 left, PolyLine2 right) => !(left == right);
         #endregion
         
         #region Public
