@@ -55,7 +55,7 @@ namespace Ixrodor.Exchange.Core
                 return null;
             }
 
-            return NullEnumParse<TEnum>(value.ToString());
+            return NullEnumParse<TEnum>(value.ToString(), ignoreCase);
         }
 
         public static IEnumerable<T> GetFlags<T>(this Enum input) where T : struct
