@@ -14,7 +14,7 @@ namespace Ixrodor.Exchange.Core
                 return value.Value.Parse<T>();
             }
 
-            return default(T);
+            return null;
         }
 
         public static object GetAttribValue(this XElement element, string attName)
