@@ -89,6 +89,11 @@ namespace Ixrodor.Exchange.Core
                 number = ConvertTo(num, "in", 15);
                 var ft = Math.Floor(number / 12d);
                 var @in = Math.Round(number - ft * 12d, 1);
+                if (@in >= 12d)
+                {
+                    ft += 1;
+                    @in = 0;
+                }
 
                 return string.Format(curlture, "{0}' {1}\"", ft, @in);
             }
