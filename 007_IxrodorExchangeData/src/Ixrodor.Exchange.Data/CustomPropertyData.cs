@@ -84,7 +84,7 @@ namespace Ixrodor.Exchange.Data.Entities
             if (data.value.GetType().BaseType == typeof(Enum))
                 return (T)data.value;
             if (data.value.GetType().IsValueType || data.value is string)
-                return (T)Convert.ChangeType(data.value, typeof(T));
+                return (T)Convert.ChangeType(data.value, Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T));
             return Json.Deserialize<T>(data.value.ToString());
         }
 
