@@ -30,7 +30,7 @@ namespace Ixrodor.Exchange.Data
             {
                 throw new ArgumentException("File name cannot be empty");
             }
-            ActiveDbFile = GetDbFileName(fileName);
+            ActiveDbFile = Path.Combine(AppDataFolder, GetDbFileName(fileName));
             Directory.CreateDirectory(Path.GetDirectoryName(ActiveDbFile));
 
             return ActiveDbFile;
