@@ -77,7 +77,7 @@ namespace Ixrodor.Exchange.Data
 
         public T SingleOrDefaultById<T>(ObjectId id, String collection = null)
         {
-            return Query<T>().Where("_id = @0", id).SingleOrDefault();
+            return Query<T>(collection).Where("_id = @0", id).SingleOrDefault();
         }
 
         public ObjectId GetRefId<T>(T parent, String refName)
@@ -98,7 +98,7 @@ namespace Ixrodor.Exchange.Data
         public LiteFileInfo<string> GetFile(String idOrFileName)
         {
             return Database.FileStorage.FindAll()
-                .Where(x => x.Id.HasString(idOrFileName, true, true) || x.Filename.HasString(idOrFileName, true, true))
+                .Where(x => x.Id.IsEqual(idOrFileName, true, true) || x.Filename.IsEqual(idOrFileName, true, true))
                 .FirstOrDefault();
         }
 
