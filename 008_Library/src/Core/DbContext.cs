@@ -117,7 +117,7 @@ namespace Ixrodor.Exchange.Library
                 InitDocument();
             }
 
-            return _dbRepository;
+            return GetRepository();
         }
 
         public void CloseDataFile()
