@@ -132,7 +132,7 @@ namespace Ixrodor.Exchange.Library
                     var optionStr = XmlHelper.GetChildElementValue(xMat, "dbCustomOptions");
                     if (!optionStr.IsNullOrEmpty())
                     {
-                        mat.customOptions = new List<CustomPropertyData>();
+                        mat.customOptions = mat.customOptions ?? new List<CustomPropertyData>();
 
                         var xdocTemp = JObject.Parse(optionStr);
                         if (xdocTemp != null)
@@ -148,7 +148,7 @@ namespace Ixrodor.Exchange.Library
                                     // Override properties
                                     if (node.Name == "_Manufacturer")
                                     {
-                                        mat.manufacturer = val.Value.ToString();
+                                        mat.manufacturer = val.Value?.ToString();
                                     }
                                 }
                             }
