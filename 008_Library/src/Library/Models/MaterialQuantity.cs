@@ -110,7 +110,7 @@ namespace Ixrodor.Exchange.Library
         public override void Save()
         {
             // the material first: a new one gets its id only when saved
-            if (Ixrodor.Exchange.Library.Material.Fetch(x => x.id == MaterialId) == null)
+            if (Material != null && Ixrodor.Exchange.Library.Material.Fetch(x => x.id == MaterialId) == null)
             {
                 Material.Save();
                 MaterialId = Material.Id;
