@@ -68,7 +68,7 @@ namespace Ixrodor.Exchange.Library
             get => GetValue<object>();
             set
             {
-                if (!TypeName.IsNullOrEmpty() && value.GetType().FullName != TypeName) throw new InvalidCastException("value type mismatch");
+                if (!TypeName.IsNullOrEmpty() && value != null && value.GetType().FullName != TypeName) throw new InvalidCastException("value type mismatch");
                 SetValue(value);
             }
         }
