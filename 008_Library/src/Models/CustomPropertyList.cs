@@ -120,7 +120,7 @@ namespace Ixrodor.Exchange.Library
                 throw new InvalidEnumArgumentException("Use GetCustomPropertyEnumValue method instead");
 
 
-            if (t.IsValueType || v.IsValueType)
+            if ((t.IsValueType || v.IsValueType) && prop.Value is T)
                 return (T)prop.Value;
 
             if (prop.Value is IConvertible)
@@ -193,7 +193,8 @@ namespace Ixrodor.Exchange.Library
         /// </summary>
         public bool HasCustomPropertyKeyValue(string key, string value)
         {
-            return HasCustomPropertyKey(key) && HasCustomPropertyValue(value);
+            var prop = GetCustomProperty(key);
+            return prop?.Value != null && !value.IsNullOrEmpty() && prop.Value.ToString().HasString(value);
         }
 
 
