@@ -184,13 +184,13 @@ namespace Ixrodor.Exchange.Library
 		public double RotationZ
 		{
 			get => Transform?.Rotation?.Z ?? 0;
-			set => Transform.Rotation = Transform.GetRotation().WithZ(value);
+			set => GetTransform().Rotation = GetTransform().GetRotation().WithZ(value);
 		}
 
 		public ValueSet3<double> BasePoint
 		{
 			get => Transform?.Position ?? new ValueSet3<double>(0);
-			set => Transform.Position = value;
+			set => GetTransform().Position = value;
 		}
 
 		public virtual ValueSet3<double> StartPoint
