@@ -1628,7 +1628,7 @@ namespace Ixrodor.Designer.Library
 				this.Bounds = new VerticalCylinder(verticalsCircle, Levels.GetTotalHeight(false).Max(NodeSpacing_v));
 			}
 
-			var elevation = BaseElevation;
+			var elevation = 0.0;
 			foreach (var level in Levels.GetOrderedLevels())
 			{
 				level.BasePoint = this.BasePoint.OffsetZ(elevation);
