@@ -5,6 +5,7 @@ namespace Ixrodor.Designer.LegacyData
     /// <summary>
     /// Layout level with- associated predicates of the layout, such as whether it it planked.
     /// </summary>
+    [DataContract]
     public class LayoutLevel : BaseOptions
     {
         #region Properties
