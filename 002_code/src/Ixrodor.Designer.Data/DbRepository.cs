@@ -47,7 +47,7 @@ namespace Ixrodor.Designer.Data
 
         public T SingleOrDefaultById<T>(ObjectId id, string collection = null)
         {
-            return Query<T>().Where("_id = @0", id).SingleOrDefault();
+            return Query<T>(collection).Where("_id = @0", id).SingleOrDefault();
         }
 
         public ObjectId GetRefId<T>(T parent, string refName)
@@ -69,7 +69,7 @@ namespace Ixrodor.Designer.Data
 
         public LiteFileInfo<string> GetFile(string idOrFileName)
         {
-            return Database.FileStorage.FindAll().Where(x => x.Id.HasString(idOrFileName, true, true) || x.Filename.HasString(idOrFileName, true, true)).FirstOrDefault();
+            return Database.FileStorage.FindAll().Where(x => x.Id.IsEqual(idOrFileName, true, true) || x.Filename.IsEqual(idOrFileName, true, true)).FirstOrDefault();
         }
 
         public IEnumerable<LiteFileInfo<string>> GetFiles(Expression<Func<LiteFileInfo<string>, bool>> predicate)
