@@ -182,7 +182,7 @@ namespace Ixrodor.Exchange.Library
         public LiteFileInfo<string> GetFile(string idOrFileName)
         {
             return GetRepository().Database.FileStorage.FindAll()
-                .Where(x => x.Id.HasString(idOrFileName) || x.Filename.HasString(idOrFileName)).FirstOrDefault();
+                .Where(x => x.Id.IsEqual(idOrFileName) || x.Filename.IsEqual(idOrFileName)).FirstOrDefault();
         }
 
         /// <summary>
