@@ -866,13 +866,13 @@ namespace Ixrodor.Designer.Library
             switch (side)
             {
                 case LayoutSides.Front:
-                    return LayoutOptions.HorizontalsAlong.GetFirst(x => x.Material.IsSideBracket())?.GetMaterialLengthPair() ?? materialLength;
+                    return LayoutOptions.HorizontalsAcross.GetFirst(x => x.Material.IsSideBracket())?.GetMaterialLengthPair() ?? materialLength;
                 case LayoutSides.Left:
                     return LayoutOptions.HorizontalsAlong.GetFirst(x => x.Material.IsSideBracket())?.GetMaterialLengthPair() ?? materialLength;
                 case LayoutSides.Back:
                     return LayoutOptions.HorizontalsAcross.GetFirst(x => x.Material.IsSideBracket())?.GetMaterialLengthPair() ?? materialLength;
                 case LayoutSides.Right:
-                    return LayoutOptions.HorizontalsAcross.GetFirst(x => x.Material.IsSideBracket())?.GetMaterialLengthPair() ?? materialLength;
+                    return LayoutOptions.HorizontalsAlong.GetFirst(x => x.Material.IsSideBracket())?.GetMaterialLengthPair() ?? materialLength;
             }
             return materialLength;
         }
