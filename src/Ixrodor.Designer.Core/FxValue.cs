@@ -189,7 +189,7 @@ namespace Ixrodor.Designer.Core
 
         public static FxValue CreateAngle(double value)
         {
-            // #407 - format as degrees since we have a parser that will match degrees, but
+            // format as degrees since we have a parser that will match degrees, but
             // not other units (only can estimate, not calculate - as a remainder)
             return CreateAngle(
                 string.Format("{0}deg", MathLib.Round(MathLib.Angles.ToDegrees(value), 4)),
@@ -351,7 +351,6 @@ namespace Ixrodor.Designer.Core
             if (!value.HasValue)
                 return defaultValue;
 
-            // #407
             if (unit == "ft-in")
                 unit = "ft";
 
