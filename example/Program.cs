@@ -9,6 +9,7 @@ using Ixrodor.Designer.Data;
 using Ixrodor.Designer.Library;
 using Ixrodor.Designer.Math3D;
 using Ixrodor.Exchange.Core;
+using Ixrodor.Exchange.Data;
 
 var drawing = Path.GetFullPath(args.FirstOrDefault() ?? Path.Combine(Path.GetTempPath(), "ixrodor-example.vsdx"));
 if (!File.Exists(drawing))
@@ -33,7 +34,7 @@ model.Save();
 Console.WriteLine($"Added bay {bay.Number}; the assembly has {doc.Assembly.Parts.Count()} part(s)");
 
 // the host's 3-D view leaves its thumbnail in the design: here a blank placeholder PNG
-DbContextManager.Default.GetRepository().UploadFile("Thumbnail3dImage.png", "Thumbnail3dImage.png",
+DbContextManager.Default.GetRepository().UploadFile(Constants.Thumbnail3dImageName, Constants.Thumbnail3dImageName,
     new MemoryStream(Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAAAAAA6fptVAAAACklEQVR4nGP4DwABAQEAsTj2FAAAAABJRU5ErkJggg==")));
 
 // export the design for other programs and publish it to the viewer (the stand-in launcher beside this program prints

@@ -29,7 +29,7 @@ namespace Ixrodor.Designer.Math3D
         /// <summary>
         /// Horizontal unit normal, to the left of the base line's direction
         /// </summary>
-        public Vector3 Normal => new Vector3(0, 0, 0).PolarOffset(1, XYAngle() + Math.PI / 2);
+        public Vector3 Normal => Vector3.Zero.PolarOffset(1, XYAngle() + Math.PI / 2);
 
         public double XYAngle() => BaseLine.XYAngle();
         public double BaseSlopeAngle() => BaseLine.AngleFromXY();

@@ -85,7 +85,7 @@ namespace Ixrodor.Designer.Math3D
         /// </summary>
         public Segment3 Offset(double? distance)
         {
-            var offset = new Vector3(0, 0, 0).PolarOffset(distance, XYAngle() - Math.PI / 2);
+            var offset = Vector3.Zero.PolarOffset(distance, XYAngle() - Math.PI / 2);
             return new Segment3(A + offset, B + offset);
         }
 

@@ -25,7 +25,7 @@ namespace Ixrodor.Tests
             AppSettings.Default.Load();
             AppSettings.IsMetric = false; // the stock Ringlock catalogue has the US default bay sizes
             MasterDbHelper.EnsureMasterDbExists();
-            DbContextManager.Default.OpenDataFile(Path.Combine(dir, "Design", "DesignerDocument.addb"));
+            DbContextManager.Default.OpenDataFile(Path.Combine(dir, "Design", LiteDbManager.DocumentDbFileName));
             DbContextManager.Default.ActiveDocument.ScaffoldSystem = ScaffoldSystem.Fetch(SystemTypes.Ringlock.GetDescription());
         }
 
