@@ -5,7 +5,7 @@ namespace Ixrodor.Exchange.Core
     public static class ColorHelper
     {
         /// <summary>
-        /// The display colour of a material group. The sources hold no colour table for the groups,
+        /// The display colour of a material group. No colour table is kept for the groups,
         /// so every group gets the colour given by the caller.
         /// </summary>
         public static Color GetMaterialColor(this MaterialGroup group, Color defaultColor)

@@ -18,7 +18,7 @@ namespace Ixrodor.Tests
         // the program sets the internal units (mm, rad, kg) when FxValue is first used
         public DesignerCoreTests() => System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(FxValue).TypeHandle);
 
-        // job: a formula value in internal units, shown in display units, added, compared and serialized
+        // a formula value in internal units, shown in display units, added, compared and serialized
         [Fact]
         public void FormulaValue_InternalUnits_Display_Arithmetic_Json()
         {
@@ -54,7 +54,7 @@ namespace Ixrodor.Tests
             Assert.Null(unset.optional);
         }
 
-        // job: side and corner algebra between the layout enums and the older eSide
+        // side and corner algebra between the layout enums and the older eSide
         [Fact]
         public void LayoutSides_FlagsCornersAndOlderEnums()
         {
@@ -78,7 +78,7 @@ namespace Ixrodor.Tests
             Assert.Equal("L,R", Ixrodor.Designer.LegacyData.Utils.xExtensions.ToLabelsString(eSide.Left_Right));
         }
 
-        // job: a warning a build reports lands in the log file
+        // a warning a build reports lands in the log file
         [Fact]
         public void BuildWarnings_ReachLogFile()
         {
@@ -91,7 +91,7 @@ namespace Ixrodor.Tests
             Assert.Contains("|WARN|Bay 3: no ledger fits", reader.ReadToEnd());
         }
 
-        // job: pairs of lengths that make up a target, short by at most 100 and never over
+        // pairs of lengths that make up a target, short by at most 100 and never over
         [Fact]
         public void ListHelper_PairsWithinTolerance()
         {

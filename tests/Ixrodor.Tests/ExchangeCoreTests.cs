@@ -6,7 +6,7 @@ namespace Ixrodor.Tests
 {
     public class ExchangeCoreTests
     {
-        // job: a user formula with units is evaluated to mm, stored in internal units and shown again
+        // a user formula with units is evaluated to mm, stored in internal units and shown again
         [Theory]
         [InlineData("5' 6\"", "ft-in", 1676.4, "5' 6\"")]
         [InlineData("1.5 m", "m", 1500, "1.5 m")]
