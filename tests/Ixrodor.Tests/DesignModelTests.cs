@@ -237,12 +237,12 @@ namespace Ixrodor.Tests
             Assert.Equal((FxValue)"500 mm", own.VerticalOptions.NodeSpacing);
             Assert.Equal((FxValue)"50 mm", own.VerticalOptions.NodeOptions.TopOffset);
 
-            var doc = new ScaffoldSystem { Name = "Mine", SystemOptions = own };
-            DbContextManager.Default.ActiveDocument.ScaffoldSystem = doc;
+            var system = new ScaffoldSystem { Name = "Mine", SystemOptions = own };
+            DbContextManager.Default.ActiveDocument.ScaffoldSystem = system;
             Assert.Equal((FxValue)"50 mm", SettingsManager.TopNodeDistance);
-            doc.Save();
+            system.Save();
             Assert.Equal((FxValue)"50 mm", ScaffoldSystem.Fetch("Mine").SystemOptions.VerticalOptions.NodeOptions.TopOffset);
-            doc.Delete();
+            system.Delete();
             Assert.Null(ScaffoldSystem.Fetch("Mine"));
         }
     }
