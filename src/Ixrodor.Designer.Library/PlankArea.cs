@@ -73,7 +73,7 @@ namespace Ixrodor.Designer.Library
 
         public IntervalD GapPositionTol { get; set; } = IntervalD.From(50);
 
-        public IntervalD GapSizeTol { get; set; } = IntervalD.From(25);
+        public IntervalD GapSizeTol { get; set; } = IntervalD._25mm;
 
         /// <summary>
         /// Span before the gap (the whole bearing distance without a gap)

@@ -72,7 +72,7 @@ namespace Ixrodor.Designer.Library
             foreach (Material stairway in lookup.GetMaterials(MaterialGroup.CompactStairs, MaterialGroup.StairwayUnits, MaterialGroup.StairStringers))
             {
                 bool Refers(Material x) => (x.CustomOptions?.RefPartNo ?? "").Split(',').Any(p => p.IsEqual(stairway.PartNumber, true, true));
-                Material Rail(StairGuardrailType type) => handrails.Where(Refers).FirstOrDefault(x => (x.CustomOptions.StairHandrailType ?? 0).HasFlag(type));
+                Material Rail(StairGuardrailType type) => handrails.Where(Refers).FirstOrDefault(x => (x.CustomOptions.StairHandrailType ?? StairGuardrailType.None).HasFlag(type));
 
                 var set = new StairMaterialSet { Stairway = stairway };
                 if (stairway.MaterialGroup == MaterialGroup.StairStringers)
