@@ -633,13 +633,13 @@ namespace Ixrodor.Designer.Library
                     hdrl.EndPoint = hdrl.StartPoint.PolarOffset(middlePoint, bearerSide + (Math.PI / 2));
                 }
 
-                // add handrail post for situation when we expect there to be one, but one doesn't exist - TLP-1208
+                // add handrail post for situation when we expect there to be one, but one doesn't exist
                 if (tower.StairTowerType == StairTowerType.TwoByFour
                     && !_handrailPostAdded // hasn't been added a prior process above
                     && !tower.LandingBays.IsNullOrEmpty()) // We expect there to be more than one bay - two bays to connect the landing decks
                 {
                     /* Logic to find HandrailPost material
-                     * TLP-1665: because of the expected state after completing this step, there must be a selected vertical material
+                     * because of the expected state after completing this step, there must be a selected vertical material
                      */
                     var lvl = tBay.Levels.GetBelowTopLevel();
 
