@@ -187,9 +187,7 @@ namespace Ixrodor.Designer.Library
             get => Units.Items.GetFirst(x => x.UnitType == unitType);
             set
             {
-                MeasurementUnit existing;
-                while ((existing = Units.Items.GetFirst(x => x.UnitType == unitType)) != null)
-                    Units.Items.Remove(existing);
+                Units.RemoveAll(x => x.UnitType == unitType);
                 Units.Items.Add(value);
             }
         }
