@@ -58,6 +58,12 @@ namespace Ixrodor.Exchange.Library
             this.LastName = entity.lastName;
             this.MiddleName = entity.middleName;
             this.EmployeeNumber = entity.employeeNo;
+            this.Phone = entity.phone;
+            this.CellPhone = entity.cellPhone;
+            this.Email = entity.email;
+            this.Website = entity.website;
+            this.FullPerson = entity.fullPerson;
+            this.GeoLocation = entity.geoLocation;
             this.PersonType = entity.personType;
             this.Address = Address.CreateFrom(entity.address);
 
@@ -78,6 +84,12 @@ namespace Ixrodor.Exchange.Library
             this.Entity.lastName = this.LastName;
             this.Entity.middleName = this.MiddleName;
             this.Entity.employeeNo = this.EmployeeNumber;
+            this.Entity.phone = this.Phone;
+            this.Entity.cellPhone = this.CellPhone;
+            this.Entity.email = this.Email;
+            this.Entity.website = this.Website;
+            this.Entity.fullPerson = this.FullPerson;
+            this.Entity.geoLocation = this.GeoLocation;
             this.Entity.personType = this.PersonType;
             this.Entity.address = this.Address?.MapAndGetEntity();
         }

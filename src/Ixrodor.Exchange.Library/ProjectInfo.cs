@@ -74,6 +74,7 @@ namespace Ixrodor.Exchange.Library
             this.Customer = entity.customer;
             this.Branch = entity.branch;
             this.Area = entity.area;
+            this.Notes = entity.notes;
             this.BidDate = entity.bidDate;
             this.AwardDate = entity.awardDate;
             this.GeoLocation = entity.geoLocation;
@@ -105,6 +106,7 @@ namespace Ixrodor.Exchange.Library
             this.Entity.customer = this.Customer;
             this.Entity.branch = this.Branch;
             this.Entity.area = this.Area;
+            this.Entity.notes = this.Notes;
             this.Entity.bidDate = this.BidDate;
             this.Entity.awardDate = this.AwardDate;
             this.Entity.geoLocation = this.GeoLocation;

@@ -42,12 +42,12 @@ namespace Ixrodor.Tests
             var path = OpenNewFile();
             var doc = Context.ActiveDocument;
             doc.Name = "Tank farm";
-            doc.Project = new ProjectInfo { JobNumber = "J-17", SiteLocation = new Address { City = "Oslo" } };
+            doc.Project = new ProjectInfo { JobNumber = "J-17", Notes = "Night work", SiteLocation = new Address { City = "Oslo" } };
             doc.Project.CustomProperties.AddItem(CustomProperty.Create("Client", "ACME"));
             doc.Drawing = new DrawingInfo { FileName = "plan.vsdx", Transform = new Transform { Position = new ValueSet3<double>(1, 2, 3) } };
             doc.Drawing.PlanPage = new PageOptions { Width = 0.42, ScaleFactor = 50, Margins = new Thickness(0.01, 0.01, 0.01, 0.02) };
             doc.Revisions.AddItem(new Revision { Number = "A", Author = "JS" });
-            doc.People.Estimator = new Person { Name = "Ann", Address = new Address { Email = "ann@example.org" } };
+            doc.People.Estimator = new Person { Name = "Ann", Phone = "555-0100", Email = "ann@site.example.org", Address = new Address { Email = "ann@example.org" } };
             doc.CustomProperties.AddItem(CustomProperty.Create("Phase", 2));
             doc.Save();
             Context.CloseDataFile();
@@ -58,12 +58,14 @@ namespace Ixrodor.Tests
             Assert.Equal(new Version(Constants.FileVersion), back.FileVersion);
             Assert.Equal("J-17", back.Project.JobNumber);
             Assert.Equal("Oslo", back.Project.SiteLocation.City);
+            Assert.Equal("Night work", back.Project.Notes);
             Assert.Equal("ACME", back.Project.CustomProperties["Client"].Value);
             Assert.Equal(3, back.Drawing.Transform.Position.Value.Z);
             Assert.Equal(21, back.Drawing.PlanPage.GetPageWidth(), 6);
             Assert.Equal(1, back.Drawing.PlanPage.GetPageMargins().Value.Bottom.Value, 6);
             Assert.Equal("JS", back.Revisions.Items.Single().Author);
             Assert.Equal("ann@example.org", back.People.Estimator.Address.Email);
+            Assert.Equal(("555-0100", "ann@site.example.org"), (back.People.Estimator.Phone, back.People.Estimator.Email));
             Assert.Equal(2, back.CustomProperties.GetCustomPropertyValue<int>("Phase"));
         }
 

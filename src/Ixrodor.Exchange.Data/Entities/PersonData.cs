@@ -13,6 +13,12 @@ namespace Ixrodor.Exchange.Data.Entities
 		public string middleName { get; set; }
 		public string lastName { get; set; }
 		public string employeeNo { get; set; }
+		public string phone { get; set; }
+		public string cellPhone { get; set; }
+		public string email { get; set; }
+		public string website { get; set; }
+		public string fullPerson { get; set; }
+		public GeoCoordinate? geoLocation { get; set; }
 		public AddressData address { get; set; }
 		#endregion
 	}
