@@ -170,6 +170,7 @@ namespace Ixrodor.Tests
             Assert.True(1.0.LE(1.0000001) && 1.0000001.GE(1.0));
             Assert.Equal(3, 2.995.Round());
             Assert.Equal(2, 2.995.Truncate(0.001));
+            Assert.Equal(0.995, 2.995.DecimalPart(), 9);
         }
     }
 }

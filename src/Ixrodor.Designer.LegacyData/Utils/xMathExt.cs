@@ -523,7 +523,7 @@ namespace Ixrodor.Designer.LegacyData.Utils
         /// <returns>The decimal part of the double value.</returns>
         public static double DecimalPart(this double num)
         {
-            return num.Minus((double)num.Truncate());
+            return num.Minus((double)num.Truncate(0));
         }
 
         public static int GetNumDigits(this double num)
