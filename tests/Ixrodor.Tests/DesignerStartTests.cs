@@ -108,7 +108,7 @@ namespace Ixrodor.Tests
         {
             var scaffold = new Scaffold { ID = Guid.NewGuid(), TagNo = "T-100" };
             var model = new ScafModel { ID = Guid.NewGuid() };
-            var bay = new ScafBay { ID = Guid.NewGuid(), ModelID = model.ID, ParentElementID = model.ID, dbScafOptions = "{}" };
+            var bay = new ScafBay { ID = Guid.NewGuid(), ModelID = model.ID, ParentElementID = model.ID, dbScafOptions = "{\"_StairOptions\":{\"_StairBayWidth\":1219.2,\"_StairwayBayLength\":2438.4}}" };
             ScafEntityData Record<T>(T x, Guid? parentId) where T : BaseEntityWithGuidId => new ScafEntityData { TypeName = typeof(T).Name, ID = x.ID, ParentID = parentId,
                 XmlData = xExtensions.DCSerialize(x).Replace("Ixrodor.Designer.LegacyData", "Ixrodor.ScaffoldDesigner.Data.ScafEntities") };
             var records = new[] { Record(scaffold, null), Record(model, scaffold.ID), Record(bay, model.ID),
@@ -122,7 +122,9 @@ namespace Ixrodor.Tests
             var doc = DesignerAddIn.OpenDrawing(drawing).Value;
             Assert.Equal("T-100", doc.TagNumber);
             doc.ConceptModel.LoadAllObjects();
-            Assert.Single(Assert.Single(doc.ConceptModel.Bays.Items).Levels.Items);
+            var converted = Assert.Single(doc.ConceptModel.Bays.Items);
+            Assert.Single(converted.Levels.Items);
+            Assert.Equal((2438.4, 1219.2), (converted.SystemOptions.StairOptions.StairBayLength.Result(0), converted.SystemOptions.StairOptions.StairBayWidth.Result(0)));
             Assert.True(File.Exists(drawing + ".v6_5.bak"));
             Assert.Equal(AppSettings.ProductVersion, VisioHelper.GetDesignerVersion(drawing).Value);
             using (var visio = new VisioPackage(drawing))
