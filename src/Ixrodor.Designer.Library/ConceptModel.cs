@@ -115,15 +115,15 @@ namespace Ixrodor.Designer.Library {
 		#region IConceptModelItem properties
 		public Vector3 BasePoint {
 			get => Transform?.Position ?? Vector3.Zero;
-			set => Transform.Position = value;
+			set => (Transform ??= new Transform()).Position = value;
 		}
 		public double RotationZ {
 			get => Transform?.Rotation?.Z ?? 0.0;
-			set => Transform.Rotation = Transform.GetRotation().SetZ(value);
+			set => (Transform ??= new Transform()).Rotation = Transform.GetRotation().SetZ(value);
 		}
 		public TransformLayout? ParentLayout {
 			get => Transform?.Layout;
-			set => Transform.Layout = value;
+			set => (Transform ??= new Transform()).Layout = value;
 		}
 		public LayoutCorners? ParentCorner {
 			get => ParentLayout?.Corners;

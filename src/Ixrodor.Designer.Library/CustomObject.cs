@@ -248,7 +248,7 @@ public class CustomObject : DbEntityModel<CustomObject, CustomObjectData>, ICust
         public bool? Show3dView 
         { 
 
-            get => Visibility.HasValue ? !Visibility.HasFlag(HideFlags.HiddenAssemblyView) :(bool?)null;
+            get => Visibility.HasValue ? !Visibility.HasFlag(HideFlags.HideInConceptual) :(bool?)null;
 
             set
             {
@@ -256,17 +256,17 @@ public class CustomObject : DbEntityModel<CustomObject, CustomObjectData>, ICust
                 {
                     if (Visibility!=null)
                     {
-                        Visibility=Visibility.AddFlag(HideFlags.HiddenAssemblyView);
+                        Visibility=Visibility.AddFlag(HideFlags.HideInConceptual);
                     }
                 }
                 else
                 {
                     if (Visibility != null)
                     {
-                        Visibility = value.Value? Visibility.RemoveFlag(HideFlags.HiddenAssemblyView): Visibility.AddFlag(HideFlags.HiddenAssemblyView);
+                        Visibility = value.Value? Visibility.RemoveFlag(HideFlags.HideInConceptual): Visibility.AddFlag(HideFlags.HideInConceptual);
                     }else
                     {
-                        Visibility =value.Value? HideFlags.None: HideFlags.HiddenAssemblyView;
+                        Visibility =value.Value? HideFlags.None: HideFlags.HideInConceptual;
                     }                    
                 }
             }
