@@ -303,11 +303,11 @@ namespace Ixrodor.Designer.Library
             BraceType = BraceType ?? other.BraceType;
             VerticalBraceDirection = VerticalBraceDirection ?? other.VerticalBraceDirection;
             FaceBraceSpacing = FaceBraceSpacing ?? other.FaceBraceSpacing;
-            LateralBraceSpacing = LateralBraceSpacing ?? other.LateralBraceSpacing;
+            LateralBraceSpacing = GetValue<int?>(true, nameof(LateralBraceSpacing)) ?? other.LateralBraceSpacing;
             BraceInternalBays = BraceInternalBays ?? other.BraceInternalBays;
             BraceInsideDecks = BraceInsideDecks ?? other.BraceInsideDecks;
             FaceBraceAtEnd = FaceBraceAtEnd ?? other.FaceBraceAtEnd;
-            LateralBraceAtEnd = LateralBraceAtEnd ?? other.LateralBraceAtEnd;
+            LateralBraceAtEnd = GetValue<bool?>(true, nameof(LateralBraceAtEnd)) ?? other.LateralBraceAtEnd;
             BraceWorkingFace = BraceWorkingFace ?? other.BraceWorkingFace;
             BaseNodeOffset = BaseNodeOffset ?? other.BaseNodeOffset;
             NumNodesHigh = NumNodesHigh ?? other.NumNodesHigh;

@@ -152,7 +152,9 @@ namespace Ixrodor.Designer.Library
             {
                 if (value)
                 {
-                    if (PlankedBays.HasValue && !PlankedBays.Value.HasFlag(Core.PlankedBays.Internal))
+                    if (!PlankedBays.HasValue)
+                        PlankedBays = Core.PlankedBays.Perimeter | Core.PlankedBays.Internal;
+                    else if (!PlankedBays.Value.HasFlag(Core.PlankedBays.Internal))
                         PlankedBays = PlankedBays.Value.AddFlag(Core.PlankedBays.Internal);
                 }
                 else if (!PlankedBays.HasValue)

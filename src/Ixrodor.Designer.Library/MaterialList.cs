@@ -288,7 +288,7 @@ namespace Ixrodor.Designer.Library
 
         public double GetMinPlankWidth(PlankType plankType, double plankLength)
         {
-            return GetPlankMaterials(plankType, plankLength).Where(x => x.Width.HasValue).Min(x => x.Width.Result(0));
+            return GetPlankMaterials(plankType, plankLength).Where(x => x.Width.HasValue).Select(x => x.Width.Result(0)).DefaultIfEmpty().Min();
         }
 
         public IEnumerable<Material> GetPlankMaterials(PlankType plankType, double plankLength)

@@ -346,7 +346,8 @@ namespace Ixrodor.Designer.Library
                 {
                     foreach (var keyValuePair in other.StairMaterialInfo)
                     {
-                        StairMaterialInfo[keyValuePair.Key] = keyValuePair.Value;
+                        if (!StairMaterialInfo.ContainsKey(keyValuePair.Key))
+                            StairMaterialInfo[keyValuePair.Key] = keyValuePair.Value;
                     }
                 }
             }

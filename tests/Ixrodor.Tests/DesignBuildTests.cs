@@ -45,6 +45,7 @@ namespace Ixrodor.Tests
             Assert.Contains(ctx.DefaultSideBracket, lookup.SideBrackets);
             Assert.NotEmpty(lookup.FaceBraces);
             Assert.NotEmpty(lookup.Planks[PlankType.Steel]);
+            Assert.Equal((241.3, 0), (lookup.GetMinPlankWidth(PlankType.Steel, 2438.4), lookup.GetMinPlankWidth(PlankType.Steel, 99000))); // 9.5 in steel planks; none 99 m long
             Assert.NotEmpty(lookup.ToeBoards[ToeBoardType.Steel]);
             Assert.NotEmpty(new MaterialList(x => true).Transoms);
             Assert.Same(ctx.DefaultRunner, lookup.FindHorizontal(2438.4, IntervalD.ExactFit, HorizontalTypes.StandardLedger));

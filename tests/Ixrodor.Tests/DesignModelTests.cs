@@ -41,7 +41,8 @@ namespace Ixrodor.Tests
             var structure = new Structure { Label = "S1" };
             model.AddStructure(structure);
             bay.SetParentStructure(structure);
-            model.AddCustomObject(new WallObject { Length = "3 m", Height = "2 m" });
+            model.AddCustomObject(new WallObject { Length = "3 m", Height = "2 m", Show3dView = false });
+            model.RotationZ = 0.5; // a new design has no transform yet
             model.GetVerticalOptions().NodeSpacing = "0.5 m";
             var basePoint = bay.BasePoint;
             model.Save();
@@ -63,7 +64,9 @@ namespace Ixrodor.Tests
             Assert.All(loaded.Levels.TopLevel.SideSettings.Items, x => Assert.Equal(loaded.Levels.TopLevel.Id, x.ParentId));
             Assert.Equal(new Vector3(3500, 1250, 0), loaded.Verticals.Items[2].BasePoint);
             Assert.Equal("S1", model.Structures.Items.Single().Label);
-            Assert.IsType<WallObject>(model.CustomObjects.Items.Single());
+            var wall = Assert.IsType<WallObject>(model.CustomObjects.Items.Single());
+            Assert.Equal((false, true), (wall.Show3dView, wall.ShowInAssembly));
+            Assert.Equal(0.5, model.RotationZ, 6);
             Assert.Equal((FxValue)"0.5 m", model.VerticalOptions.NodeSpacing);
         }
 
@@ -244,6 +247,19 @@ namespace Ixrodor.Tests
             Assert.Equal((FxValue)"50 mm", ScaffoldSystem.Fetch("Mine").SystemOptions.VerticalOptions.NodeOptions.TopOffset);
             system.Delete();
             Assert.Null(ScaffoldSystem.Fetch("Mine"));
+
+            // a child keeps what it sets and takes the rest from its parent, each value under its own name
+            var parent = new SystemOptions
+            {
+                BayLayoutOptions = new BayLayoutOptions { SideOptions = new SideOptions { BracingOptions = new BracingOptions { FaceBraceSpacing = 5, LateralBraceSpacing = 8, FaceBraceAtEnd = true, LateralBraceAtEnd = false } } },
+                StairOptions = new StairOptions { StairMaterialInfo = new() { [StairComponent.Stairway] = new MaterialInfo { PartNo = "PARENT" }, [StairComponent.Shortcut] = new MaterialInfo { PartNo = "SC" } } },
+            };
+            var child = new SystemOptions { StairOptions = new StairOptions { StairMaterialInfo = new() { [StairComponent.Stairway] = new MaterialInfo { PartNo = "OWN" } } } };
+            child.InheritFrom(parent);
+            var bracing = child.BayLayoutOptions.SideOptions.BracingOptions;
+            Assert.Equal((5, 8, true, false), (bracing.FaceBraceSpacing, bracing.LateralBraceSpacing, bracing.FaceBraceAtEnd, bracing.LateralBraceAtEnd));
+            Assert.Equal("OWN SC", string.Join(" ", child.StairOptions.StairMaterialInfo.OrderBy(x => x.Key).Select(x => x.Value.PartNo)));
+            Assert.Equal(PlankedBays.Perimeter | PlankedBays.Internal, new DeckingOptions { InternalPlanking = true }.PlankedBays);
         }
     }
 }
