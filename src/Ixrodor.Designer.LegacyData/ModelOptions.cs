@@ -24,6 +24,9 @@ namespace Ixrodor.Designer.LegacyData
 		public eBracketConfig? _SideBracketConfig;
 		
 		[DataMember]
+		public eCornerType? _CornerType;
+		
+		[DataMember]
 		public LadderRunOptions _LadderRunOptions;
 		
 		[DataMember]
@@ -33,6 +36,7 @@ namespace Ixrodor.Designer.LegacyData
 		public LayoutOptions LayoutOptions { get => _LayoutOptions; set => _LayoutOptions = value; }
 		public VerticalOptions VerticalOptions { get => _VerticalOptions ?? GetVerticalOptions(); set => _VerticalOptions = value; }
 		public eBracketConfig? SideBracketConfig { get => _SideBracketConfig; set => _SideBracketConfig = value; }
+		public eCornerType? CornerType { get => _CornerType; set => _CornerType = value; }
 		public LadderRunOptions LadderRunOptions { get => _LadderRunOptions; set => _LadderRunOptions = value; }
 		public List<BayLevelOptions> LevelOptions { get => _LevelOptions; set => _LevelOptions = value; }
 

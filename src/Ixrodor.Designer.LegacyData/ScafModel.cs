@@ -317,7 +317,7 @@ namespace Ixrodor.Designer.LegacyData
 
         public eCornerType CornerType
         {
-            get { return (eCornerType)dbCornerType.GetValueOrDefault(); }
+            get { return (eCornerType?)dbCornerType ?? Options?.CornerType ?? default; }
             set { dbCornerType = (int)value; }
         }
 
@@ -974,6 +974,7 @@ namespace Ixrodor.Designer.LegacyData
             _Options.GetTieSupportOptions().VerticalSpacing = TieVerticalSpacing;
             _Options.GetDeckingOptions().PlankedLevelsConfig = PlankedLevelsConfig;
             if (dbHeaderType != null) { _Options.VerticalOptions.HeaderType = (eHeaderType)dbHeaderType; }
+            if (dbCornerType != null) { _Options.CornerType = (eCornerType)dbCornerType; }
             if (dbHorizontalBraceConfig != null) { _Options.GetPlanBracingOptions().PlanBraceConfig = (eHorizontalBraceConfig)dbHorizontalBraceConfig; }
 
             SaveOptions();

@@ -27,7 +27,7 @@ namespace Ixrodor.Tests
         static string WriteLegacyFile(string folder, bool json)
         {
             var scaffold = new Scaffold { ID = Guid.NewGuid(), TagNo = "T-100" };
-            var model = new ScafModel { ID = Guid.NewGuid(), BasePoint = new ScafPoint(0, 0, 450), dbTieType = (int)eTieType.PushPull, dbScrewJackType = (int)eJackType.SwivelSJ };
+            var model = new ScafModel { ID = Guid.NewGuid(), BasePoint = new ScafPoint(0, 0, 450), dbTieType = (int)eTieType.PushPull, dbScrewJackType = (int)eJackType.SwivelSJ, dbScafOptions = null, dbCornerType = (int)eCornerType.Overlapping };
             var structure = new ScafStructure { ID = Guid.NewGuid(), ModelID = model.ID, dbScafOptions = "{}", dbGuardrailType = (int)eGuardrailType.Guardrail3, dbGuardrailSides = (int)(eSide.Front | eSide.Left), dbStrJackType = (int)eJackType.BasePlate };
             var bay1 = new ScafBay { ID = Guid.NewGuid(), ModelID = model.ID, ParentElementID = structure.ID, Index = 0, dbHasLadders = false };
             var bay2 = new ScafBay { ID = Guid.NewGuid(), ModelID = model.ID, ParentElementID = structure.ID, Index = 1, dbScafOptions = "{}", dbGuardrailSides = (int)eSide.Right, dbHasLadders = true, dbLadderRunConfig = (int)eLadderRunConfig.External, dbLadderMaterial = (int)eLadderMaterial.Steel };
@@ -81,6 +81,7 @@ namespace Ixrodor.Tests
                 Assert.Equal(eSide.Front | eSide.Left, structure.GuardrailSides);
                 Assert.Equal(eJackType.BasePlate, structure.Options.VerticalOptions.BaseJackType);
                 Assert.Equal(eTieType.PushPull, model.TieType);
+                Assert.Equal((eCornerType.Overlapping, null), (model.CornerType, model.dbCornerType)); // moved into the options
 
                 // bay 1 has no own settings: it inherits from its structure, then the model
                 Assert.Equal(eGuardrailType.Guardrail3, bays[0].GuardrailType);
