@@ -13,6 +13,7 @@ using Xunit;
 
 namespace Ixrodor.Tests
 {
+    [Collection("ExchangeDataFile")]
     public class DesignerCoreTests
     {
         // the program sets the internal units (mm, rad, kg) when FxValue is first used
@@ -29,14 +30,16 @@ namespace Ixrodor.Tests
             Assert.Equal(4.5359237, FxValue.CreateWeight("10 lb").Value.Result(0), 6);
 
             var system = DisplayUnits.LocalUnitSystem;
+            var designUnits = DisplayUnits.DisplayUnitFunc;
             try
             {
+                DisplayUnits.DisplayUnitFunc = null; // a loaded design shows its own units
                 DisplayUnits.LocalUnitSystem = UnitSystem.Metric;
                 Assert.Equal("1.5 m", length.DisplayFormula());
                 DisplayUnits.LocalUnitSystem = UnitSystem.US;
                 Assert.Equal("4.921 ft", length.DisplayFormula());
             }
-            finally { DisplayUnits.LocalUnitSystem = system; }
+            finally { DisplayUnits.LocalUnitSystem = system; DisplayUnits.DisplayUnitFunc = designUnits; }
 
             var sum = length + new FxValue("500 mm");
             Assert.Equal(2000, sum.Result(0), 6);
